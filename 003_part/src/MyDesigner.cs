@@ -1,0 +1,66 @@
+using System;
+using System.Web.UI.WebControls;
+using System.Web.UI;
+using System.Web.UI.Design;
+using System.ComponentModel;
+using System.Drawing.Design;
+
+namespace DTPicker
+{
+	public class MyDesigner : ControlDesigner
+	{
+		private string width;
+		
+		public MyDesigner()
+		{
+		}
+		public override string GetDesignTimeHtml()
+		{
+						
+			string htmlstring;
+			
+			//textbox or any other control
+			DateTimePicker current = (DateTimePicker)this.Component;
+			string selectedDate = current.SelectedDate;
+			string formatType = current.FormatType;
+			System.Web.UI.WebControls.Calendar calfirst = new Calendar();
+			string[] splitter = selectedDate.Split("/".ToCharArray());
+			int faltBoyaYear=1,faltBoyaMonth=1,faltBoyaDay=1;
+			if(splitter.Length == 3)
+			{
+
+				faltBoyaYear = Convert.ToInt32(splitter[2]);
+				faltBoyaMonth = Convert.ToInt32(splitter[1]);
+				faltBoyaDay = Convert.ToInt32(splitter[0]);
+
+			}
+			if(faltBoyaYear > 1 || faltBoyaMonth >1 || faltBoyaDay >1)
+			{ 
+				calfirst.SelectedDate = new DateTime(faltBoyaYear,faltBoyaDay,faltBoyaMonth);				
+				if(formatType == "SHORT") 
+					selectedDate = calfirst.SelectedDate.ToShortDateString();
+				else
+				{
+					selectedDate = calfirst.SelectedDate.ToLongDateString();
+				}
+			}
+			else
+			{				
+				selectedDate = "The date given is in wrong format";
+			}
+			width = this.Behavior.GetAttribute("Width",true).ToString();
+			htmlstring = "<input  type=\"text\"  style=\"width:"+width+"\" value=\""+selectedDate+"\"><button style='font-family:webdings;font-size:XX-Small;'>6</button>";
+			return htmlstring;
+		}
+
+		public override bool AllowResize
+		{
+			get
+			{
+				return true;
+			}
+		}
+		
+
+	}
+}
