@@ -2,8 +2,6 @@ using System;
 using System.Xml;
 using System.Data;
 using Brabetra.ES;
-using Brabetra.ES.Parser;
-using Brabetra.ES.OntologyEditor;
 using Brabetra.ES.WorkingMemory;
 using Brabetra.ES.RoutineDesign;
 using System.Collections;

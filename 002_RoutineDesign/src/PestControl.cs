@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.Data;
 using Brabetra.ES;
+using Brabetra.ES.PestIdentifcationCom;
 namespace Brabetra.ES.PestControl
 {
 	public class PestControl:XmlDocument

@@ -1,15 +1,9 @@
 using System;
 using System.Xml;
 
-using Brabetra.ES.OntologyEditor;
 using Brabetra.ES.PestIdentifcationCom;
 using Brabetra.ES.RoutineDesign;
 
-using Brabetra.ES.InferenceEditor;
-using Brabetra.ES.DecisionTreeEditor;
-using Brabetra.ES.RuleBasedInference;
-using Brabetra.ES.StructuralMatcherInference;
-using Brabetra.ES.ConfigurationParameters;
 
 
 

@@ -6,6 +6,11 @@ namespace Brabetra.ES
 {
     public class XMLHelper
     {
+        public static DataTable xml2Table(XmlDocument doc, string path, string names, string attr)
+        {
+            return xml2Table(doc, path, names, attr, null);
+        }
+
         public static DataTable xml2Table(XmlDocument doc, string path, string names, string attr, string def)
         {
             System.Data.DataTable table = new System.Data.DataTable();

@@ -4,8 +4,6 @@ using Brabetra.ES.VareitalSelectionEditor;
 using System;
 using System.Data;
 using System.Xml;
-using System.DirectoryServices;
-using System.IO;
 
 #endregion
 namespace Brabetra.ES.VareitalSelectionEditor

@@ -82,7 +82,7 @@ namespace Brabetra.ES.RoutineDesign
                 else
                 {
                     string PropValue;
-                    if (type == Brabetra.ES.WorkingMemory.PropertyType.IntegerValue)
+                    if (type == Brabetra.ES.PropertyType.IntegerValue)
                     {
                         PropValue= ((RoutineDesign)this.OwnerDocument).WMDocObj.FindSlot(Cpt, Prop).GetValue();
                         double value1, value2;

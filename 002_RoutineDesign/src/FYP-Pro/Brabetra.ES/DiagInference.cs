@@ -6,6 +6,8 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using System.Xml.XPath;
 using Brabetra.ES.PestIdentifcationCom;
+using Rule = Brabetra.ES.PestIdentifcationCom.Rule;
+using Group = Brabetra.ES.PestIdentifcationCom.Group;
 
 namespace Brabetra.ES
 {

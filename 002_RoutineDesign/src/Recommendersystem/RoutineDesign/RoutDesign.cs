@@ -3,7 +3,6 @@ using System.Xml;
 using System.Data;
 using System.Collections;
 using System.Collections.Generic;
-using Brabetra.ES.Security;
 using Brabetra.ES.WorkingMemory;
 
 namespace Brabetra.ES.RoutineDesign
