@@ -54,7 +54,7 @@ namespace Brabetra.ES
                 node2.InnerText = slotValue[i];
                 node1.AppendChild(node2);
             }
-            doc.DocumentElement.AppendChild(node1);
+            node.AppendChild(node1);
         }
 
         public void delslot(XmlDocument doc, String cptName, String propName)

@@ -16,7 +16,7 @@ namespace Brabetra.ES.RoutineDesign
 		public XmlDocument XMLReqAttDoc = new XmlDocument();
 		public RoutineDesign RoutineDesignObj;
 		private string DebugStr;
-		public Brabetra.ES.WorkingMemory.WorkingWithSlot ws;
+		public Brabetra.ES.WorkingMemory.WorkingWithSlot ws = new Brabetra.ES.WorkingMemory.WorkingWithSlot();
 		public ExplainingMemory ExplainingMemoryObject;
 		private bool DebugMode = true;
 
@@ -313,7 +313,7 @@ namespace Brabetra.ES.RoutineDesign
 
 									for (int clst = 0; clst < ColumnList.Count; clst++)
 									{
-										result = this.EvaluateColumn(ColumnList[clst], StepNodeList[j].Attributes[1].Value, StepNodeList[j]);
+										result = this.HasNoInputAttribute(ColumnList[clst].Attributes[0].Value, ColumnList[clst].Attributes[1].Value) || this.EvaluateColumn(ColumnList[clst], StepNodeList[j].Attributes[1].Value, StepNodeList[j]);
 
 										if (this.IsInputAttribute(ColumnList[clst].Attributes[0].Value, ColumnList[clst].Attributes[1].Value))
 										{
@@ -655,7 +655,7 @@ namespace Brabetra.ES.RoutineDesign
 				}
 			}
 
-			return result;
+			return exp;
 		}
 
 		/// <summary>
@@ -1414,7 +1414,7 @@ namespace Brabetra.ES.RoutineDesign
 													string StepClassType = this.GetAttributeClassType(StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value);
 
 													if (StepClassType == "RDNumericalVar")
-														this.SolveExp((XmlElement)tRowList.Item(p), (XmlElement)splitSyep_Handler[qqq]);
+														value = this.SolveExp((XmlElement)tRowList.Item(p), (XmlElement)splitSyep_Handler[qqq]);
 
 													this.SetValToAttribute(StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, value, "");
 													this.SetHasNoInputAttribute(StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, "false");
@@ -1579,7 +1579,7 @@ namespace Brabetra.ES.RoutineDesign
 				prossResult = PlanResultStr2;
 			}
 
-			if (PlanResultStr3 != "")
+			else if (PlanResultStr3 != "")
 			{
 				prossResult = PlanResultStr3;
 			}
