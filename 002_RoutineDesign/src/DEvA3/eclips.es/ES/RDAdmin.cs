@@ -201,12 +201,12 @@ namespace Brabetra.ES
 						int pos =  SourcePath.Length;
 						for (int i = 0;i<Files.Length;i++)
 						{
-							entry = DestPath + "\\" + Files[i].Substring(pos);
+							entry = DestPath + Path.DirectorySeparatorChar + Files[i].Substring(pos);
 							File.Copy(Files[i], entry, true);
 						}
 						for (int i=0; i<Dirs.Length;i++)
 						{
-							entry = DestPath  + "\\" + Dirs[i].Substring(pos);
+							entry = DestPath  + Path.DirectorySeparatorChar + Dirs[i].Substring(pos);
 							Directory.CreateDirectory(entry);
 							Copy_Directory(Dirs[i], entry);
 						}
@@ -237,12 +237,12 @@ namespace Brabetra.ES
 						int pos =  SourcePath.Length;
 						for (int i = 0;i<Files.Length;i++)
 						{
-							entry = DestPath + "\\" + Files[i].Substring(pos);
+							entry = DestPath + Path.DirectorySeparatorChar + Files[i].Substring(pos);
 							File.Copy(Files[i], entry, true);
 						}
 						for (int i=0; i<Dirs.Length;i++)
 						{
-							entry = DestPath  + "\\" + Dirs[i].Substring(pos);
+							entry = DestPath  + Path.DirectorySeparatorChar + Dirs[i].Substring(pos);
 							Directory.CreateDirectory(entry);
 							Copy_Directory(Dirs[i], entry);
 						}
@@ -314,7 +314,7 @@ namespace Brabetra.ES
 				if (Directory.Exists(ProjectPath))
 				{
 					{
-						if (Directory.Exists(ProjectPath +  "\\" + ProjectName))
+						if (Directory.Exists(ProjectPath +  Path.DirectorySeparatorChar + ProjectName))
 							return 2; // Project Aleardy Exist
 						else
 						{
@@ -323,8 +323,8 @@ namespace Brabetra.ES
 								// Create Project and copy template to it
 								try
 								{
-									Directory.CreateDirectory( ProjectPath + @"\" + ProjectName);
-									Copy_Directory(TemplatePath, ProjectPath +  @"\" + ProjectName);
+									Directory.CreateDirectory( ProjectPath + Path.DirectorySeparatorChar + ProjectName);
+									Copy_Directory(TemplatePath, ProjectPath +  Path.DirectorySeparatorChar + ProjectName);
 									return 0;
 								}
 								catch(Exception)
@@ -352,7 +352,7 @@ namespace Brabetra.ES
 				if (Directory.Exists(ProjectPath))
 				{
 					{
-						if (Directory.Exists(ProjectPath +  "\\" + ProjectName))
+						if (Directory.Exists(ProjectPath +  Path.DirectorySeparatorChar + ProjectName))
 							return 2; // Project Aleardy Exist
 						else
 						{
@@ -361,8 +361,8 @@ namespace Brabetra.ES
 								// Create Project and copy template to it
 								try
 								{
-									Directory.CreateDirectory( ProjectPath + @"\" + ProjectName);
-									Copy_Directory(TemplatePath, ProjectPath +  @"\" + ProjectName);
+									Directory.CreateDirectory( ProjectPath + Path.DirectorySeparatorChar + ProjectName);
+									Copy_Directory(TemplatePath, ProjectPath +  Path.DirectorySeparatorChar + ProjectName);
 									return 0;
 								}
 								catch(Exception)
@@ -384,12 +384,12 @@ namespace Brabetra.ES
 			public void filesCheck(string sourcePath, string country, string crop, string userPath)
 			{
 				// check crop folder
-				string userAEGTFolder = userPath + "\\" + crop;
+				string userAEGTFolder = userPath + Path.DirectorySeparatorChar + crop;
 				if(! Directory.Exists(userAEGTFolder))
 					Directory.CreateDirectory(userAEGTFolder); 
 
 				// check country folder
-				string countryFolder = userPath + "\\" + crop + "\\" + country;
+				string countryFolder = userPath + Path.DirectorySeparatorChar + crop + Path.DirectorySeparatorChar + country;
 				if(! Directory.Exists(countryFolder))
 				{
 					Directory.CreateDirectory(countryFolder); 
@@ -398,7 +398,7 @@ namespace Brabetra.ES
 					string destFile;
 					for(int i = 0; i<sourceFiles.Length; i++)
 					{
-						destFile = countryFolder + "\\" + sourceFiles[i].Substring(pos);
+						destFile = countryFolder + Path.DirectorySeparatorChar + sourceFiles[i].Substring(pos);
 						File.Copy(sourceFiles[i], destFile);
 					}
 				}
