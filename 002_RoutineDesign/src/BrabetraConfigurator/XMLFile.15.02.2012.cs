@@ -336,7 +336,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
 
             public XmlNodeList GetVarietiesNodeList(string CountryName, string varietyName)
         {
-                      return this.DocumentElement.SelectNodes("Country[@Name=\"" + CountryName + "\"]" +      "/Variety[@Name=\"" + varietyName + "\"]");
+                      return this.DocumentElement.SelectNodes("//Country[@Name=\"" + CountryName + "\"]" +      "/Variety[@Name=\"" + varietyName + "\"]");
         }   
   
              

@@ -195,7 +195,7 @@ public class VarietyUtililty
             }
             while (currVar.ChildNodes.Count > 0)
             {
-                nNode.AppendChild(currVar.ChildNodes[currVar.ChildNodes.Count - 1]);
+                nNode.AppendChild(currVar.ChildNodes[0]);
             }
             return true;
         }

@@ -7,7 +7,7 @@ namespace Brabetra.ES.VareitalSelection
 {
     public class VarietyForm : XmlDocument
     {
-        protected static XmlDataDocument vs;
+        protected XmlDocument vs;
         protected string vsFile;
 
         protected XmlNode root;
@@ -19,7 +19,8 @@ namespace Brabetra.ES.VareitalSelection
 
         public VarietyForm(string FileName)
         {
-            vs = new XmlDataDocument();
+            vs = this;
+            vsFile = FileName;
 
 
             try
@@ -33,6 +34,7 @@ namespace Brabetra.ES.VareitalSelection
 
         public VarietyForm()
         {
+            vs = this;
             LoadXml("<Root><Modules><Module Name=\"Varietal Selection\"/></Modules></Root>");
         }
 
@@ -612,6 +614,8 @@ namespace Brabetra.ES.VareitalSelection
                         item.SetAttribute(itemBackUp.Attributes[j].Name, itemBackUp.Attributes[j].Value);
 
                     }
+                    foreach (XmlNode child in itemBackUp.ChildNodes)
+                        item.AppendChild(vs.ImportNode(child, true));
                 }
                 item.SetAttribute("Name", colValue);
                 colValue = varietyDt.Rows[i][1].ToString();
@@ -829,6 +833,7 @@ namespace Brabetra.ES.VareitalSelection
                 ItemsDr[4] = ((ItemDependency)items[i]).PromptA;
 
 
+                if (ItemsDt.Rows.Find(new object[] { ItemsDr[0], ItemsDr[1] }) == null)
                 ItemsDt.Rows.Add(ItemsDr);
             }
 
