@@ -834,7 +834,7 @@ namespace Brabetra.ES.VareitalSelection
 
 
                 if (ItemsDt.Rows.Find(new object[] { ItemsDr[0], ItemsDr[1] }) == null)
-                ItemsDt.Rows.Add(ItemsDr);
+                    ItemsDt.Rows.Add(ItemsDr);
             }
 
             return ItemsDt;
