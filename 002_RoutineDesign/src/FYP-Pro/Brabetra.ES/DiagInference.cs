@@ -109,6 +109,7 @@ namespace Brabetra.ES
                     Val = subNode.Attributes["Val"].Value;
                     Operator = subNode.Attributes["Operator"].Value;
                     PrimaryVal = GetConceptPropertyValue(Cpt, Prop, PrimaryObsevation);
+                    if (PrimaryVal == "") continue;
                     if (Operator == "=")
                     {
                         if (Val == PrimaryVal) { ValidRules.Add(NodesArray[i]); break; }
@@ -148,7 +149,7 @@ namespace Brabetra.ES
                         try
                         {
 
-                            if (!(int.Parse(Val) < int.Parse(PrimaryVal))) { ValidRules.Add(NodesArray[i]); break; }
+                            if (!(int.Parse(Val) > int.Parse(PrimaryVal))) { ValidRules.Add(NodesArray[i]); break; }
                         }
                         catch (Exception ex) { }
                     }
@@ -157,7 +158,7 @@ namespace Brabetra.ES
                         try
                         {
 
-                            if (!(int.Parse(Val) > int.Parse(PrimaryVal))) { ValidRules.Add(NodesArray[i]); break; }
+                            if (!(int.Parse(Val) < int.Parse(PrimaryVal))) { ValidRules.Add(NodesArray[i]); break; }
                         }
                         catch (Exception ex) { }
                     }
@@ -201,7 +202,7 @@ namespace Brabetra.ES
             {
                 if (DisorderDT.Rows[i]["DisorderName"].ToString() == Disordername)
                 {
-                    if (!DisorderDT.Rows[i]["MatchedRules"].ToString().Contains(RuleName))
+                    if (!("," + DisorderDT.Rows[i]["MatchedRules"].ToString() + ",").Contains("," + RuleName + ","))
                         DisorderDT.Rows[i]["MatchedRules"] = DisorderDT.Rows[i]["MatchedRules"].ToString() + "," + RuleName;
                     return DisorderDT;
                 }
@@ -278,10 +279,9 @@ namespace Brabetra.ES
                             if (rule != null)
                             {
 
-                                dt0.Rows[i]["ID"] = subDisorderNode.Attributes["ID"].Value;
                                 double rascale = (1 - ((double.Parse(subDisorderNode.Attributes["Certainty"].Value.ToString()) * Observations.ChildNodes.Count)));
                                 if (rascale > certainty)
-                                    certainty = rascale;
+                                {   certainty = rascale; dt0.Rows[i]["ID"] = subDisorderNode.Attributes["ID"].Value; }
                                 rascale = (Math.Round((certainty), 2));
                                 dt0.Rows[i]["Certainty"] = rascale.ToString();
                                 dt0.Rows[i]["ValueStage"] = "Confirmation";

@@ -872,7 +872,7 @@ namespace Brabetra.ES.PestIdentifcationCom
 
         public void DeleteObservations(Rule RuleObject)
         {
-            RuleObject.RemoveAll();
+            RuleObject.RemoveChild(this.SelectObservations(RuleObject));
         }
 
         public bool DeletePlantPart(PlantParts PlantPartsObject, string ConceptName, string GS)
@@ -993,7 +993,7 @@ namespace Brabetra.ES.PestIdentifcationCom
 
         public void DeleteValidValues(Question QuestionObject)
         {
-            QuestionObject.RemoveAll();
+            QuestionObject.RemoveChild(this.SelectValidValues(QuestionObject));
         }
 
         public void DeleteQuestion(Group GroupObject, string Cpt, string Prop, string Type)
@@ -1336,7 +1336,7 @@ namespace Brabetra.ES.PestIdentifcationCom
 
         public Question SelectQuestion(Questions QuestionsObject, int QuestionIndex)
         {
-            XmlNodeList list = QuestionsObject.SelectNodes("Question");
+            XmlNodeList list = QuestionsObject.SelectNodes("Group/Question");
             Question xmlNode = (Question) list[QuestionIndex];
             if (xmlNode != null)
             {
