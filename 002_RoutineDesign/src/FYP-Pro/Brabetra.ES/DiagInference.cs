@@ -281,7 +281,7 @@ namespace Brabetra.ES
 
                                 double rascale = (1 - ((double.Parse(subDisorderNode.Attributes["Certainty"].Value.ToString()) * Observations.ChildNodes.Count)));
                                 if (rascale > certainty)
-                                {   certainty = rascale; dt0.Rows[i]["ID"] = subDisorderNode.Attributes["ID"].Value; }
+                                { certainty = rascale; dt0.Rows[i]["ID"] = subDisorderNode.Attributes["ID"].Value; }
                                 rascale = (Math.Round((certainty), 2));
                                 dt0.Rows[i]["Certainty"] = rascale.ToString();
                                 dt0.Rows[i]["ValueStage"] = "Confirmation";
