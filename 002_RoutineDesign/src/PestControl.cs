@@ -174,7 +174,7 @@ namespace Brabetra.ES.PestControl
 		{
 			try
 			{
-				Disorder Obj=(Disorder)Countrybject.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(DisorderName) + "]");
+				Disorder Obj=(Disorder)Countrybject.SelectSingleNode("Disorder[@Name=" + XPathLiteral(DisorderName) + "]");
 				if(Obj != null)
 				{
 					Obj.RemoveAll();
@@ -502,7 +502,7 @@ namespace Brabetra.ES.PestControl
 		{
 			try
 			{
-				Agent Obj=(Agent)BiologicalControlAgentsObject.SelectSingleNode("//Agent[@Name=" + XPathLiteral(Name) + "]");
+				Agent Obj=(Agent)BiologicalControlAgentsObject.SelectSingleNode("Agent[@Name=" + XPathLiteral(Name) + "]");
 				if(Obj != null)
 				{
 					Obj.RemoveAll();
@@ -633,7 +633,7 @@ namespace Brabetra.ES.PestControl
 		{
 			try
 			{
-				CulturalOperation Obj=(CulturalOperation)CulturalpracticesObject.SelectSingleNode("//CulturalOperation[@Name=" + XPathLiteral(Name) + "]");
+				CulturalOperation Obj=(CulturalOperation)CulturalpracticesObject.SelectSingleNode("CulturalOperation[@Name=" + XPathLiteral(Name) + "]");
 				if(Obj != null)
 				{
 					Obj.RemoveAll();
@@ -877,7 +877,7 @@ namespace Brabetra.ES.PestControl
 		{
 			try
 			{
-				Pesticide P=(Pesticide)OperationObject.SelectSingleNode("//Pesticide[@Name=" + XPathLiteral(Name) + "]");
+				Pesticide P=(Pesticide)OperationObject.SelectSingleNode("Pesticide[@Name=" + XPathLiteral(Name) + "]");
 				if(P != null)
 				{
 					P.RemoveAll();
