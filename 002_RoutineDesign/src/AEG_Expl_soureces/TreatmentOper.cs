@@ -10,7 +10,7 @@ namespace Brabetra.ES
 	/// </summary>
 	public class TreatmentOper
 	{
-		static XmlDocument treatDoc;
+		XmlDocument treatDoc;
 		XmlNode root;
 		XmlNode currOper;
 		string treatFile;
@@ -611,7 +611,7 @@ namespace Brabetra.ES
 			//find this node and delete it(with all its children)
 			// 8. search for node with name and category
 			string xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='"+ coData[1] + "' and @Class='" + coData[2] +
-				"']/Biological_control_agents/Agent[@Name='"+ coData[3] + "' and @Category='" + coData[4]  + "']" ;
+				"']/Biological_control_agents/Agent[@Category='"+ coData[3] + "' and @Name='" + coData[4]  + "']" ;
 
 			agNode = root.SelectSingleNode(xPathStr);
 			if(agNode!=null)
