@@ -7,7 +7,7 @@ namespace Brabetra.ES
 {
     public class CulturalOper
     {
-        private static XmlDocument culOperDoc;
+        private XmlDocument culOperDoc;
         private XmlNode root;
         private string culOperFile;
         public CulturalOper(string culOperXmlFile)
