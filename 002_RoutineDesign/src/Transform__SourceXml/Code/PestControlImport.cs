@@ -89,12 +89,12 @@ namespace Brabetra.ES {
                     if(Disorder!=null) {
                         Disorder.RemoveAll();
                         Disorder.SetAttribute("Name", sourceNode.Attributes["Disorder"].Value);
-                        Disorder.SetAttribute("Category", "General");
+                        Disorder.SetAttribute("Class", "General");
                     }
                     else {
                         Disorder = targetXmlDoc.CreateElement("Disorder");
                         Disorder.SetAttribute("Name", sourceNode.Attributes["Disorder"].Value);
-                        Disorder.SetAttribute("Category", "General");
+                        Disorder.SetAttribute("Class", "General");
                         targetXmlDoc.DocumentElement.SelectSingleNode("Country").AppendChild(Disorder);
                     }
                     
