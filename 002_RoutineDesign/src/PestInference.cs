@@ -100,7 +100,7 @@ namespace Brabetra.ES
         public int GetNumberOfChioces()
         {
             int i=0;
-            foreach (XmlNode disorderNode in WM)
+            foreach (XmlNode disorderNode in WM.DocumentElement.SelectNodes("Disorder/Operations/Operation"))
             {
                 if (disorderNode.ChildNodes.Count > 1)
                     i++;
@@ -115,7 +115,7 @@ namespace Brabetra.ES
         {
             string[] choiceMaterial = null;
             int i = 0;
-            foreach (XmlNode disorderNode in WM)
+            foreach (XmlNode disorderNode in WM.DocumentElement.SelectNodes("Disorder/Operations/Operation"))
             {
                 if (disorderNode.ChildNodes.Count > 1)
                 {
@@ -135,10 +135,10 @@ namespace Brabetra.ES
         /// <param name="choiceMaterial"></param>
         public void SetChoice(string operationName,string choiceMaterial)
         {
-            XmlNode unselectedChoicesNode = WM.SelectSingleNode("Operation[@Title='" + operationName + "']");
+            XmlNode unselectedChoicesNode = WM.DocumentElement.SelectSingleNode("Disorder/Operations/Operation[@Title='" + operationName + "'][count(Pesticide)>1]");
             if (unselectedChoicesNode != null)
             {
-                foreach (XmlNode pesticideNode in unselectedChoicesNode)
+                foreach (XmlNode pesticideNode in unselectedChoicesNode.SelectNodes("Pesticide"))
                 {
                     if (pesticideNode.Attributes["Name"].Value != choiceMaterial)
                         unselectedChoicesNode.RemoveChild(pesticideNode);                
@@ -282,7 +282,7 @@ namespace Brabetra.ES
             {
                 for (i = 0; i < dt.Rows.Count; i++)
                 {
-                    if ((dt.Rows[i][0] == (object)pesticideNode.Attributes["Name"].Value) && (Convert.ToInt16(dt.Rows[i][1]) >= Convert.ToInt16(pesticideNode.Attributes["No.App"].Value)))
+                    if ((dt.Rows[i][0].ToString() == pesticideNode.Attributes["Name"].Value) && (Convert.ToInt16(dt.Rows[i][1]) >= Convert.ToInt16(pesticideNode.Attributes["No.App"].Value)))
                     { 
                         pesticideNode.ParentNode.RemoveChild(pesticideNode);
                         break;
@@ -363,14 +363,14 @@ namespace Brabetra.ES
                     else
                     {
                         string name = ccNodes[i].Attributes["Name"].Value;
-                        string val = ccNodes[i].ChildNodes[0].Attributes["Value"].Value;
+                        string val = "";
                         
 
                         for (Int32 j = 0; j < ccNodes[i].ChildNodes.Count; j++)
                         {
-                              if (ccNodes[i].ChildNodes[0].Attributes["Value"].Value != "")
+                              if (ccNodes[i].ChildNodes[j].Attributes["Value"].Value != "")
                               {
-                                val = "<br>" + ccNodes[i].ChildNodes[0].Name + ":<br>" + ccNodes[i].ChildNodes[0].Attributes["Value"].Value;
+                                val += "<br>" + ccNodes[i].ChildNodes[j].Name + ":<br>" + ccNodes[i].ChildNodes[j].Attributes["Value"].Value;
                                 val = val.Replace("&#xD;&#xA;&#xD;&#xA;", "<br>");
                                 val = val.Replace("&#xD;&#xA;", "<br>");
                               }
