@@ -185,11 +185,11 @@ namespace Brabetra.ES.RoutineDesign
             if (CommonConditionstb.Rows.Count > 0) return CommonConditionstb;
             if (Conditionstb.Rows.Count == 0)
             {
-                CommonConditionstb = GetTaskConditions();
+                CommonConditionstb = GetTaskConditions().Copy();
             }
             else
             {
-                CommonConditionstb = Conditionstb;
+                CommonConditionstb = Conditionstb.Copy();
             }
             if (CommonConditionstb.Rows.Count > 0)
             {
@@ -309,7 +309,7 @@ namespace Brabetra.ES.RoutineDesign
             {
                 GetConceptProperties();
             }
-            CommonConceptPropertiestb = ConceptPropertiestb;
+            CommonConceptPropertiestb = ConceptPropertiestb.Copy();
             if (CommonConceptPropertiestb.Rows.Count > 0)
             {
                 //Find common conditions

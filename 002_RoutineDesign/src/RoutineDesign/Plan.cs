@@ -211,7 +211,9 @@ namespace Brabetra.ES.RoutineDesign
 
             view.Table.PrimaryKey = PriamryKeyArray;
 
-            return view.ToTable();
+            DataTable sorted = view.ToTable();
+            sorted.PrimaryKey = new DataColumn[] { sorted.Columns[0], sorted.Columns[1], sorted.Columns[2], sorted.Columns[3] };
+            return sorted;
         }
 
         public DataTable GetCommonConditions()
@@ -257,7 +259,9 @@ namespace Brabetra.ES.RoutineDesign
             view.Sort = "Concept,Property";
             view.Table.PrimaryKey = coditions.PrimaryKey;
 
-            return view.ToTable();
+            DataTable sorted = view.ToTable();
+            sorted.PrimaryKey = new DataColumn[] { sorted.Columns[0], sorted.Columns[1], sorted.Columns[2], sorted.Columns[3] };
+            return sorted;
         }
 
         public int ContainCondition(string ConceptName, string PropertyName, string Operator, string Valuestr)

@@ -74,6 +74,14 @@ namespace Brabetra.ES.RoutineDesign
                     return (new ValidValues(prefix, lname, nsuri, this));
                 case "ValidValue":
                     return (new ValidValue(prefix, lname, nsuri, this));
+                case "Variable":
+                    return (new Variable(prefix, lname, nsuri, this));
+                case "Cause":
+                    return (new Cause(prefix, lname, nsuri, this));
+                case "AttList":
+                    return (new AttributeList(prefix, lname, nsuri, this));
+                case "Att":
+                    return (new AttributeNode(prefix, lname, nsuri, this));
             }
 
             return base.CreateElement(prefix, lname, nsuri);
@@ -1507,13 +1515,13 @@ namespace Brabetra.ES.RoutineDesign
                 if (TaskList[i].Attributes["ArabicName"] != null)
                     dataRow["ArabicName"] = TaskList[i].Attributes["ArabicName"].Value;
 
-                if (TaskList[i].Attributes["IsVisible"] == null)
+                if (TaskList[i].Attributes["Visiable"] == null)
                 {
                     dataRow["IsVisible"] = true.ToString();
                 }
                 else
                 {
-                    dataRow["IsVisible"] = TaskList[i].Attributes["IsVisible"].Value;
+                    dataRow["IsVisible"] = TaskList[i].Attributes["Visiable"].Value;
                 }
                 
                 dt.Rows.Add(dataRow);
@@ -1549,13 +1557,13 @@ namespace Brabetra.ES.RoutineDesign
                 if (StepList[i].Attributes["Parent"] != null)
                     dataRow["Parent"] = StepList[i].Attributes["Parent"].Value;
 
-                if (StepList[i].Attributes["IsVisible"] == null)
+                if (StepList[i].Attributes["Visiable"] == null)
                 {
                     dataRow["IsVisible"] = true.ToString();
                 }
                 else
                 {
-                    dataRow["IsVisible"] = StepList[i].Attributes["IsVisible"].Value;
+                    dataRow["IsVisible"] = StepList[i].Attributes["Visiable"].Value;
                 }
 
                 dt.Rows.Add(dataRow);
