@@ -680,7 +680,7 @@ namespace Brabetra.ES.RoutineDesign
 					planEle = (XmlElement)resultDoc.DocumentElement.AppendChild(planEle);
 
 					Task[] RankingTaskList = ((Plan)WorkingPlans[i]).GetRankingTaskList();
-					for (int j = 0; j < RankingTaskList.Length; j++)
+					for (int j = 0; RankingTaskList != null && j < RankingTaskList.Length; j++)
 					{
 						if (RankingTaskList[j].Task_Rank == "Perfect")
 						{
@@ -761,7 +761,7 @@ namespace Brabetra.ES.RoutineDesign
 					planEle = (XmlElement)resultDoc.DocumentElement.AppendChild(planEle);
 
 					Task[] RankingTaskList = ((Plan)WorkingPlans[i]).GetRankingTaskList();
-					for (int j = 0; j < RankingTaskList.Length; j++)
+					for (int j = 0; RankingTaskList != null && j < RankingTaskList.Length; j++)
 					{
 						if (RankingTaskList[j].Task_Rank == "Perfect")
 						{
@@ -922,7 +922,7 @@ namespace Brabetra.ES.RoutineDesign
 						{
 							string dt = ConceptPropertyStr[0].ToString();
 
-							System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-CA");
+							System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-GB");
 							string ss = DateTime.Parse(dt, ci.DateTimeFormat).ToString("dd/MM/yyyy");
 
 							DateTime OperandtDatetime = DateTime.Parse(ss, ci.DateTimeFormat);
@@ -1125,7 +1125,7 @@ namespace Brabetra.ES.RoutineDesign
 				{
 					hasDate = true;
 					string dts = EquationParts.Rows[i]["Operand"].ToString();
-					System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-CA");
+					System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-GB");
 					string ss = DateTime.Parse(dts, ci.DateTimeFormat).ToString("dd/MM/yyyy");
 
 					leftDateOperand = Convert.ToDateTime(ss, ci.DateTimeFormat);
@@ -1138,7 +1138,7 @@ namespace Brabetra.ES.RoutineDesign
 					if (sig == "+")
 					{
 						string dts = EquationParts.Rows[i]["Operand"].ToString();
-						System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-CA");
+						System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-GB");
 						string ss = DateTime.Parse(dts, ci.DateTimeFormat).ToString("dd/MM/yyyy");
 
 						rightDateOperand = Convert.ToDateTime(ss, ci.DateTimeFormat);
@@ -1149,7 +1149,7 @@ namespace Brabetra.ES.RoutineDesign
 					else if (sig == "-")
 					{
 						string dts = EquationParts.Rows[i]["Operand"].ToString();
-						System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-CA");
+						System.Globalization.CultureInfo ci = new System.Globalization.CultureInfo("en-GB");
 						string ss = DateTime.Parse(dts, ci.DateTimeFormat).ToString("dd/MM/yyyy");
 
 						rightDateOperand = Convert.ToDateTime(ss, ci.DateTimeFormat);
