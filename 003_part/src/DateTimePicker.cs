@@ -45,7 +45,7 @@ namespace DTPicker
 		protected void date_changed(Object sender, EventArgs e)
 		{
 		  visibility = false;
-		  SelectedDate = cal.SelectedDate.ToShortDateString();
+		  SelectedDate = cal.SelectedDate.ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 		}
 		protected override void CreateChildControls()
 		{
@@ -236,7 +236,7 @@ namespace DTPicker
 			output.Write("</tr>");
 			output.WriteLine("</table>");			
 
-			string style = this.Attributes["style"];
+			string style = this.Attributes["style"] + "";
 			splitter = style.Split(";".ToCharArray());
 			for(int i=0; i < splitter.GetLength(0);i++)
 			{
