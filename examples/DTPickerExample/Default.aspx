@@ -1,7 +1,10 @@
 <%@ Page Language="C#" %>
 <%@ Register TagPrefix="dt" Namespace="DTPicker" Assembly="DTPicker" %>
 <html>
-<head><title>DTPicker example</title></head>
+<head><title>DTPicker example</title>
+<!-- the control's show/hide script is Internet Explorer's: other browsers keep the calendars hidden, so this page keeps them shown -->
+<style>#sowing, #harvest { display: table !important; }</style>
+</head>
 <body>
 <form id="form1" runat="server">
 <div>Sowing date (LONG format, a date given in M/d/yyyy):</div>
