@@ -33,9 +33,60 @@ namespace AESGTExplainer
 
         public XmlDocument WhySolution()
         {
-            XmlDocument Response = new XmlDocument();
+            string GrowthStage = _OperationData.DocumentElement.SelectSingleNode("GrowthStage").InnerText;
+            XmlDocument XmlDocumentObject = new XmlDocument();
+            XmlDocumentObject.LoadXml("<Result/>");
+            XmlElement XmlGrowthStage = XmlDocumentObject.CreateElement("GrowthStage");
+            XmlGrowthStage.InnerText = GrowthStage;
+            XmlDocumentObject.DocumentElement.AppendChild(XmlGrowthStage);
 
-            return Response;
+            DataTable Observations = GetPrimaryAnsweredQuestion(_OperationData, "Primary");
+            Observations.Merge(GetPrimaryAnsweredQuestion(_OperationData, "Confirmed"));
+
+            DataTable ConfermedDisorders = GetSusbectedDisorders(_OperationData, "Confirmed");
+            XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, ConfermedDisorders, "ConfermedDisorders");
+
+            DataTable MatchedRules = new DataTable();
+            MatchedRules.Columns.Add("DisorderName");
+            MatchedRules.Columns.Add("ObservationConcept");
+            MatchedRules.Columns.Add("ObservationProperty");
+            MatchedRules.Columns.Add("ObservationValue");
+            MatchedRules.Columns.Add("RuleID");
+            MatchedRules.Columns.Add("RuleName");
+            MatchedRules.Columns.Add("Certainty");
+
+            for (int d = 0; d < ConfermedDisorders.Rows.Count; d++)
+            {
+                XmlNode DisorderNode = ((XmlDocument)PestIdentifcationObject).DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(ConfermedDisorders.Rows[d]["DisorderName"].ToString()) + "]");
+                if (DisorderNode == null)
+                    continue;
+                foreach (XmlNode RuleNode in DisorderNode.SelectNodes("Rule[contains(@GrowsStage," + XPathLiteral(GrowthStage) + ")]"))
+                {
+                    int FirstRow = MatchedRules.Rows.Count;
+                    for (int i = 0; i < Observations.Rows.Count; i++)
+                    {
+                        string Query = "Observations/Tuple[@Cpt=" + XPathLiteral(Observations.Rows[i]["Concept"].ToString()) + " and @Prop=" + XPathLiteral(Observations.Rows[i]["Prop"].ToString()) + " and @Val=" + XPathLiteral(Observations.Rows[i]["Value"].ToString()) + "]";
+                        if (RuleNode.SelectSingleNode(Query) != null)
+                        {
+                            DataRow DataRow = MatchedRules.NewRow();
+                            DataRow["DisorderName"] = DisorderNode.Attributes["Name"].Value;
+                            DataRow["RuleID"] = RuleNode.Attributes["ID"].Value;
+                            DataRow["RuleName"] = RuleNode.Attributes["Name"].Value;
+                            DataRow["ObservationConcept"] = Observations.Rows[i]["Concept"];
+                            DataRow["ObservationProperty"] = Observations.Rows[i]["Prop"];
+                            DataRow["ObservationValue"] = Observations.Rows[i]["Value"];
+                            MatchedRules.Rows.Add(DataRow);
+                        }
+                    }
+                    // as the consultation rates a rule: 1 - its weight for each tuple no answer matched
+                    double Certainty = 1 - Convert.ToDouble(RuleNode.Attributes["Certainty"].Value) * (RuleNode.SelectNodes("Observations/Tuple").Count - (MatchedRules.Rows.Count - FirstRow));
+                    for (int i = FirstRow; i < MatchedRules.Rows.Count; i++)
+                        MatchedRules.Rows[i]["Certainty"] = Math.Round(Certainty, 2).ToString();
+                }
+            }
+            XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, MatchedRules, "ObservationsMatchedRules");
+
+            return XmlDocumentObject;
         }
         public XmlDocument WhyAsking()
         {
@@ -117,7 +168,7 @@ namespace AESGTExplainer
                     DataRow["Prop"] = PrimaryQuestion.Rows[0]["Prop"];
                     DataRow["Type"] = "=";
                     DataRow["Value"] = Observation.Rows[i]["Value"];
-                    DataRow["ValueStage"] = PrimaryQuestion.Rows[i]["ValueStage"];
+                    DataRow["ValueStage"] = PrimaryQuestion.Rows[0]["ValueStage"];
                     ObservationDT.Rows.Add(DataRow);
                 }
                 DataTable ObservationValuesDT = new DataTable();
@@ -163,7 +214,7 @@ namespace AESGTExplainer
                         string FillterString = DiagInference.GetFillterString(GrowthStage, ObservationDT2);
                         AbductResult = DiagInference.GetSuscpectedDisorders(PestIdentifcationObject, FillterString, "AR");
                         PestIdentifcationObject = (PestIdentifcation)DiagInference.AbductAll(PestIdentifcationObject, AbductResult, Observations);
-                        PestIdentifcationObject = (PestIdentifcation)DiagInference.RemoveNodes(PestIdentifcationObject, Observations);
+                        PestIdentifcationObject = (PestIdentifcation)DiagInference.RemoveNodes(PestIdentifcationObject, ObservationDT2);
 
                         AbductResult = DiagInference.GetDisordersWCertianty(PestIdentifcationObject, "AR");
                     }
@@ -362,9 +413,9 @@ namespace AESGTExplainer
 
                 if (DisorderNode != null)
                 {
-                    foreach (XmlNode RuleNode in DisorderNode.ChildNodes)
+                    foreach (XmlNode RuleNode in DisorderNode.SelectNodes("Rule"))
                     {
-                        if (GrowthStageRules.Contains(RuleNode.Attributes["ID"].Value))
+                        if (("," + GrowthStageRules + ",").Contains("," + RuleNode.Attributes["ID"].Value + ","))
                         {
                             XmlNodeList XmlNodeList = RuleNode.SelectNodes("Observations/Tuple");
                             foreach (XmlNode XmlNode in XmlNodeList)
@@ -418,7 +469,7 @@ namespace AESGTExplainer
 
                 if (DisorderNode != null)
                 {
-                    foreach (XmlNode RuleNode in DisorderNode.ChildNodes)
+                    foreach (XmlNode RuleNode in DisorderNode.SelectNodes("Rule"))
                     {
                         DataRow DataRow = Observations.NewRow();
                         string GrowthStageName = RuleNode.Attributes["GrowsStage"].Value;
@@ -468,9 +519,9 @@ namespace AESGTExplainer
 
                 if (DisorderNode != null)
                 {
-                    foreach (XmlNode RuleNode in DisorderNode.ChildNodes)
+                    foreach (XmlNode RuleNode in DisorderNode.SelectNodes("Rule"))
                     {
-                        if (GrowthStageRules.Contains(RuleNode.Attributes["ID"].Value))
+                        if (("," + GrowthStageRules + ",").Contains("," + RuleNode.Attributes["ID"].Value + ","))
                         {
                             XmlNodeList XmlNodeList = RuleNode.SelectNodes("Observations/Tuple");
                             foreach (XmlNode XmlNode in XmlNodeList)
@@ -569,7 +620,7 @@ namespace AESGTExplainer
 
                 if (DisorderNode != null)
                 {
-                    foreach (XmlNode RuleNode in DisorderNode.ChildNodes)
+                    foreach (XmlNode RuleNode in DisorderNode.SelectNodes("Rule"))
                     {
                         DataRow DataRow = Observations.NewRow();
                         string Growths = RuleNode.Attributes["GrowsStage"].Value;
@@ -647,7 +698,7 @@ namespace AESGTExplainer
                 FillterString = DiagInference.GetFillterString(GrowthStage, ConfirmedAnswered);
                 AbductResult = DiagInference.GetSuscpectedDisorders(PestIdentifcationObject, FillterString, "AR");
                 PestIdentifcationObject = (PestIdentifcation)DiagInference.AbductAll(PestIdentifcationObject, AbductResult, PrimaryAnswered);
-                PestIdentifcationObject = (PestIdentifcation)DiagInference.RemoveNodes(PestIdentifcationObject, PrimaryAnswered);
+                PestIdentifcationObject = (PestIdentifcation)DiagInference.RemoveNodes(PestIdentifcationObject, ConfirmedAnswered);
 
                 AbductResult = DiagInference.GetDisordersWCertianty(PestIdentifcationObject, "AR");
 
