@@ -669,7 +669,7 @@ namespace AESGTExplainer {
                 ResultOutput.DocumentElement.AppendChild(TempResultType);
 
                 XmlElement ChoosedTaskElement                               =   ResultOutput.CreateElement("ChoosedTask");
-                ChoosedTaskElement.InnerText                                =   "ChoosedTask";
+                ChoosedTaskElement.InnerText                                =   TempChoosedTask;
                 ResultOutput.DocumentElement.AppendChild(ChoosedTaskElement);
               
                 XmlNodeList PlanNodes                                       =   RoutineDesignObject.SelectNodes("//PS[@Name=" + XPathLiteral(TempPSName) + "]/Special/PlanList/Plan[(Task[@Name=" + XPathLiteral(TempChoosedTask) + "])]");
@@ -690,7 +690,7 @@ namespace AESGTExplainer {
             else
             {
                 XmlElement ChoosedTaskElement                               =   ResultOutput.CreateElement("ChoosedTask");
-                ChoosedTaskElement.InnerText                                =   "ChoosedTask";
+                ChoosedTaskElement.InnerText                                =   TempChoosedTask;
                 ResultOutput.DocumentElement.AppendChild(ChoosedTaskElement);
               
                 DataTable FirstState                                        =   XMLHelper.xml2Table(_OperationData, "//FirstStageAnsweredQuestions/Item", "Concept,Prop,Type,Value,ArabicValue,ARPrompt,ENPrompt", "Concept,Prop,Type,Value,ArabicValue,ARPrompt,ENPrompt", null);
@@ -1560,6 +1560,14 @@ namespace AESGTExplainer {
                     AllSpecialMemories.Add(TheWantedPlan);
 				}
 
+				DataTable AnsweredQuestions							=	XMLHelper.xml2Table(_OperationData, "//FirstStageAnsweredQuestions/Item|//SecondStageAnsweredQuestions/Item|//ThirdStageAnsweredQuestions/Item",
+				                                                       "Concept,Prop,Type,Value,ArabicValue", "Concept,Prop,Type,Value,ArabicValue", null);
+				for (int AnswerIndex = 0; AnswerIndex < AnsweredQuestions.Rows.Count; AnswerIndex++)
+					TemporalWorkingMemory.NewWMSlot(AnsweredQuestions.Rows[AnswerIndex]["Concept"].ToString(), AnsweredQuestions.Rows[AnswerIndex]["Prop"].ToString(),
+					                                                      AnsweredQuestions.Rows[AnswerIndex]["Type"].ToString(), "", "").SetValue(AnsweredQuestions.Rows[AnswerIndex]["Value"].ToString(), AnsweredQuestions.Rows[AnswerIndex]["ArabicValue"].ToString());
+				TemporalWorkingMemory.NewWMSlot(QuestionsInformation.Rows[0]["Concept"].ToString(), QuestionsInformation.Rows[0]["Property"].ToString(),
+				                                                       QuestionsInformation.Rows[0]["Type"].ToString(), "", "").SetValue(QuestionsValue.Rows[0]["Value"].ToString(), QuestionsValue.Rows[0]["ArabicValue"].ToString());
+				RoutineDesignObject.WMDocObj						=	TemporalWorkingMemory;
 				RDReasoner TempReasoner								=	new RDReasoner();
 				TempReasoner.RoutineDesignObj						=	RoutineDesignObject;
 				TempReasoner.RunSinglePs(PSName);
