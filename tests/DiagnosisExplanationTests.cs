@@ -49,13 +49,7 @@ public class DiagnosisExplanationTests
 
     static DataTable Obs(params string[] tuples)
     {
-        DataTable dt = new DataTable();
-        dt.Columns.Add("Concept");
-        dt.Columns.Add("Prop");
-        dt.Columns.Add("Value");
-        foreach (string t in tuples)
-            dt.Rows.Add(t.Split('/'));
-        return dt;
+        return DiagnosisTests.Obs(tuples);
     }
 
     // One diagnosis round, as diagnosis.md describes it.

@@ -28,7 +28,7 @@ public class DiagnosisTests
         return kb;
     }
 
-    static DataTable Obs(params string[] tuples)
+    internal static DataTable Obs(params string[] tuples)
     {
         DataTable dt = new DataTable();
         dt.Columns.Add("Concept");
