@@ -39,13 +39,19 @@ namespace Brabetra.ES
 
         public bool DelChild(string elementName, string name)
         {
+            XmlElement child = GetChild(elementName, name);
+            if (child == null)
+                return false;
+            RemoveChild(child);
+            return true;
+        }
+
+        protected XmlElement GetChild(string elementName, string name)
+        {
             foreach (XmlNode child in SelectNodes(elementName))
                 if (((XmlElement)child).GetAttribute("NameL") == name)
-                {
-                    RemoveChild(child);
-                    return true;
-                }
-            return false;
+                    return (XmlElement)child;
+            return null;
         }
 
         /// <summary>The names of the named children (properties of a concept, values of a property).</summary>

@@ -91,10 +91,7 @@ namespace Brabetra.ES
 
         private XmlElement GetValue(string value)
         {
-            foreach (XmlNode v in SelectNodes("VALUE"))
-                if (((XmlElement)v).GetAttribute("NameL") == value)
-                    return (XmlElement)v;
-            return null;
+            return GetChild("VALUE", value);
         }
     }
 }
