@@ -69,6 +69,21 @@ public class PestControlImportTests
     }
 
     [Fact]
+    public void ImportGoesToEgyptWhenAnotherCountryComesFirst()
+    {
+        string source = Write(Source);
+        string target = Write("<Root><Country Name='Sudan'><Disorder Name='Aphid' Class='Insect'><Operations/></Disorder></Country>"
+            + "<Country Name='Egypt'/></Root>");
+        Assert.True(new PestControlImport().ImportFromXml(source, target, null));
+        XmlDocument saved = new XmlDocument();
+        saved.Load(target);
+        Assert.Equal(2, saved.SelectNodes("/Root/Country[@Name='Egypt']/Disorder[@Class='General']").Count);
+        Assert.NotNull(saved.SelectSingleNode("/Root/Country[@Name='Sudan']/Disorder[@Name='Aphid' and @Class='Insect']/Operations"));
+        File.Delete(source);
+        File.Delete(target);
+    }
+
+    [Fact]
     public void VarietyReactionsAreAddedOnceUnderResistantTo()
     {
         string row = "<QVariety_x0020_Reaction_x0020_to_x0020_Disorders><Variety>{0}</Variety><Disorder>{1}</Disorder>"

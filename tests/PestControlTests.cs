@@ -74,7 +74,6 @@ public class PestControlTests
     public void DeletesStayInsideTheGivenParent()
     {
         PestControl kb = new PestControl();
-        kb.AddPesticide("Malathion", "", "", "", "", "", "", "");
         kb.AddCountry("Egypt", "");
         kb.AddCountry("Sudan", "");
         Country egypt = kb.SelectCountry("Egypt"), sudan = kb.SelectCountry("Sudan");
@@ -88,6 +87,7 @@ public class PestControlTests
             kb.AddBiologicalControlAgents(d);
             kb.AddAgent(kb.SelectBiologicalControlAgents(d), "Ladybird", "", "", "");
         }
+        kb.AddPesticide("Malathion", "", "", "", "", "", "", "");
         Disorder sudanAphid = kb.SelectDisorder(sudan, "Aphid");
         Operation sudanSpray = kb.SelectOperation(kb.SelectOperations(sudanAphid), "Spray");
 
@@ -100,6 +100,8 @@ public class PestControlTests
         Assert.Equal(0, kb.ReturnCulturalOperations(kb.SelectCulturalpractices(sudanAphid)).Rows.Count);
         Assert.True(kb.DeleteDisorder(sudan, "Aphid"));
         Assert.Equal(0, kb.ReturnDisorders(sudan).Rows.Count);
+        Assert.True(kb.DeletePesticide("Malathion"));
+        Assert.Equal(0, kb.ReturnAgents().Rows.Count);
 
         Disorder egyptAphid = kb.SelectDisorder(egypt, "Aphid");
         Assert.Equal(1, kb.ReturnAgents(kb.SelectOperation(kb.SelectOperations(egyptAphid), "Spray")).Rows.Count);

@@ -895,7 +895,7 @@ namespace Brabetra.ES.PestControl
         {
             try
             {
-                Pesticide P = (Pesticide)DocumentElement.SelectSingleNode("//Pesticide[@Name=" + XPathLiteral(Name) + "]");
+                Pesticide P = (Pesticide)DocumentElement.SelectSingleNode("Pesticide[@Name=" + XPathLiteral(Name) + "]");
                 if (P != null)
                 {
                     P.RemoveAll();

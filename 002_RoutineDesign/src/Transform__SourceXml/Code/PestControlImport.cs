@@ -85,7 +85,7 @@ namespace Brabetra.ES {
                 foreach(XmlElement sourceNode in Root.ChildNodes){
                     
                     //Create or return an existing target XmlNode
-                    Disorder = (XmlElement)targetXmlDoc.DocumentElement.SelectSingleNode("//Disorder[@Name='"+sourceNode.Attributes["Disorder"].Value+"']");
+                    Disorder = (XmlElement)targetXmlDoc.DocumentElement.SelectSingleNode("Country[@Name='Egypt']/Disorder[@Name='"+sourceNode.Attributes["Disorder"].Value+"']");
                     if(Disorder!=null) {
                         Disorder.RemoveAll();
                         Disorder.SetAttribute("Name", sourceNode.Attributes["Disorder"].Value);
@@ -95,7 +95,7 @@ namespace Brabetra.ES {
                         Disorder = targetXmlDoc.CreateElement("Disorder");
                         Disorder.SetAttribute("Name", sourceNode.Attributes["Disorder"].Value);
                         Disorder.SetAttribute("Class", "General");
-                        targetXmlDoc.DocumentElement.SelectSingleNode("Country").AppendChild(Disorder);
+                        targetXmlDoc.DocumentElement.SelectSingleNode("Country[@Name='Egypt']").AppendChild(Disorder);
                     }
                     
                     if(sourceNode.ChildNodes.Count>0) {
