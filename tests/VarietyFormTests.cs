@@ -58,14 +58,21 @@ public class VarietyFormTests
     }
 
     [Fact]
-    public void FlagsLandOnTheirOwnIndex()
+    public void FlagsSavedFromTheGridAreReadOnTheirOwnIndex()
     {
-        VarietyForm form = NewForm();
-        VarietyFormItem region = form.AddVarietyFormItem("Region Type");
-        region.ItemDisplay = "No";
-        region.ItemSearch = "Yes";
+        string file = Path.GetTempFileName();
+        VarietyForm form = OpenForm(file);
+        File.Delete(file);
+        form.AddVarietyFormItem("Region Type");
+        DataTable grid = form.loadVarietiesTable();
+        grid.Rows[1][1] = "Yes";
+        grid.Rows[3][1] = "No";
+        grid.Rows[3][2] = "Yes";
+        grid.Rows.RemoveAt(2);
+        form.saveVarietiesTable(grid);
         form.loadVarieties();
-        Assert.Equal(new[] { true, false, true, false, false }, new[] { form.varExprt[6], form.varExprt[7], form.varExprt[5], form.varExprt[23], form.varExprt[0] });
+        Assert.Null(form.GetVarietyFormItem("Color"));
+        Assert.Equal(new[] { true, true, false, false, false }, new[] { form.varExprt[6], form.varExprt[7], form.varExprt[5], form.varExprt[23], form.varExprt[0] });
         Assert.Equal(new[] { true, true, false, true, false }, new[] { form.varUsr[6], form.varUsr[7], form.varUsr[5], form.varUsr[23], form.varUsr[0] });
     }
 
