@@ -19,12 +19,13 @@ public class DateTimePickerTests
         }
     }
 
-    // d1 is the control's ToolboxData markup (no style), d2 has a date in M/d/yyyy and a grid-layout style.
+    // d1 is the control's ToolboxData markup (no style), d2 has a date in M/d/yyyy and a grid-layout style, d3 a date in LONG form.
     const string Page = @"<%@ Page Language=""C#"" Culture=""en-GB"" %>
 <%@ Register TagPrefix=""dt"" Namespace=""DTPicker"" Assembly=""DTPicker"" %>
 <html><body><form id=""f"" runat=""server"">
 <dt:DateTimePicker id=""d1"" runat=""server"" FormatType=""long""></dt:DateTimePicker>
 <dt:DateTimePicker id=""d2"" runat=""server"" SelectedDate=""12/25/2024"" style=""POSITION:absolute;TOP:100px;LEFT:10px""/>
+<dt:DateTimePicker id=""d3"" runat=""server"" FormatType=""LONG"" SelectedDate=""3/15/2025""/>
 [<%= d2.SelectedDate %>]
 </form></body></html>";
 
@@ -53,14 +54,17 @@ public class DateTimePickerTests
         try
         {
             File.WriteAllText(Path.Combine(dir, "Default.aspx"), Page);
+            // a postback here is a GET: its query string holds the three pickers' view state
+            File.WriteAllText(Path.Combine(dir, "web.config"), "<configuration><system.web><httpRuntime maxQueryStringLength=\"8192\"/></system.web></configuration>");
             foreach (string dll in new[] { typeof(DTPicker.DateTimePicker).Assembly.Location, typeof(PageHost).Assembly.Location })
                 File.Copy(dll, Path.Combine(dir, "bin", Path.GetFileName(dll)));
             PageHost host = (PageHost)ApplicationHost.CreateApplicationHost(typeof(PageHost), "/", dir);
 
             string html = host.Get("");
-            // no date given: today, LONG; a date given: that date, SHORT in the page's culture
+            // no date given (1/1/1): today, LONG; a date given: that date, SHORT or LONG in the page's culture
             Assert.Equal(DateTime.Today.ToString("D", new CultureInfo("en-GB")), TextBox(html, "d1"));
             Assert.Equal("25/12/2024", TextBox(html, "d2"));
+            Assert.Equal(new DateTime(2025, 3, 15).ToString("D", new CultureInfo("en-GB")), TextBox(html, "d3"));
             Assert.Contains("<button  id='d1btn'", html);
             Assert.Contains("<button  id='d2btn'", html);
             // calendars are there, hidden until the button is clicked; d2's is moved below its text box

@@ -7,11 +7,11 @@
 </head>
 <body>
 <form id="form1" runat="server">
-<div>Sowing date (LONG format, a date given in M/d/yyyy):</div>
-<dt:DateTimePicker id="sowing" runat="server" FormatType="LONG" SelectedDate="3/15/2025" Width="220px"></dt:DateTimePicker>
-<div>Harvest date (SHORT format, today until a day is picked):</div>
-<dt:DateTimePicker id="harvest" runat="server" Width="120px"></dt:DateTimePicker>
-<div>SelectedDate: sowing <b><%= sowing.SelectedDate %></b>, harvest <b><%= harvest.SelectedDate %></b></div>
+<div style="position:absolute;top:10px;left:10px">Sowing date (LONG format, a date given in M/d/yyyy):</div>
+<dt:DateTimePicker id="sowing" runat="server" FormatType="LONG" SelectedDate="3/15/2025" Width="220px" style="POSITION:absolute;TOP:40px;LEFT:10px"></dt:DateTimePicker>
+<div style="position:absolute;top:10px;left:400px">Harvest date (SHORT format, today until a day is picked):</div>
+<dt:DateTimePicker id="harvest" runat="server" Width="120px" style="POSITION:absolute;TOP:40px;LEFT:400px"></dt:DateTimePicker>
+<div style="position:absolute;top:290px;left:10px">SelectedDate: sowing <b><%= sowing.SelectedDate %></b>, harvest <b><%= harvest.SelectedDate %></b></div>
 </form>
 </body>
 </html>
