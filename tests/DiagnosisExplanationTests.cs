@@ -4,6 +4,7 @@ using System.Xml;
 using Brabetra.ES;
 using Brabetra.ES.PestIdentifcationCom;
 using Xunit;
+using static RoutineDesignExplanationTests;
 using Rule = Brabetra.ES.PestIdentifcationCom.Rule;
 
 public class DiagnosisExplanationTests
@@ -59,22 +60,6 @@ public class DiagnosisExplanationTests
         DiagInference.AbductAll(kb, suspects, answers);
         DiagInference.RemoveNodes(kb, answers);
         return suspects;
-    }
-
-    // <Name><Item column=".." ... ValueStage=".."/></Name>; stage null keeps the table's own ValueStage.
-    static string Group(string name, DataTable dt, string stage)
-    {
-        XmlDocument doc = new XmlDocument();
-        XmlElement group = (XmlElement)doc.AppendChild(doc.CreateElement(name));
-        foreach (DataRow row in dt.Rows)
-        {
-            XmlElement item = (XmlElement)group.AppendChild(doc.CreateElement("Item"));
-            foreach (DataColumn c in dt.Columns)
-                item.SetAttribute(c.ColumnName, row[c].ToString());
-            if (stage != null)
-                item.SetAttribute("ValueStage", stage);
-        }
-        return group.OuterXml;
     }
 
     // The OperationalData of a diagnosis at Tillering: primary answer yellow leaf, then the given confirmation answers.

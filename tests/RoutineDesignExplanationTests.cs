@@ -96,7 +96,8 @@ public class RoutineDesignExplanationTests
         return c;
     }
 
-    static string Group(string name, DataTable table, string valueStage = null)
+    // <Name><Item column=".." ... ValueStage=".."/></Name>; no stage keeps the table's own ValueStage.
+    internal static string Group(string name, DataTable table, string valueStage = null)
     {
         XmlDocument doc = new XmlDocument();
         XmlElement group = doc.CreateElement(name);
