@@ -26,7 +26,7 @@ public class DateTimePickerTests
 <dt:DateTimePicker id=""d1"" runat=""server"" FormatType=""long""></dt:DateTimePicker>
 <dt:DateTimePicker id=""d2"" runat=""server"" SelectedDate=""12/25/2024"" style=""POSITION:absolute;TOP:100px;LEFT:10px""/>
 <dt:DateTimePicker id=""d3"" runat=""server"" FormatType=""LONG"" SelectedDate=""3/15/2025""/>
-[<%= d2.SelectedDate %>]
+[<%= d2.SelectedDate %>] {<%= d1.SelectedDate %>}
 </form></body></html>";
 
     static string Field(string html, string name)
@@ -63,6 +63,7 @@ public class DateTimePickerTests
             string html = host.Get("");
             // no date given (1/1/1): today, LONG; a date given: that date, SHORT or LONG in the page's culture
             Assert.Equal(DateTime.Today.ToString("D", new CultureInfo("en-GB")), TextBox(html, "d1"));
+            Assert.Contains("{" + DateTime.Today.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + "}", html);
             Assert.Equal("25/12/2024", TextBox(html, "d2"));
             Assert.Equal(new DateTime(2025, 3, 15).ToString("D", new CultureInfo("en-GB")), TextBox(html, "d3"));
             Assert.Contains("<button  id='d1btn'", html);

@@ -109,4 +109,14 @@ public class VarietyFormTests
         Assert.Equal(new[] { "Soil Type", "Color" }, new[] { form.GetVarietyFormItems("").Rows[0][0], form.GetVarietyFormItems("").Rows[1][0] });
         Assert.Equal("Color", form.GetVarietyFormItems("@Display='Yes' and @Search='No'").Rows[0][0]);
     }
+
+    [Fact]
+    public void AnItemWhoseLastDependencyIsDeletedIsAskedDirectly()
+    {
+        VarietyForm form = NewForm();
+        form.DeleteItemDependency(form.SelectDependancyNode(form.SelectItem("Soil Type")), "Region", "Governorate");
+        DataTable direct = form.GetItemsInferenceData();
+        Assert.Single(direct.Rows);
+        Assert.Equal("Soil Type", direct.Rows[0][0]);
+    }
 }

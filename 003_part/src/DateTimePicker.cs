@@ -127,7 +127,7 @@ namespace DTPicker
 			else
 			{
 			  cal.SelectedDate = cal.TodaysDate;
-			  this.SelectedDate = cal.SelectedDate.ToShortDateString();
+			  this.SelectedDate = cal.SelectedDate.ToString("M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 				if(FormatType == "SHORT") 
 				dArea.Text = cal.TodaysDate.ToShortDateString();
 				else

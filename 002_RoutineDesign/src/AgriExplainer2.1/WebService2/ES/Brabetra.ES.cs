@@ -786,7 +786,7 @@ namespace Brabetra.ES.VareitalSelection
 
             for (int i = 0; i < items.Count; i++)
             {
-                if (!items[i].HasChildNodes)
+                if (items[i].SelectSingleNode("Dependancy/DependOn") == null)
                 {
                     DataRow ItemsDr = ItemsDt.NewRow();
 
