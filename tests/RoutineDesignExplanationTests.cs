@@ -28,14 +28,19 @@ public class RoutineDesignExplanationTests
             "<StepList><Step Name='Dose' ArabicName='الجرعة' Concept='Fert' Property='NDose'><EvalAgent><Rows>" + rows + "</Rows></EvalAgent></Step>" + steps + "</StepList></Task>";
     }
 
+    const string Wheat = "<Column Cpt='Crop' Prop='Kind' Operator='=' Value='Wheat'/>";
+
     // the crop's kind sponsors a plan, the soil's type a task, the field's area chooses the dose
     static readonly string Kb = "<Root><PS Name='Fert' ArabicName='التسميد'><Special Name='N' PlanExcutionType='Single Plan'>" + Question("Crop", "Kind", "Nominal") +
         "<PlanList><Plan Name='Wheat' ArabicName='تسميد القمح'>" + Sponsor("Crop", "Kind", "Wheat") + Question("Soil", "Type", "Nominal") +
         Task("Clay", "طينية", Sponsor("Soil", "Type", "Clay"), "<Row Result='60' ArabicResult='٦٠'><Columns><Column Cpt='Field' Prop='Area' Operator='&gt;=' Value='10'/></Columns></Row><Row Result='75' ArabicResult='٧٥'/>",
             "<Step Name='Total' Concept='Fert' Property='Total'><EvalAgent><Rows><Row Result='({Fert$NDose}*{Field$Area})'/></Rows></EvalAgent></Step>") +
         Task("Sandy", "رملية", Sponsor("Soil", "Type", "Sandy"), "<Row Result='90'/>") + "</Plan>" +
-        "<Plan Name='Maize' ArabicName='تسميد الذرة'>" + Sponsor("Crop", "Kind", "Maize", "<Columns><Column Cpt='Crop' Prop='Kind' Operator='=' Value='Wheat'/></Columns>") +
+        "<Plan Name='Maize' ArabicName='تسميد الذرة'>" + Sponsor("Crop", "Kind", "Maize", "<Columns>" + Wheat + "</Columns>") +
         Task("Clay", "طينية", "", "<Row Result='50'/>") + "</Plan></PlanList></Special></PS></Root>";
+
+    // task sponsors testing the crop's kind too: with the soil's type in Clay's perfect row, alone in Sandy's rule-out row
+    static readonly string CropTaskKb = Kb.Replace("Value='Clay'/>", "Value='Clay'/>" + Wheat).Replace(Sponsor("Soil", "Type", "Sandy"), Sponsor("Soil", "Type", "Sandy", "<Columns>" + Wheat + "</Columns>"));
 
     const string Onto = "<ontology><CONCEPT NameL='Crop'><PROPERTY NameL='Kind' Type='Nominal' Prompt='Crop?' ArabicPrompt='المحصول؟'>" +
         "<VALUE NameL='Wheat' ArabicName='قمح'/><VALUE NameL='Maize' ArabicName='ذرة'/></PROPERTY></CONCEPT>" +
@@ -71,12 +76,12 @@ public class RoutineDesignExplanationTests
     }
 
     // a consultation as a program runs it (notes/consultation.md): answers are crop kind, soil type, field area
-    static Consultation Consult(string kind = "Wheat", string soil = "Clay", string area = "12")
+    static Consultation Consult(string kind = "Wheat", string soil = "Clay", string area = "12", string kb = null)
     {
         string[] answers = { kind, soil, area };
         Consultation c = new Consultation();
         RoutineDesign rd = c.Rd = new RoutineDesign();
-        rd.LoadXml(Kb);
+        rd.LoadXml(kb ?? Kb);
         rd.OnEd = new OntologyEd();
         rd.OnEd.LoadXml(Onto);
         rd.WMDocObj = new WMDoc();
@@ -253,6 +258,13 @@ public class RoutineDesignExplanationTests
         Assert.Equal(expected, string.Join(",", Rows(result, group, attributes.Split(','))));
     }
 
+    [Fact]
+    public void WhyNotTaskGivesTheRuleOutRowThatTestsAFirstStageAnswer()
+    {
+        XmlDocument result = Ask(Consult(kb: CropTaskKb), "Why-Not-Task", "", E("WorkingPlan", "Wheat") + E("ChoosedTaskPlan", "Wheat") + E("ChoosedTask", "Sandy"));
+        Assert.Equal(new[] { "0|Soil|Sandy|Perfect", "1|Crop|Wheat|RoleOut" }, Rows(result, "NotMatchedColumns", "RowIndex", "Concept", "Value", "Source"));
+    }
+
     // the dose the consultation gave (row that fired) against the dose asked about
     [Theory]
     [InlineData("12", "60", "0", "90", "ValueNotExist", "ValueTaskPlan", "PlanName,TaskName,StepName", "Wheat|Sandy|Dose")]
@@ -278,5 +290,14 @@ public class RoutineDesignExplanationTests
         Ask(c, "What-If-Task", "SecondStage", Asked("SecondStage", "Soil", "Type", "Nominal", "Clay", "Clay"));
         XmlDocument result = Ask(c, question, stage, Asked(stage, cpt, prop, type, value, value));
         Assert.Equal(expected, string.Join(",", Values(result, path)));
+    }
+
+    [Theory]
+    [InlineData("Why-Asking")]
+    [InlineData("What-If-Task")]
+    public void WhyAskingAndWhatIfTaskFindATaskWhoseSponsorTestsAFirstStageAnswer(string question)
+    {
+        XmlDocument result = Ask(Consult(kb: CropTaskKb), question, "SecondStage", Asked("SecondStage", "Soil", "Type", "Nominal", "Clay", "Clay"));
+        Assert.Equal(new[] { "Clay" }, Values(result, "/Result/TasksOfSecondQuestions/Item/@TaskName"));
     }
 }

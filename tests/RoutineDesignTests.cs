@@ -70,6 +70,17 @@ public class RoutineDesignTests
         Assert.Equal(0, kb.ReturnProblemSolvers().Rows.Count);
     }
 
+    [Fact]
+    public void ProblemSolversAndPlansAddedWithoutArabicNamesAreListedWithAnEmptyOne()
+    {
+        RoutineDesign rd = Load("");
+        rd.AddProblemSolver("Irrigate");
+        PlanList list = (PlanList)rd.SelectSingleNode("//PlanList");
+        rd.AddPlan(list, "Wheat");
+        Assert.Equal("", rd.ReturnProblemSolvers().Rows[1]["ArabicName"]);
+        Assert.Equal("", rd.ReturnPlan(list).Rows[0]["ArabicName"]);
+    }
+
     static string Col(string cpt, string prop, string value)
     {
         return "<Column Cpt='" + cpt + "' Prop='" + prop + "' Operator='=' Value='" + value + "'/>";

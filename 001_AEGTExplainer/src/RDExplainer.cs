@@ -225,6 +225,9 @@ namespace AESGTExplainer {
             // to handle the secound stage question reasoning
             else if (_ConsultationPhase == "SecondStage") {
                 WMDoc TemporalWorkingMemory							=	new WMDoc();
+                DataTable FirstStageAnswers							=	XMLHelper.xml2Table(_OperationData, "//FirstStageAnsweredQuestions/Item", "Concept,Prop,Type,Value,ArabicValue", "Concept,Prop,Type,Value,ArabicValue", null);
+                for (int AnswerIndex = 0; AnswerIndex < FirstStageAnswers.Rows.Count; AnswerIndex++)
+                	TemporalWorkingMemory.NewWMSlot(FirstStageAnswers.Rows[AnswerIndex]["Concept"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["Prop"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["Type"].ToString(), "", "").SetValue(FirstStageAnswers.Rows[AnswerIndex]["Value"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["ArabicValue"].ToString());
 				DataTable QuestionsInformation						=	XMLHelper.xml2Table(_OperationData, "//SecondStageQuestion/Item[@ValueStage=\"SecondStage\"]",
                                                                                            "Concept,Property,ArabicProperty,Type,Prompt,ArabicPrompt,ValueStage", "Concept,Property,ArabicProperty,Type,Prompt,ArabicPrompt,ValueStage", null);
 				DataTable SecStageQuestions							=	XMLHelper.xml2Table(_OperationData, "//TotalSecondStageQuestions/Item[@ValueStage=\"SecondStage\"]",
@@ -897,7 +900,7 @@ namespace AESGTExplainer {
                                                         break;
                                                     }
                                                 }
-                                                for (int UAIndex = 0; UAIndex < SecState.Rows.Count; UAIndex++)
+                                                for (int UAIndex = 0; UAIndex < SecState.Rows.Count && (!CanAddRow || FirstState.Rows.Count == 0); UAIndex++)
                                                 {
                                                     for (int ColIndex = 0; ColIndex < ColInfo.Rows.Count; ColIndex++)
                                                     {
@@ -1457,6 +1460,9 @@ namespace AESGTExplainer {
 				ResultOutput.LoadXml("<Result/>");
 
 				WMDoc TemporalWorkingMemory							=	new WMDoc();
+				DataTable FirstStageAnswers							=	XMLHelper.xml2Table(_OperationData, "//FirstStageAnsweredQuestions/Item", "Concept,Prop,Type,Value,ArabicValue", "Concept,Prop,Type,Value,ArabicValue", null);
+				for (int AnswerIndex = 0; AnswerIndex < FirstStageAnswers.Rows.Count; AnswerIndex++)
+					TemporalWorkingMemory.NewWMSlot(FirstStageAnswers.Rows[AnswerIndex]["Concept"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["Prop"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["Type"].ToString(), "", "").SetValue(FirstStageAnswers.Rows[AnswerIndex]["Value"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["ArabicValue"].ToString());
 				DataTable QuestionsInformation						=	XMLHelper.xml2Table(_OperationData, "//SecondStageQuestion/Item[@ValueStage=\"SecondStage\"]",
 				                                                       "Concept,Property,ArabicProperty,Type,Prompt,ArabicPrompt,ValueStage", "Concept,Property,ArabicProperty,Type,Prompt,ArabicPrompt,ValueStage", null);
 				DataTable SecStageQuestions							=	XMLHelper.xml2Table(_OperationData, "//TotalSecondStageQuestions/Item[@ValueStage=\"SecondStage\"]",

@@ -149,7 +149,7 @@ namespace Brabetra.ES.RoutineDesign
             {
                 dr = dt.NewRow();
                 dr[0] = PS_Node.Attributes["Name"].Value;
-                dr[1] = PS_Node.Attributes["ArabicName"].Value ;
+                dr[1] = ((XmlElement)PS_Node).GetAttribute("ArabicName");
                 dt.Rows.Add(dr);
             }
             return dt;
@@ -341,7 +341,7 @@ namespace Brabetra.ES.RoutineDesign
             {
                 dr = dt.NewRow();
                 dr[0] = Plan_Node.Attributes["Name"].Value;
-                dr[1] = Plan_Node.Attributes["ArabicName"].Value;
+                dr[1] = ((XmlElement)Plan_Node).GetAttribute("ArabicName");
                 dt.Rows.Add(dr);
             }
             return dt;
