@@ -199,13 +199,10 @@ public class DiagnosisExplanationTests
     [Fact]
     public void WhyAskingAConfirmationQuestionGivesTheDisordersItsFirstValueConfirms()
     {
-        // The question asked is Leaf/Spots, with two values; the knowledge base is the consultation's, after the primary round.
+        // The question asked is Leaf/Spots, with two values; the knowledge base is as it stood before the diagnosis.
         string extra = "<ObservationValues><Item Value='orange' ArabicValue='برتقالي' ValueStage='Confirmed'/>"
             + "<Item Value='brown' ArabicValue='' ValueStage='Confirmed'/></ObservationValues>";
-        string data = Diagnosis(extra, "Leaf/Spots/");
-        PestIdentifcation kb = Kb();
-        Round(kb, Obs("Leaf/Colour/yellow"));
-        XmlDocument r = Ask("Why-Asking", "Confirmation", data, kb);
+        XmlDocument r = Ask("Why-Asking", "Confirmation", Diagnosis(extra, "Leaf/Spots/"), Kb());
         Assert.Equal("Rust;Smut", Sorted(Vals(r, "//PrimaryDisorders/Item/@DisorderName")));
         Assert.Equal("Leaf/Spots/orange", Tuples(r, "FirstConfirmedObservation"));
         Assert.Equal("برتقالي", Vals(r, "//FirstConfirmedObservation/Item/@ArabicValue"));

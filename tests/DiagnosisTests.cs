@@ -86,6 +86,18 @@ public class DiagnosisTests
     }
 
     [Fact]
+    public void ADisorderThePrimaryAnswersConfirmedIsKeptAfterTheConfirmationAnswers()
+    {
+        PestIdentifcation kb = Kb(new[] { "Rust", "Rule1", "0.5", ",Tillering,", "Leaf/Colour/=/yellow", "Leaf/Spots/=/orange" },
+                                  new[] { "Blight", "Rule1", "1", ",Tillering,", "Leaf/Colour/=/yellow" });
+        Round(kb, "Tillering", Obs("Leaf/Colour/yellow"));
+        Round(kb, "Tillering", Obs("Leaf/Spots/orange"));
+        DataTable confirmed = DiagInference.GetDisordersWCertianty(kb, "AR");
+        Assert.Equal("Rust;Blight", Col(confirmed, "DisorderName"));
+        Assert.Equal("1;1", Col(confirmed, "Certainty"));
+    }
+
+    [Fact]
     public void ARuleOfAnotherGrowthStageIsNotSuspected()
     {
         PestIdentifcation kb = ThreeDisorders();
@@ -113,6 +125,15 @@ public class DiagnosisTests
     }
 
     [Fact]
+    public void APrimaryDisorderHasItsBestMatchedRulesCertaintyInAnyAnswerOrder()
+    {
+        PestIdentifcation kb = Kb(new[] { "Rust", "Rule1", "0.5", ",Tillering,", "Leaf/Colour/=/yellow", "Leaf/Spots/=/orange" },
+                                  new[] { "Rust", "Rule2", "0.5", ",Tillering,", "Stem/Colour/=/brown" });
+        Assert.Equal("0.5", Col(DiagInference.GetPrimaryObservationDisorder(kb, "Tillering", Obs("Leaf/Colour/yellow", "Stem/Colour/brown")), "CertiantyValue"));
+        Assert.Equal("0.5", Col(DiagInference.GetPrimaryObservationDisorder(kb, "Tillering", Obs("Stem/Colour/brown", "Leaf/Colour/yellow")), "CertiantyValue"));
+    }
+
+    [Fact]
     public void AllMatchedRulesOfADisorderAreKeptAndTheBestRuleIsReported()
     {
         PestIdentifcation kb = Kb(new[] { "Rust", "Rule10", "0.5", ",Tillering,", "Leaf/Colour/=/yellow", "Leaf/Spots/=/orange" },
@@ -127,5 +148,15 @@ public class DiagnosisTests
         DataTable result = DiagInference.GetDisordersWCertianty(kb, "AR");
         Assert.Equal("0.5", Col(result, "Certainty"));
         Assert.Equal("Rule10", Col(result, "ID"));
+    }
+
+    [Fact]
+    public void ADisorderWhoseRulesAreAllAtZeroOrBelowNamesItsBestRule()
+    {
+        PestIdentifcation kb = Kb(new[] { "Rust", "Rule1", "1", ",Tillering,", "Leaf/Colour/=/yellow", "Leaf/Spots/=/orange" },
+                                  new[] { "Rust", "Rule2", "0.5", ",Tillering,", "Leaf/Colour/=/yellow", "Head/Colour/=/black" });
+        DataTable result = DiagInference.GetDisordersWCertianty(kb, "AR");
+        Assert.Equal("Rule2", Col(result, "ID"));
+        Assert.Equal("0", Col(result, "Certainty"));
     }
 }

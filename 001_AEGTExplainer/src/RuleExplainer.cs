@@ -190,6 +190,8 @@ namespace AESGTExplainer
 
                 XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, ObservationValuesDT, "FirstConfirmedObservation");
 
+                PestIdentifcationObject = (PestIdentifcation)DiagInference.AbductAll(PestIdentifcationObject, DiagInference.GetSuscpectedDisorders(PestIdentifcationObject, DiagInference.GetFillterString(GrowthStage, Observations), "AR"), Observations);
+                PestIdentifcationObject = (PestIdentifcation)DiagInference.RemoveNodes(PestIdentifcationObject, Observations);
                 DataTable AbductResult = new DataTable();
                 for (int i = 0; i < ObservationDT.Rows.Count; i++)
                 {

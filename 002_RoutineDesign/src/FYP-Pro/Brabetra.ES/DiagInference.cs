@@ -173,15 +173,15 @@ namespace Brabetra.ES
             {
                 string ParentName = ((XmlNode)ValidRules[i]).ParentNode.Attributes["Name"].Value;
                 DataRow dr = DisorderDT.NewRow();
+                double sCertianty = 0;
+                XmlNode certObsNode = ((XmlNode)ValidRules[i]).SelectSingleNode("Observations");
+                if (certObsNode != null)
+                {
+                    sCertianty = 1 - Convert.ToDouble(((XmlNode)ValidRules[i]).Attributes["Certainty"].Value) * certObsNode.ChildNodes.Count;
+                }
                 if (!IfDisorderExist(ParentName, DisorderDT))
                 {
                     dr["DisorderName"] = ParentName;
-                    double sCertianty = 0;
-                    XmlNode certObsNode = ((XmlNode)ValidRules[i]).SelectSingleNode("Observations");
-                    if (certObsNode != null)
-                    {
-                        sCertianty = 1 - Convert.ToDouble(((XmlNode)ValidRules[i]).Attributes["Certainty"].Value) * certObsNode.ChildNodes.Count;
-                    }
                     dr["CertiantyValue"] = sCertianty;
                     dr["MatchedRules"] = ((XmlNode)ValidRules[i]).Attributes["ID"].Value;
                     dr["DisorderArabicName"] = ((XmlNode)ValidRules[i]).ParentNode.Attributes["ArabicName"].Value;
@@ -190,18 +190,20 @@ namespace Brabetra.ES
                 }
                 else
                 {
-                    DisorderDT = AddRuleName(ParentName, ((XmlNode)ValidRules[i]).Attributes["ID"].Value, DisorderDT);
+                    DisorderDT = AddRuleName(ParentName, ((XmlNode)ValidRules[i]).Attributes["ID"].Value, DisorderDT, sCertianty);
                 }
             }
             return DisorderDT;
         }
 
-        private static DataTable AddRuleName(string Disordername, string RuleName, DataTable DisorderDT)
+        private static DataTable AddRuleName(string Disordername, string RuleName, DataTable DisorderDT, double Certianty)
         {
             for (int i = 0; i < DisorderDT.Rows.Count; i++)
             {
                 if (DisorderDT.Rows[i]["DisorderName"].ToString() == Disordername)
                 {
+                    if (Convert.ToDouble(DisorderDT.Rows[i]["CertiantyValue"].ToString()) < Certianty)
+                        DisorderDT.Rows[i]["CertiantyValue"] = Certianty;
                     if (!("," + DisorderDT.Rows[i]["MatchedRules"].ToString() + ",").Contains("," + RuleName + ","))
                         DisorderDT.Rows[i]["MatchedRules"] = DisorderDT.Rows[i]["MatchedRules"].ToString() + "," + RuleName;
                     return DisorderDT;
@@ -267,7 +269,7 @@ namespace Brabetra.ES
             for (int i = 0; i < dt0.Rows.Count; i++)
             {
                 XmlNode foundDisorderNode = PIDisorderRules.SelectSingleNode("//Disorder[@Name=\"" + dt0.Rows[i]["DisorderName"].ToString() + "\"]");
-                double certainty = 0;
+                double certainty = double.MinValue;
                 foreach (XmlNode subDisorderNode in foundDisorderNode.ChildNodes)
                 {
                     if (subDisorderNode != null)
@@ -282,7 +284,7 @@ namespace Brabetra.ES
                                 double rascale = (1 - ((double.Parse(subDisorderNode.Attributes["Certainty"].Value.ToString()) * Observations.ChildNodes.Count)));
                                 if (rascale > certainty)
                                 { certainty = rascale; dt0.Rows[i]["ID"] = subDisorderNode.Attributes["ID"].Value; }
-                                rascale = (Math.Round((certainty), 2));
+                                rascale = (Math.Round((Math.Max(certainty, 0)), 2));
                                 dt0.Rows[i]["Certainty"] = rascale.ToString();
                                 dt0.Rows[i]["ValueStage"] = "Confirmation";
                             }
@@ -440,7 +442,7 @@ namespace Brabetra.ES
                     else
                         FilterStr += "or @Name=\"" + Disorders.Rows[i]["DisorderName"].ToString() + "\"";
                 }
-                FilterStr += ")]";
+                FilterStr += ") and not(Rule[not(Observations/Tuple)])]";
                 XmlNodeList foundNode = XmlRules.SelectNodes(FilterStr);
                 if (foundNode != null)
                 {
