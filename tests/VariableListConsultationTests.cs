@@ -40,10 +40,36 @@ public class VariableListConsultationTests
 
     const string Spec = "PS[@Name='Irr']/Special[@Name='Main']";
 
-    static RDReasoner Open()
+    // Crop is tested by sponsors only; Maize is ruled out and Wheat suitable for Wheat; Wheat's nested
+    // specialist computes Seed and Bags (from Seed), then Wheat's task tests Seed.
+    const string Sowing = @"<RD><VarList>
+<attribute Concept='Field' Property='Crop' Type='RDNominalVar' HasNoInput='true' Input='true' output='false'><Value/></attribute>
+<attribute Concept='' Property='Feddans' Type='RDNumericalVar' HasNoInput='true' Input='true' output='false'><Value/></attribute>
+<attribute Concept='' Property='Seed' Type='RDNumericalVar' HasNoInput='true' Input='false' output='true'><Value/></attribute>
+<attribute Concept='' Property='Bags' Type='RDNumericalVar' HasNoInput='true' Input='false' output='true'><Value/></attribute>
+<attribute Concept='Sowing' Property='Method' Type='RDNominalVar' HasNoInput='true' Input='false' output='true'><Value/></attribute>
+</VarList><PS Name='Sow'><Special Name='Main'><PlanList>
+<Plan Name='Maize'><Sponsor><Rows><Row Result='Roleout'><Columns><Column Cpt='Field' Prop='Crop' Operator='=' Value='Wheat'/></Columns></Row></Rows></Sponsor>
+ <Task Name='M'><StepList><Step Name='M1' Concept='Sowing' Property='Method' Parent=''><EvalAgent><Rows>
+  <Row Result='Ridge'><Columns><Column Cpt='' Prop='Feddans' Operator='&gt;' Value='0'/></Columns></Row></Rows></EvalAgent></Step></StepList></Task></Plan>
+<Plan Name='Wheat'><Sponsor><Rows><Row Result='Suitable'><Columns><Column Cpt='Field' Prop='Crop' Operator='=' Value='Wheat'/></Columns></Row></Rows></Sponsor>
+ <Special Name='Rate'><PlanList><Plan Name='Seeding'><Task Name='R'><StepList>
+  <Step Name='R1' Concept='' Property='Seed' Parent=''><AttList><Att Cpt='' Prop='Feddans'/></AttList><EvalAgent><Rows>
+   <Row Result='Feddans 60 *'><Columns><Column Cpt='' Prop='Feddans' Operator='&gt;' Value='0'/></Columns></Row></Rows></EvalAgent></Step>
+  <Step Name='R2' Concept='' Property='Bags' Parent=''><AttList><Att Cpt='' Prop='Seed'/></AttList><EvalAgent><Rows>
+   <Row Result='Seed 30 /'><Columns><Column Cpt='' Prop='Seed' Operator='?' Value=''/></Columns></Row></Rows></EvalAgent></Step>
+ </StepList></Task></Plan></PlanList></Special>
+ <Task Name='W'><StepList><Step Name='W1' Concept='Sowing' Property='Method' Parent=''><EvalAgent><Rows>
+  <Row Result='Drill'><Columns><Column Cpt='' Prop='Seed' Operator='&gt;=' Value='100'/></Columns></Row>
+  <Row Result='Hand'><Columns><Column Cpt='' Prop='Seed' Operator='&lt;' Value='100'/></Columns></Row></Rows></EvalAgent></Step></StepList></Task></Plan>
+</PlanList></Special></PS></RD>";
+
+    const string SowSpec = "PS[@Name='Sow']/Special[@Name='Main']";
+
+    static RDReasoner Open(string doc = Doc)
     {
         string file = Path.GetTempFileName();
-        File.WriteAllText(file, Doc);
+        File.WriteAllText(file, doc);
         RDReasoner r = new RDReasoner();
         r.OpenRDDoc(file);
         File.Delete(file);
@@ -71,8 +97,8 @@ public class VariableListConsultationTests
         r.SetValToAttribute("Field", "Soil", "Sandy", "");
         r.SetValToAttribute("", "Area", "5", "");
         r.SpecialistHandler(Spec);
-        Assert.Equal("Irrigation::Method=Drip;::Water=5 2 *;", Outputs(r));
-        Assert.Equal("10", r.getResultFrmPnf(r.GetOuputAtt().SelectSingleNode("Root/Att[@Name='Water']/@Val").Value));
+        Assert.Equal("Irrigation::Method=Drip;::Water=10;", Outputs(r));
+        Assert.Equal("10", r.GetOuputAtt().SelectSingleNode("Root/Att[@Name='Water']/@Val").Value);
 
         // Clay after a reset: Flood is perfect and Drip ruled out, so no Water.
         r.RestAllAttribute();
@@ -97,5 +123,48 @@ public class VariableListConsultationTests
         XmlNode obj = wm.createObject(WorkingMemo.doc, "Field", "Field2");
         wm.createSlot(obj, "Pump", "Type", new[] { "Diesel", "Solar" });
         Assert.Equal(new object[] { "Diesel", "Solar" }, wm.getVal(wm.findSlot(WorkingMemo.doc, "Field", "[@Name='Field2']/", "Slot[@Cpt='Pump' and @Prop='Type']", "")));
+    }
+
+    [Fact]
+    public void PostfixMinusAndDivideTakeTheirOperandsInOrder()
+    {
+        RDReasoner r = Open();
+        Assert.Equal("6", r.getResultFrmPnf("10 4 -"));
+        Assert.Equal("6", r.getResultFrmPnf("3 60 * 30 /"));
+    }
+
+    [Fact]
+    public void ARuledOutPlanIsNotRankedWhenAnotherIsSuitable()
+    {
+        RDReasoner r = Open(Sowing);
+        r.SetValToAttribute("Field", "Crop", "Wheat", "");
+        XmlNodeList plans = r.GetRankingPlanList(SowSpec);
+        Assert.Equal(1, plans.Count);
+        Assert.Equal("Wheat", plans[0].Attributes["Name"].Value);
+    }
+
+    [Fact]
+    public void APlanRunsItsTasksAfterANestedSpecialist()
+    {
+        RDReasoner r = Open(Sowing);
+        r.SetValToAttribute("", "Feddans", "3", "");
+        Assert.True(r.PlanHandler(SowSpec + "/PlanList/Plan[@Name='Wheat']"));
+        Assert.Equal("::Seed=180;::Bags=6;Sowing::Method=Drill;", Outputs(r));
+    }
+
+    // A program asks only what GetReqAtt returns: the sponsors' Crop and the input Feddans, not the computed Seed.
+    [Theory]
+    [InlineData("3", "::Seed=180;::Bags=6;Sowing::Method=Drill;")]
+    [InlineData("1", "::Seed=60;::Bags=2;Sowing::Method=Hand;")]
+    public void QuestionsFromGetReqAttAreEnoughForTheConsultation(string feddans, string outputs)
+    {
+        RDReasoner r = Open(Sowing);
+        XmlDocument req = r.GetReqAtt("Sow");
+        Assert.Equal("<Root><Att Concept=\"Field\" Property=\"Crop\"><Val Value=\"Wheat\" /></Att>"
+            + "<Att Concept=\"\" Property=\"Feddans\"><Val Value=\"0\" /></Att></Root>", req.OuterXml);
+        foreach (XmlElement att in req.DocumentElement.ChildNodes)
+            r.SetValToAttribute(att.GetAttribute("Concept"), att.GetAttribute("Property"), att.GetAttribute("Property") == "Feddans" ? feddans : att.FirstChild.Attributes["Value"].Value, "");
+        r.SpecialistHandler(SowSpec);
+        Assert.Equal(outputs, Outputs(r));
     }
 }

@@ -90,6 +90,15 @@ namespace Brabetra.ES.RoutineDesign
 				for (int k = 0; k < PlanList.Count; k++)
 				{
 					XmlNodeList ChidNodes = PlanList[k].ChildNodes;
+					XmlNodeList SponsorColumnList = PlanList[k].SelectNodes("Sponsor/Rows/Row/Columns/Column");
+
+					for (int clst = 0; clst < SponsorColumnList.Count; clst++)
+					{
+						if (this.IsInputAttribute(SponsorColumnList[clst].Attributes[0].Value, SponsorColumnList[clst].Attributes[1].Value))
+						{
+							this.AddReqAttNode(SponsorColumnList[clst].Attributes[0].Value, SponsorColumnList[clst].Attributes[1].Value, SponsorColumnList[clst].Attributes[3].Value);
+						}
+					}
 
 					if (ChidNodes.Count > 0)
 					{
@@ -340,7 +349,7 @@ namespace Brabetra.ES.RoutineDesign
 
 												if (tmpCptStr == "")
 												{
-													if (eq.IndexOf(tmpPropStr) != -1)
+													if (eq.IndexOf(tmpPropStr) != -1 && this.IsInputAttribute(tmpCptStr, tmpPropStr))
 													{
 														this.AddReqAttNode(tmpCptStr, tmpPropStr);
 													}
@@ -653,6 +662,8 @@ namespace Brabetra.ES.RoutineDesign
 						}
 					}
 				}
+
+				exp = this.getResultFrmPnf(exp);
 			}
 
 			return exp;
@@ -1314,12 +1325,12 @@ namespace Brabetra.ES.RoutineDesign
 					case "-":
 						temp = System.Convert.ToDouble(outputQueue.Pop());
 						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp - temp2);
+						outputQueue.Push(temp2 - temp);
 						break;
 					case "/":
 						temp = System.Convert.ToDouble(outputQueue.Pop());
 						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp / temp2);
+						outputQueue.Push(temp2 / temp);
 						break;
 					case "*":
 						temp = System.Convert.ToDouble(outputQueue.Pop());
@@ -1492,6 +1503,8 @@ namespace Brabetra.ES.RoutineDesign
 				{
 					this.PlanHandler(Spec_Handler + "/PlanList/Plan[@Name='" + RankingPlanList.Item(j).Attributes.Item(0).Value + "']");
 				}
+
+				result = true;
 			}
 
 			return result;
@@ -1579,10 +1592,6 @@ namespace Brabetra.ES.RoutineDesign
 				prossResult = PlanResultStr2;
 			}
 
-			else if (PlanResultStr3 != "")
-			{
-				prossResult = PlanResultStr3;
-			}
 			else if (PlanResultStr4 != "")
 			{
 				prossResult = PlanResultStr4;
