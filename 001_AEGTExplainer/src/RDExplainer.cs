@@ -225,9 +225,7 @@ namespace AESGTExplainer {
             // to handle the secound stage question reasoning
             else if (_ConsultationPhase == "SecondStage") {
                 WMDoc TemporalWorkingMemory							=	new WMDoc();
-                DataTable FirstStageAnswers							=	XMLHelper.xml2Table(_OperationData, "//FirstStageAnsweredQuestions/Item", "Concept,Prop,Type,Value,ArabicValue", "Concept,Prop,Type,Value,ArabicValue", null);
-                for (int AnswerIndex = 0; AnswerIndex < FirstStageAnswers.Rows.Count; AnswerIndex++)
-                	TemporalWorkingMemory.NewWMSlot(FirstStageAnswers.Rows[AnswerIndex]["Concept"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["Prop"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["Type"].ToString(), "", "").SetValue(FirstStageAnswers.Rows[AnswerIndex]["Value"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["ArabicValue"].ToString());
+                LoadAnsweredQuestions(TemporalWorkingMemory, "//FirstStageAnsweredQuestions/Item");
 				DataTable QuestionsInformation						=	XMLHelper.xml2Table(_OperationData, "//SecondStageQuestion/Item[@ValueStage=\"SecondStage\"]",
                                                                                            "Concept,Property,ArabicProperty,Type,Prompt,ArabicPrompt,ValueStage", "Concept,Property,ArabicProperty,Type,Prompt,ArabicPrompt,ValueStage", null);
 				DataTable SecStageQuestions							=	XMLHelper.xml2Table(_OperationData, "//TotalSecondStageQuestions/Item[@ValueStage=\"SecondStage\"]",
@@ -1369,6 +1367,15 @@ namespace AESGTExplainer {
             return false;
         }
 
+        // puts the answered questions that XPath selects in the OperationalData into a temporary working memory
+        private void LoadAnsweredQuestions(WMDoc TemporalWorkingMemory, string XPath)
+        {
+            DataTable AnsweredQuestions = XMLHelper.xml2Table(_OperationData, XPath, "Concept,Prop,Type,Value,ArabicValue", "Concept,Prop,Type,Value,ArabicValue", null);
+            for (int AnswerIndex = 0; AnswerIndex < AnsweredQuestions.Rows.Count; AnswerIndex++)
+                TemporalWorkingMemory.NewWMSlot(AnsweredQuestions.Rows[AnswerIndex]["Concept"].ToString(), AnsweredQuestions.Rows[AnswerIndex]["Prop"].ToString(),
+                                                AnsweredQuestions.Rows[AnswerIndex]["Type"].ToString(), "", "").SetValue(AnsweredQuestions.Rows[AnswerIndex]["Value"].ToString(), AnsweredQuestions.Rows[AnswerIndex]["ArabicValue"].ToString());
+        }
+
         private static string XPathLiteral(string Value)
         {
             if (Value == null) Value = "";
@@ -1460,9 +1467,7 @@ namespace AESGTExplainer {
 				ResultOutput.LoadXml("<Result/>");
 
 				WMDoc TemporalWorkingMemory							=	new WMDoc();
-				DataTable FirstStageAnswers							=	XMLHelper.xml2Table(_OperationData, "//FirstStageAnsweredQuestions/Item", "Concept,Prop,Type,Value,ArabicValue", "Concept,Prop,Type,Value,ArabicValue", null);
-				for (int AnswerIndex = 0; AnswerIndex < FirstStageAnswers.Rows.Count; AnswerIndex++)
-					TemporalWorkingMemory.NewWMSlot(FirstStageAnswers.Rows[AnswerIndex]["Concept"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["Prop"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["Type"].ToString(), "", "").SetValue(FirstStageAnswers.Rows[AnswerIndex]["Value"].ToString(), FirstStageAnswers.Rows[AnswerIndex]["ArabicValue"].ToString());
+				LoadAnsweredQuestions(TemporalWorkingMemory, "//FirstStageAnsweredQuestions/Item");
 				DataTable QuestionsInformation						=	XMLHelper.xml2Table(_OperationData, "//SecondStageQuestion/Item[@ValueStage=\"SecondStage\"]",
 				                                                       "Concept,Property,ArabicProperty,Type,Prompt,ArabicPrompt,ValueStage", "Concept,Property,ArabicProperty,Type,Prompt,ArabicPrompt,ValueStage", null);
 				DataTable SecStageQuestions							=	XMLHelper.xml2Table(_OperationData, "//TotalSecondStageQuestions/Item[@ValueStage=\"SecondStage\"]",
@@ -1566,11 +1571,7 @@ namespace AESGTExplainer {
                     AllSpecialMemories.Add(TheWantedPlan);
 				}
 
-				DataTable AnsweredQuestions							=	XMLHelper.xml2Table(_OperationData, "//FirstStageAnsweredQuestions/Item|//SecondStageAnsweredQuestions/Item|//ThirdStageAnsweredQuestions/Item",
-				                                                       "Concept,Prop,Type,Value,ArabicValue", "Concept,Prop,Type,Value,ArabicValue", null);
-				for (int AnswerIndex = 0; AnswerIndex < AnsweredQuestions.Rows.Count; AnswerIndex++)
-					TemporalWorkingMemory.NewWMSlot(AnsweredQuestions.Rows[AnswerIndex]["Concept"].ToString(), AnsweredQuestions.Rows[AnswerIndex]["Prop"].ToString(),
-					                                                      AnsweredQuestions.Rows[AnswerIndex]["Type"].ToString(), "", "").SetValue(AnsweredQuestions.Rows[AnswerIndex]["Value"].ToString(), AnsweredQuestions.Rows[AnswerIndex]["ArabicValue"].ToString());
+				LoadAnsweredQuestions(TemporalWorkingMemory, "//FirstStageAnsweredQuestions/Item|//SecondStageAnsweredQuestions/Item|//ThirdStageAnsweredQuestions/Item");
 				TemporalWorkingMemory.NewWMSlot(QuestionsInformation.Rows[0]["Concept"].ToString(), QuestionsInformation.Rows[0]["Property"].ToString(),
 				                                                       QuestionsInformation.Rows[0]["Type"].ToString(), "", "").SetValue(QuestionsValue.Rows[0]["Value"].ToString(), QuestionsValue.Rows[0]["ArabicValue"].ToString());
 				RoutineDesignObject.WMDocObj						=	TemporalWorkingMemory;
