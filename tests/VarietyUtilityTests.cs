@@ -74,6 +74,20 @@ public class VarietyUtilityTests
         util.updateVariety(doc, variety, state, values, new DataTable());
         Assert.Equal(new[] { "Agricultral Rotation=v4", "Crop Species=v14", "Row Type=v17", "Region Type=v26" },
             variety.ChildNodes.Cast<XmlElement>().Select(e => e.GetAttribute("Name") + "=" + e.GetAttribute("Value")).ToArray());
+
+        values[26] = "1:2";
+        util.updateVariety(doc, variety, state, values, new DataTable());
+        Assert.Equal("1:2", ((XmlElement)variety.LastChild).GetAttribute("Value"));
+    }
+
+    [Fact]
+    public void IndexedTableKeepsItsIndexColumnBesideTheValues()
+    {
+        XmlDocument doc = new XmlDocument();
+        doc.LoadXml("<Root><Item Name='Rust' Degree='High'/></Root>");
+        DataTable t = XMLHelper.xml2Table(doc, "Item", "Name,Degree", "Name,Degree", "-1,All", "Kind:Fungi");
+        Assert.Equal(new object[] { System.DBNull.Value, "-1", "All" }, t.Rows[0].ItemArray);
+        Assert.Equal(new object[] { "Fungi", "Rust", "High" }, t.Rows[1].ItemArray);
     }
 
     [Fact]

@@ -71,8 +71,8 @@ namespace Brabetra.ES
             if (def != null)
             {
                 DataRow defRow = table.NewRow();
-                defRow[0] = def.Split(',')[0];
-                defRow[1] = def.Split(',')[1];
+                defRow[nameArr2[0]] = def.Split(',')[0];
+                defRow[nameArr2[1]] = def.Split(',')[1];
                 table.Rows.Add(defRow);
             }
             foreach (XmlNode node in doc.DocumentElement.SelectNodes(path))
@@ -83,7 +83,7 @@ namespace Brabetra.ES
                     row[indexArr[0]]= indexColName;
                 for (int i = 0; i < attrArr.Length; i++)
                 {
-                    row[i] = node.Attributes[attrArr[i]].Value;
+                    row[nameArr2[i]] = node.Attributes[attrArr[i]].Value;
                 }
                 table.Rows.Add(row);
             }

@@ -22,14 +22,14 @@ public class VarietyUtililty
         if (contryName != "")
         {
             if (regionName != "")
-                xPath = "Country[@Name='" + contryName + "']/" + "Region[@Name='" + regionName + "']/";
+                xPath = "Country[@Name=" + Brabetra.ES.XPathUtil.XPathLiteral(contryName) + "]/" + "Region[@Name=" + Brabetra.ES.XPathUtil.XPathLiteral(regionName) + "]/";
             else
-                xPath = "Country[@Name='" + contryName + "']/";
+                xPath = "Country[@Name=" + Brabetra.ES.XPathUtil.XPathLiteral(contryName) + "]/";
         }
 
         //SelectSingleNode via xPath and variety name
-        XmlNode chilNode = varietyFile.SelectSingleNode("//" + xPath + "Variety[@Name='"
-            + varietyName + "']");
+        XmlNode chilNode = varietyFile.SelectSingleNode("//" + xPath + "Variety[@Name="
+            + Brabetra.ES.XPathUtil.XPathLiteral(varietyName) + "]");
         if (chilNode == null)
             return false;
         else
@@ -186,7 +186,7 @@ public class VarietyUtililty
 
     public bool UpdateVariety(XmlDocument vsExpert, XmlElement currRegion, XmlElement currVar)
     {
-        XmlNode nNode = currRegion.SelectSingleNode("Variety[@Name='" + currVar.GetAttribute("Name") + "']");
+        XmlNode nNode = currRegion.SelectSingleNode("Variety[@Name=" + Brabetra.ES.XPathUtil.XPathLiteral(currVar.GetAttribute("Name")) + "]");
         if (nNode != null)
         {
             for (int i = nNode.ChildNodes.Count - 1; i >= 0; i--)
@@ -207,7 +207,7 @@ public class VarietyUtililty
 
     public bool saveVariety(XmlDocument vsExpert, XmlElement currRegion, XmlElement currVar)
     {
-        if (currRegion.SelectSingleNode("Variety[@Name='" + currVar.GetAttribute("Name") + "']") == null)
+        if (currRegion.SelectSingleNode("Variety[@Name=" + Brabetra.ES.XPathUtil.XPathLiteral(currVar.GetAttribute("Name")) + "]") == null)
         {
             currRegion.AppendChild(currVar);
             return true;
@@ -356,14 +356,14 @@ public class VarietyUtililty
             //The attributes to create for this node is stored in NodeAttrs.
             //It is composed of attribute names seperated by '::'
             //NodeAttrsValues stores the values for each attribute
-            string[] NodeAttrsList = NodeAttrs.Split("::".ToCharArray()); //Split attribute names
-            string[] NodeAttrsValueList = NodeAttrsValues.Split("::".ToCharArray());//Split attribute values
+            string[] NodeAttrsList = NodeAttrs.Split(new string[] { "::" }, StringSplitOptions.None); //Split attribute names
+            string[] NodeAttrsValueList = NodeAttrsValues.Split(new string[] { "::" }, StringSplitOptions.None);//Split attribute values
             childNode = xmlDoc.CreateElement(nodename);// Create the new element.
             if (nodevalue != "")
                 childNode.Value = nodevalue;
             if (NodeAttrsList.Length == NodeAttrsValueList.Length)//Make sure attrs are equal to attrs values
             {
-                for (int i = 0; i < NodeAttrsList.Length; i = i + 2)//Loop through the attributes to create
+                for (int i = 0; i < NodeAttrsList.Length; i = i + 1)//Loop through the attributes to create
                 {
                     childNode.SetAttributeNode(NodeAttrsList[i], "");//Create attribute
                     childNode.Attributes[NodeAttrsList[i]].Value = NodeAttrsValueList[i];
