@@ -85,6 +85,23 @@ public class VarietalSelectionImportTests : IDisposable
     }
 
     [Fact]
+    public void ApostrophesAndVarietiesOfSeveralCountriesAreImported()
+    {
+        File.WriteAllText(P("varieties.xml"), "<NewDataSet><Table><Name>Ma'mura</Name><CountryName>Cote d'Ivoire</CountryName><Color>Red</Color></Table>"
+            + "<Table><Name>Giza168</Name><CountryName>Syria</CountryName><Color>Red</Color></Table>"
+            + "<Table><Name>Giza168</Name><CountryName>Egypt</CountryName><Color>White</Color></Table></NewDataSet>");
+        File.WriteAllText(P("reactions.xml"), "<NewDataSet>" + Reaction("Ma'mura", "Rust", "Resistant", "") + Reaction("Giza168", "Smut", "Susceptible", "") + "</NewDataSet>");
+        VarietalSelectionImport import = new VarietalSelectionImport();
+        Assert.True(import.ImportFromXml(P("varieties.xml"), P("kb.xml"), P("form.xml")));
+        Assert.True(import.ImportVarityReactionFromXml(P("reactions.xml"), P("kb.xml"), P("form.xml")));
+
+        XmlDocument kb = new XmlDocument();
+        kb.Load(P("kb.xml"));
+        Assert.Equal(new[] { "Cote d'Ivoire/Ma'mura=Rust", "Syria/Giza168=Smut", "Egypt/Giza168=Smut" }, kb.SelectNodes("//Disorder").Cast<XmlElement>()
+            .Select(d => ((XmlElement)d.ParentNode.ParentNode.ParentNode).GetAttribute("Name") + "/" + ((XmlElement)d.ParentNode.ParentNode).GetAttribute("Name") + "=" + d.GetAttribute("Name")).ToArray());
+    }
+
+    [Fact]
     public void MissingSourceFailsAndWritesNothing()
     {
         VarietalSelectionImport import = new VarietalSelectionImport();

@@ -104,7 +104,7 @@ namespace Brabetra.ES
 							}
 						}
 						
-						XmlNode countryNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name='" + countryName + "']");
+						XmlNode countryNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name=" + XPathUtil.XPathLiteral(countryName) + "]");
 
 						if(countryNode == null)
 						{
@@ -114,7 +114,7 @@ namespace Brabetra.ES
 							countryNode = targetXmlDoc.DocumentElement.AppendChild(countryNode);
 						}
 						
-						XmlNode varietyNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name='" + countryName + "']/Variety[@Name='" + varietyName + "']");
+						XmlNode varietyNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name=" + XPathUtil.XPathLiteral(countryName) + "]/Variety[@Name=" + XPathUtil.XPathLiteral(varietyName) + "]");
 						if(varietyNode == null)
 						{
 							varietyNode = targetXmlDoc.CreateElement("Variety");
@@ -219,10 +219,9 @@ namespace Brabetra.ES
 				{
 					string varietyName = node.InnerText;
 
-					bool resistantNodeExist = false;
-					XmlNode varietyNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Variety[@Name='" + varietyName + "']");
-					if(varietyNode != null)
+					foreach(XmlNode varietyNode in targetXmlDoc.DocumentElement.SelectNodes("//Variety[@Name=" + XPathUtil.XPathLiteral(varietyName) + "]"))
 					{
+						bool resistantNodeExist = false;
 						//check if resistant node exist
 						XmlNode resistantNode = varietyNode.SelectSingleNode("Attribute[@Name='Resistant-To']");
 						if(resistantNode != null)
@@ -243,7 +242,7 @@ namespace Brabetra.ES
 
 								//filter out the the disorder duplicate
 
-								if(resistantNode.SelectNodes("Disorder[@Name='" + node1.ParentNode["Disorder"].InnerText + "' and @Res-Degree='" + node1.ParentNode["Reaction"].InnerText + "']").Count == 0)
+								if(resistantNode.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(node1.ParentNode["Disorder"].InnerText) + " and @Res-Degree=" + XPathUtil.XPathLiteral(node1.ParentNode["Reaction"].InnerText) + "]").Count == 0)
 								{
 									XmlElement disorderNode = targetXmlDoc.CreateElement("Disorder");
 									string category = "";
@@ -304,7 +303,7 @@ namespace Brabetra.ES
 							}
 						}
 						
-						XmlNode countryNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name='" + countryName + "']");
+						XmlNode countryNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name=" + XPathUtil.XPathLiteral(countryName) + "]");
 
 						if(countryNode == null)
 						{
@@ -314,7 +313,7 @@ namespace Brabetra.ES
 							countryNode = targetXmlDoc.DocumentElement.AppendChild(countryNode);
 						}
 						
-						XmlNode varietyNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name='" + countryName + "']/Variety[@Name='" + varietyName + "']");
+						XmlNode varietyNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name=" + XPathUtil.XPathLiteral(countryName) + "]/Variety[@Name=" + XPathUtil.XPathLiteral(varietyName) + "]");
 						if(varietyNode == null)
 						{
 							varietyNode = targetXmlDoc.CreateElement("Variety");
@@ -346,7 +345,7 @@ namespace Brabetra.ES
 
 						//add resistance to disease information
 						bool resistantNodeExist = false;
-						XmlNode resistantNode = varietyNode.SelectSingleNode("/Attribute[@Name='Resistant-To']");
+						XmlNode resistantNode = varietyNode.SelectSingleNode("Attribute[@Name='Resistant-To']");
 						if(resistantNode != null)
 							resistantNodeExist = true;
 
