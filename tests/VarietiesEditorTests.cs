@@ -35,6 +35,9 @@ public class VarietiesEditorTests
 
         MainVariety loaded = new MainVariety(file);
         IO.File.Delete(file);
+        Assert.Throws<IO.FileNotFoundException>(() => new MainVariety(file));
+        Assert.Equal(new object[] { "Giza168", "" }, Row(loaded.GetVarieties("Egypt", "Giza168"), 0));
+        Assert.Single(loaded.GetVarieties("Egypt", "Giza168").Rows);
         Assert.Equal(new object[] { "Sakha93", "سخا93" }, Row(loaded.GetVarieties("Egypt"), 0));
         Assert.Equal(new object[] { "Giza168", "" }, Row(loaded.GetVariety("Egypt", "Giza168"), 0));
         Assert.Equal(new object[] { "Delta", "الدلتا" }, Row(loaded.GetRegion("Giza168"), 0));
@@ -59,6 +62,8 @@ public class VarietiesEditorTests
         Assert.Equal("Misr", cn.Country_Name);
         kb.ChangeVarietyName(cn, "Giza168", "Giza171", "جيزة168", "جيزة171");
         Assert.Equal(new object[] { "Giza171", "جيزة171" }, Row(kb.GetVariety("Misr", "Giza171"), 0));
+        kb.AddVariety(cn, "Sakha93");
+        Assert.Equal("Sakha93", kb.GetVarieties("Misr").Rows[1][0]);
 
         Variety v = kb.SelectVariety_con("Giza171");
         kb.AddGeneralAttribute(v);

@@ -21,6 +21,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
             catch(Exception ex)
             {
                 XmlFileName = "";
+                throw;
             }
 
         }
@@ -117,9 +118,12 @@ namespace Brabetra.ES.VareitalSelectionEditor
         {
            Country cn = 
                (Country)this.DocumentElement.SelectSingleNode(
-               "//Country[@Name=\"" + En_Name + "\"]");
-           cn.RemoveAll();
-           cn.ParentNode.RemoveChild(cn);
+               "//Country[@Name=" + XPathUtil.XPathLiteral(En_Name) + "]");
+           if(cn !=null)
+           {
+            cn.RemoveAll();
+            cn.ParentNode.RemoveChild(cn);
+           }
           
           
         }
@@ -127,7 +131,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
         public void ChangeCountryName
         (string OLd_En_Name,string New_En_Name,string Old_Ar_Name ,string New_Ar_Name)
             {
-                Country cn =(Country) this.DocumentElement.SelectSingleNode("//Country[@Name=\"" + OLd_En_Name + "\"]");
+                Country cn =(Country) this.DocumentElement.SelectSingleNode("//Country[@Name=" + XPathUtil.XPathLiteral(OLd_En_Name) + "]");
                 if (cn != null)
                 {
                     if (cn.Ar_Country_Name == Old_Ar_Name)
@@ -158,7 +162,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
 /*--------------Delete-------------*/
         public void DeleteRegion(Regions rg, string regionName)
         {
-            Region rn =(Region) rg.SelectSingleNode("Region[@Name=\""  + regionName + "\"]");
+            Region rn =(Region) rg.SelectSingleNode("Region[@Name="  + XPathUtil.XPathLiteral(regionName) + "]");
            if(rn !=null)
            {
             rn.RemoveAll();
@@ -171,7 +175,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
             string Old_ArRegion_Name ,  string New_ArRegion_Name )
                   
         {
-                Region rn = (Region)rg.SelectSingleNode("Region[@Name=\"" + Old_Region_Name + "\"]");
+                Region rn = (Region)rg.SelectSingleNode("Region[@Name=" + XPathUtil.XPathLiteral(Old_Region_Name) + "]");
                 if (rn != null)
                 {
                   rn.Region_Name = New_region_Name;
@@ -183,7 +187,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
          //Get Regions
        public   XmlNodeList GetRegionsNodeList(string VarietyName)
        {
-            return this.DocumentElement.SelectNodes("//Variety[@Name=\"" + VarietyName +"\"]/Regions/Region");
+            return this.DocumentElement.SelectNodes("//Variety[@Name=" + XPathUtil.XPathLiteral(VarietyName) +"]/Regions/Region");
 
         }    
        private XmlNodeList GetNodeList(string SrchStr)
@@ -214,7 +218,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
         //Selecting
         public Country SelectCountry_Var(string Country_Name)
         {
-           Country cn =  (Country)this.DocumentElement.SelectSingleNode("//Country[@Name=\"" + Country_Name +"\"]");
+           Country cn =  (Country)this.DocumentElement.SelectSingleNode("//Country[@Name=" + XPathUtil.XPathLiteral(Country_Name) +"]");
             if(cn !=null)
               {
                 return cn;
@@ -227,7 +231,8 @@ namespace Brabetra.ES.VareitalSelectionEditor
             Variety v = new Variety("","Variety","",cn.OwnerDocument);
                 v.Variety_Name = VarietyName;
             cn.AppendChild(v);
-            this.Save(this.XmlFileName);
+            if (!string.IsNullOrEmpty(this.XmlFileName))
+                this.Save(this.XmlFileName);
         }
         public void AddVariety(Country cn, string VarietyName, string VarietyArabicName)
         {
@@ -239,7 +244,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
     /*--------------Delete-------------*/
         public void DeleteVariety(Country cn,string VarietyName)
         {
-            Variety v =(Variety) cn.SelectSingleNode("Variety[@Name=\"" + VarietyName + "\"]");
+            Variety v =(Variety) cn.SelectSingleNode("Variety[@Name=" + XPathUtil.XPathLiteral(VarietyName) + "]");
             if(v !=null)
             {
                  v.RemoveAll();
@@ -250,7 +255,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
         //Change Variety Name
         public void ChangeVarietyName(Country cn, string OLd_En_Name, string New_En_Name, string Old_ArabicName, string New_ArabicName)
         {
-            Variety v = (Variety)cn.SelectSingleNode("Variety[@Name=\"" + OLd_En_Name + "\"]");
+            Variety v = (Variety)cn.SelectSingleNode("Variety[@Name=" + XPathUtil.XPathLiteral(OLd_En_Name) + "]");
 
             if (v!=null)
             {
@@ -263,19 +268,19 @@ namespace Brabetra.ES.VareitalSelectionEditor
         }
         public XmlNodeList GetVarietiesNodeList(string CountryName)
         {
-            return this.DocumentElement.SelectNodes("//Country[@Name=\"" + CountryName + "\"]/Variety");
+            return this.DocumentElement.SelectNodes("//Country[@Name=" + XPathUtil.XPathLiteral(CountryName) + "]/Variety");
         }
 
         public XmlNodeList GetAllRegionsNodeList(string CountryName)
         {
-            return this.DocumentElement.SelectNodes("//Country[@Name=\"" + CountryName + "\"]//Regions/Region");
+            return this.DocumentElement.SelectNodes("//Country[@Name=" + XPathUtil.XPathLiteral(CountryName) + "]//Regions/Region");
         }
     
         public Variety SelectVariety_Con(string CountryName,string varietyName)
         {
             Variety v = (Variety)this.DocumentElement.SelectSingleNode(
-                "//Country[@Name=\"" + CountryName +
-                "\"]/Variety[@Name=\"" + varietyName + "\"]");
+                "//Country[@Name=" + XPathUtil.XPathLiteral(CountryName) +
+                "]/Variety[@Name=" + XPathUtil.XPathLiteral(varietyName) + "]");
              if(v !=null)
               {
                 return v;
@@ -336,7 +341,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
 
             public XmlNodeList GetVarietiesNodeList(string CountryName, string varietyName)
         {
-                      return this.DocumentElement.SelectNodes("//Country[@Name=\"" + CountryName + "\"]" +      "/Variety[@Name=\"" + varietyName + "\"]");
+                      return this.DocumentElement.SelectNodes("//Country[@Name=" + XPathUtil.XPathLiteral(CountryName) + "]" +      "/Variety[@Name=" + XPathUtil.XPathLiteral(varietyName) + "]");
         }   
   
              
@@ -363,7 +368,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
                 DataTable tbVariety = new DataTable();
                 tbVariety.Columns.Add("Name");
                 tbVariety.Columns.Add("ArabicName");
-                XmlNodeList regionList = GetVarietiesNodeList(CountryName);
+                XmlNodeList regionList = GetVarietiesNodeList(CountryName, VarietyName);
                 for(int i=0; i< regionList.Count; i++)
                     {
                         DataRow row = tbVariety.NewRow();
@@ -404,7 +409,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
         }
         public void DeleteImage(Images ImagesObject, string imageName)
         {
-            Image ri = (Image)ImagesObject.SelectSingleNode("Image[@Name=\"" + imageName + "\"]");
+            Image ri = (Image)ImagesObject.SelectSingleNode("Image[@Name=" + XPathUtil.XPathLiteral(imageName) + "]");
             if (ri != null)
             {
                 ImagesObject.RemoveChild(ri);
@@ -413,13 +418,13 @@ namespace Brabetra.ES.VareitalSelectionEditor
         }
         public void ChangeImageName(Images ImagesObject, string Old_image_Name, string New_image_Name)
         {
-            Image ri = (Image)ImagesObject.SelectSingleNode("Image[@Name=\"" + Old_image_Name + "\"]");
+            Image ri = (Image)ImagesObject.SelectSingleNode("Image[@Name=" + XPathUtil.XPathLiteral(Old_image_Name) + "]");
             if ( ri !=null)
                 ri.Image_Name = New_image_Name;
         }
         public XmlNodeList GetImagesNodeList(string VarietyName)
         {
-            return this.DocumentElement.SelectNodes("//Variety[@Name=\"" + VarietyName +"\"]/Images/Image");
+            return this.DocumentElement.SelectNodes("//Variety[@Name=" + XPathUtil.XPathLiteral(VarietyName) +"]/Images/Image");
          }
         public DataTable GetImages(string VarietyName)
             {
@@ -462,7 +467,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
         }
         public void DeleteUploadedFile(Files FilesObject, string FileName)
         {
-            File fi = (File)FilesObject.SelectSingleNode("File[@Name=\"" + FileName + "\"]");
+            File fi = (File)FilesObject.SelectSingleNode("File[@Name=" + XPathUtil.XPathLiteral(FileName) + "]");
             if (fi != null)
             {
                 FilesObject.RemoveChild(fi);
@@ -471,13 +476,13 @@ namespace Brabetra.ES.VareitalSelectionEditor
         }
         public void ChangeFileName(Files FilesObject, string Old_File_Name, string New_File_Name)
         {
-            File fi = (File)FilesObject.SelectSingleNode("File[@Name=\"" + Old_File_Name + "\"]");
+            File fi = (File)FilesObject.SelectSingleNode("File[@Name=" + XPathUtil.XPathLiteral(Old_File_Name) + "]");
             if (fi != null)
                 fi.File_Name = New_File_Name;
         }
         public XmlNodeList GetFilesNodeList(string VarietyName)
         {
-            return this.DocumentElement.SelectNodes("//Variety[@Name=\"" + VarietyName +"\"]/Files/File");
+            return this.DocumentElement.SelectNodes("//Variety[@Name=" + XPathUtil.XPathLiteral(VarietyName) +"]/Files/File");
          }
         public DataTable GetFiles(string VarietyName)
             {
@@ -499,7 +504,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
         /*Country*/
         public Country SelectCountry_Att(string Country_Name)
         {
-           Country cn =  (Country)this.DocumentElement.SelectSingleNode("//Country[@Name=\"" + Country_Name +"\"]");
+           Country cn =  (Country)this.DocumentElement.SelectSingleNode("//Country[@Name=" + XPathUtil.XPathLiteral(Country_Name) +"]");
             if(cn !=null)
               {
                 return cn;
@@ -508,7 +513,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
         }
         public Variety SelectVariety(string Variety_Name)
         {
-            Variety vr = (Variety)this.DocumentElement.SelectSingleNode("//Variety[@Name=\"" + Variety_Name + "\"]");
+            Variety vr = (Variety)this.DocumentElement.SelectSingleNode("//Variety[@Name=" + XPathUtil.XPathLiteral(Variety_Name) + "]");
             if(vr !=null)
               {
                 return vr;
@@ -540,8 +545,8 @@ namespace Brabetra.ES.VareitalSelectionEditor
        public Attribute SelectCondChildAttribute
             (Attributes ConditionalAttributeObject,string attName)
         {
-              Attribute att=(Attribute) ConditionalAttributeObject.SelectSingleNode("Attribute[@Name=\""
-                 +attName + "\"]");
+              Attribute att=(Attribute) ConditionalAttributeObject.SelectSingleNode("Attribute[@Name="
+                 +XPathUtil.XPathLiteral(attName) + "]");
               if(att !=null)
               {
                 return att;
@@ -555,8 +560,8 @@ namespace Brabetra.ES.VareitalSelectionEditor
 
        
             Attribute att= (Attribute)ConditionalAttributeObject.SelectSingleNode(
-          "Attribute[@Name=\""	 + attName+ "\"][" +
-          "@Value=\""+Value+"\"]");
+          "Attribute[@Name="	 + XPathUtil.XPathLiteral(attName)+ "][" +
+          "@Value="+XPathUtil.XPathLiteral(Value)+"]");
             if(att !=null)
             {
                 return att;
@@ -591,7 +596,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
        
         public void DeleteAttribute(GeneralAttribute gen, string attributeName)
         {
-            Attribute att = (Attribute)gen.SelectSingleNode("Attribute[@Name=\"" + attributeName + "\"]");
+            Attribute att = (Attribute)gen.SelectSingleNode("Attribute[@Name=" + XPathUtil.XPathLiteral(attributeName) + "]");
            if(att !=null)
            {
             att.RemoveAll();
@@ -600,7 +605,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
         }
         public void DeleteConAttribute(Attributes ConAtt, string attributeName)
         {
-            Attribute att = (Attribute)ConAtt.SelectSingleNode("Attribute[@Name=\"" + attributeName + "\"]");
+            Attribute att = (Attribute)ConAtt.SelectSingleNode("Attribute[@Name=" + XPathUtil.XPathLiteral(attributeName) + "]");
 
             if (att != null)
             {
@@ -611,8 +616,8 @@ namespace Brabetra.ES.VareitalSelectionEditor
         public void DeleteConAttribute(Attributes ConAtt, string attributeName,string AttributeValue)
         {
             Attribute att = (Attribute)ConAtt.SelectSingleNode(
-                "Attribute[@Name=\"" + attributeName +"\"]" + "[@Value=\""
-                  + AttributeValue + "\"]");
+                "Attribute[@Name=" + XPathUtil.XPathLiteral(attributeName) +"]" + "[@Value="
+                  + XPathUtil.XPathLiteral(AttributeValue) + "]");
 
             if (att != null)
             {
@@ -631,8 +636,8 @@ namespace Brabetra.ES.VareitalSelectionEditor
             , string Old_Type,string New_Type
             , string Old_Cpt,string New_Cpt)
                     {
-                        Attribute att =(Attribute) gen.SelectSingleNode("Attribute[@Name=\""
-                           + OLd_En_Name + "\"]");
+                        Attribute att =(Attribute) gen.SelectSingleNode("Attribute[@Name="
+                           + XPathUtil.XPathLiteral(OLd_En_Name) + "]");
                
                 
                
@@ -668,7 +673,7 @@ namespace Brabetra.ES.VareitalSelectionEditor
         }
         public XmlNodeList GetGeneralAttributeNodeList(string VarietyName)
         {
-            return this.DocumentElement.SelectNodes("//Variety[@Name=\"" + VarietyName +"\"]/GeneralAttribute/Attribute");
+            return this.DocumentElement.SelectNodes("//Variety[@Name=" + XPathUtil.XPathLiteral(VarietyName) +"]/GeneralAttribute/Attribute");
         
         }
         public DataTable GetGeneralAttributes(string VarietyName)
@@ -714,13 +719,13 @@ namespace Brabetra.ES.VareitalSelectionEditor
        
        public XmlNodeList GetConditionalAttributeNodeList(string VarietyName)
         {
-            return this.DocumentElement.SelectNodes("//Variety[@Name=\"" + VarietyName +"\"]/Attributes/Attribute");
+            return this.DocumentElement.SelectNodes("//Variety[@Name=" + XPathUtil.XPathLiteral(VarietyName) +"]/Attributes/Attribute");
         
         }
        public XmlNodeList GetConditionNodeList(Attributes ConditionalAttributeObject,string attName)
        {
             return ConditionalAttributeObject.SelectNodes(
-            "Attribute[@Name=\"" + attName	+ "\"]/Conditions/Condition"
+            "Attribute[@Name=" + XPathUtil.XPathLiteral(attName)	+ "]/Conditions/Condition"
          );
 
        }
@@ -811,7 +816,7 @@ public Conditions selectConditions(Attribute AttributeObject)
         /********Select********/
         public Country SelectCountry_Con(string Country_Name)
         {
-            Country cn = (Country)this.DocumentElement.SelectSingleNode("//Country[@Name=\"" + Country_Name + "\"]");
+            Country cn = (Country)this.DocumentElement.SelectSingleNode("//Country[@Name=" + XPathUtil.XPathLiteral(Country_Name) + "]");
             if (cn != null)
             {
                 return cn;
@@ -820,7 +825,7 @@ public Conditions selectConditions(Attribute AttributeObject)
         }
         public Region SelectRegion_Con(Regions RegionsObject,string Region_Name)
         {
-            Region gen = (Region)RegionsObject.SelectSingleNode("Region[@Name=\"" + Region_Name + "\"]");
+            Region gen = (Region)RegionsObject.SelectSingleNode("Region[@Name=" + XPathUtil.XPathLiteral(Region_Name) + "]");
             if (gen != null)
             {
                 return gen;
@@ -829,7 +834,7 @@ public Conditions selectConditions(Attribute AttributeObject)
         }
         public Variety SelectVariety_con(string Variety_Name)
         {
-            Variety vr = (Variety)this.DocumentElement.SelectSingleNode("//Variety[@Name=\"" + Variety_Name + "\"]");
+            Variety vr = (Variety)this.DocumentElement.SelectSingleNode("//Variety[@Name=" + XPathUtil.XPathLiteral(Variety_Name) + "]");
             if (vr != null)
             {
                 return vr;
@@ -849,7 +854,7 @@ public Conditions selectConditions(Attribute AttributeObject)
         }
    public void DeleteCondition(Conditions ConAtt, string CptName)
             {
-               Condition cons = (Condition)ConAtt.SelectSingleNode("Condition[@Cpt=\"" + CptName + "\"]");
+               Condition cons = (Condition)ConAtt.SelectSingleNode("Condition[@Cpt=" + XPathUtil.XPathLiteral(CptName) + "]");
            if(cons !=null)
            {
                cons.RemoveAll();
@@ -862,7 +867,7 @@ public Conditions selectConditions(Attribute AttributeObject)
          string Old_Operator, string New_Operator,
          string Old_value, string New_value)
         {
-               Condition cond =(Condition) cons.SelectSingleNode("Condition[@Cpt=\"" + Old_Cpt + "\"]");
+               Condition cond =(Condition) cons.SelectSingleNode("Condition[@Cpt=" + XPathUtil.XPathLiteral(Old_Cpt) + "]");
            
                 
                

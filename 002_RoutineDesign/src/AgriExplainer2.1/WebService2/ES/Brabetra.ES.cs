@@ -28,7 +28,7 @@ namespace Brabetra.ES.VareitalSelection
                 Load(FileName);
 
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
             root = vs.DocumentElement;
         }
 
