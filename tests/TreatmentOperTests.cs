@@ -39,6 +39,7 @@ public class TreatmentOperTests
         string[] bio = { "Egypt", "Aphid", "Insect", "Predator", "Ladybird" };
         Assert.True(t.addBioCo("Egypt", bio, null));
         Assert.True(t.addBioCo("Egypt", new[] { "Egypt", "Aphid", "Insect", "Parasitoid", "Aphidius" }, null));
+        t.updateDisData("Egypt", "Aphid", "Insect", new[] { "Ladybird and parasitoids", "Giza 168" });
 
         XmlDocument saved = new XmlDocument();
         saved.Load(file);
@@ -51,6 +52,7 @@ public class TreatmentOperTests
         Assert.Equal("2", pest.GetAttribute("No.App"));
         Assert.Equal(1, dis.SelectNodes("Operations/Operation/Pesticide").Count);
         Assert.Equal("Giza 168", dis.SelectSingleNode("Cultivar_resistance").InnerText);
+        Assert.Equal("Ladybird and parasitoids", dis.SelectSingleNode("Biological_control_agents/text()").Value);
 
         TreatmentOper reopened = new TreatmentOper(file);
         DataRow op = reopened.getOneCOper("Egypt", "Aphid", "Insect", "Weeding").Rows[0];
@@ -82,6 +84,37 @@ public class TreatmentOperTests
         saved.Load(file);
         Assert.Null(saved.SelectSingleNode("//Disorder[@Class='Other']/Operations"));
         Assert.Equal(2, saved.SelectNodes("//Disorder[@Class='Fungus']/Operations/Operation").Count);
+        File.Delete(file);
+    }
+
+    [Fact]
+    public void DisordersOfOneNameInTwoClassesKeepTheirOwnPracticesAndAgents()
+    {
+        string file = NewFile();
+        TreatmentOper t = new TreatmentOper(file);
+        string[] names = { "Time", "Tool", "Method", null };
+        Assert.True(t.addCOper("Egypt", new[] { "Egypt", "Blight", "Fungus", "Weeding", "Cultivation", "30", "Hoe", "Hand", "" }, names));
+        Assert.True(t.addCOper("Egypt", new[] { "Egypt", "Blight", "Bacteria", "Weeding", "Cultivation", "30", "Hoe", "Hand", "" }, names));
+        Assert.True(t.addBioCo("Egypt", new[] { "Egypt", "Blight", "Fungus", "Fungus", "Trichoderma" }, null));
+        Assert.True(t.addBioCo("Egypt", new[] { "Egypt", "Blight", "Bacteria", "Fungus", "Trichoderma" }, null));
+        Assert.Equal(1, t.GetCultOperations("Egypt", "Bacteria", "Blight").Rows.Count);
+        Assert.Equal(1, t.GetBioCOOperations("Egypt", "Bacteria", "Blight").Rows.Count);
+        Assert.Equal(1, t.GetBioCOOperations("Egypt", "Fungus", "Blight").Rows.Count);
+        File.Delete(file);
+    }
+
+    [Fact]
+    public void NamesWithAnApostropheAreFound()
+    {
+        string file = NewFile();
+        TreatmentOper t = new TreatmentOper(file);
+        Assert.Equal("Operation 1", t.addOper("Cote d'Ivoire", "Farmer's blight", "Fungus"));
+        t.addPest("Cote d'Ivoire", "Farmer's blight", "Fungus", "Operation 1", Pest("Bordeaux mix", "1%"));
+        Assert.Equal("Operation 2", t.addOper("Cote d'Ivoire", "Farmer's blight", "Fungus"));
+        XmlDocument saved = new XmlDocument();
+        saved.Load(file);
+        Assert.Equal(1, saved.SelectNodes("/Root/Country").Count);
+        Assert.Equal(1, saved.SelectNodes("//Pesticide[@Name='Bordeaux mix']").Count);
         File.Delete(file);
     }
 

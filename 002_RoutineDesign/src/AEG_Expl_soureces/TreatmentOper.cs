@@ -36,7 +36,7 @@ namespace Brabetra.ES
 			int j;		
 
 			//country node ..............................................
-			ctryNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']");
+			ctryNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]");
 
 			if(ctryNode == null)
 			{
@@ -47,7 +47,7 @@ namespace Brabetra.ES
 			}
 
 			//disorder node .............................................
-			disNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + disName + "' and @Class = '" + disClass + "']");
+			disNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]");
 
 			if(disNode == null)
 			{
@@ -89,7 +89,7 @@ namespace Brabetra.ES
 			XmlNode ctryNode, disNode;
 
 			//country node
-			ctryNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']");
+			ctryNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]");
 
 			if(ctryNode == null)
 			{
@@ -100,7 +100,7 @@ namespace Brabetra.ES
 			}
 
 			//disorder node 
-			disNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + disName + "' and @Class = '" + disClass + "']");
+			disNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]");
 
 			if(disNode == null)
 			{
@@ -132,7 +132,7 @@ namespace Brabetra.ES
 			XmlElement operation = treatDoc.CreateElement("","Operation","");
 			XmlAttribute titleAttr = operation.SetAttributeNode("Title","");
 
-			opNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + disName + "' and @Class = '" + disClass + "']/Operations");
+			opNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Operations");
 			//after inserting into disorder operations 
 			cols = opNode.ChildNodes;
 
@@ -171,9 +171,9 @@ namespace Brabetra.ES
 
 			//search for a pesticide with the same name .............................
 			//If found, overwrite it with the new one
-			pestNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + 
-				disName + "' and @Class = '" + disClass + "']/Operations/Operation[@Title = '" + 
-				operTitle + "']/Pesticide[@Name = '" + pestData[0] + "']");
+			pestNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
+				XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Operations/Operation[@Title = " + 
+				XPathUtil.XPathLiteral(operTitle) + "]/Pesticide[@Name = " + XPathUtil.XPathLiteral(pestData[0]) + "]");
 			
 			if(pestNode != null)
 			{
@@ -213,8 +213,8 @@ namespace Brabetra.ES
 				pestNode2.Attributes["Remark"].Value = pestData[8];
 
 				//Create a relation between the pesticide node and the operation node
-				currOper = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + 
-					disName + "' and @Class = '" + disClass + "']/Operations/Operation[@Title = '" + operTitle + "']");
+				currOper = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
+					XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Operations/Operation[@Title = " + XPathUtil.XPathLiteral(operTitle) + "]");
 
 				currOper.AppendChild(pestNode2);
 
@@ -236,9 +236,9 @@ namespace Brabetra.ES
 
 			//search for a pesticide with the same name .............................
 			//If found, overwrite it with the new one
-			pestNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + 
-				disName + "' and @Class = '" + disClass + "']/Operations/Operation[@Title = '" + 
-				operTitle + "']/Pesticide[@Name = '" + pestData[0] + "']");
+			pestNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
+				XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Operations/Operation[@Title = " + 
+				XPathUtil.XPathLiteral(operTitle) + "]/Pesticide[@Name = " + XPathUtil.XPathLiteral(pestData[0]) + "]");
 			
 			if(pestNode != null)
 			{
@@ -267,9 +267,9 @@ namespace Brabetra.ES
 		{
 			XmlNode pest;
 
-			pest = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + 
-				disName + "' and @Class = '" + disClass + "']/Operations/Operation[@Title = '" + 
-				operTitle + "']/Pesticide[@Name = '" + pestName + "']");
+			pest = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
+				XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Operations/Operation[@Title = " + 
+				XPathUtil.XPathLiteral(operTitle) + "]/Pesticide[@Name = " + XPathUtil.XPathLiteral(pestName) + "]");
 
 			currOper = pest.ParentNode;
 			currOper.RemoveChild(pest);
@@ -288,8 +288,8 @@ namespace Brabetra.ES
 		{
 			XmlNode pest;
 
-			currOper = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + 
-				disName + "' and @Class = '" + disClass + "']/Operations/Operation[@Title = '" + operTitle + "']");
+			currOper = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
+				XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Operations/Operation[@Title = " + XPathUtil.XPathLiteral(operTitle) + "]");
 
 			pest = currOper.ChildNodes[pestIndex];
 
@@ -309,8 +309,8 @@ namespace Brabetra.ES
 		{
 			XmlNode oper, oper1;
 
-			currOper = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + 
-				disName + "' and @Class = '" + disClass + "']/Operations/Operation[@Title = '" + operTitle + "']");
+			currOper = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
+				XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Operations/Operation[@Title = " + XPathUtil.XPathLiteral(operTitle) + "]");
 			
 			oper = currOper.ParentNode;
 			oper1 = oper.ParentNode;
@@ -334,25 +334,29 @@ namespace Brabetra.ES
 			XmlNode disNode, biocoNode, resistNode;
 			
 			//disorder node .............................................
-			disNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + 
-				disName + "' and @Class = '" + disClass + "']");
+			disNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
+				XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]");
 
 			if(disNode != null)
 			{
 				//BoCo node.............................
-				biocoNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + 
-					disName + "' and @Class = '" + disClass + "']/Biological_control_agents");
+				biocoNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
+					XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Biological_control_agents");
 
 				if(biocoNode == null)
 				{
 					biocoNode = treatDoc.CreateElement("Biological_control_agents");
 					biocoNode = disNode.AppendChild(biocoNode);
 				}
-				biocoNode.InnerText = disData[0];
+				//set the text only: InnerText would replace the Agent children
+				if(biocoNode.FirstChild != null && biocoNode.FirstChild.NodeType == XmlNodeType.Text)
+					biocoNode.FirstChild.Value = disData[0];
+				else
+					biocoNode.PrependChild(treatDoc.CreateTextNode(disData[0]));
 
 				//resistance node .....................
-				resistNode = root.SelectSingleNode("//Country[@Name = '" + cntryName + "']/Disorder[@Name = '" + 
-					disName + "' and @Class = '" + disClass + "']/Cultivar_resistance");
+				resistNode = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
+					XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Cultivar_resistance");
 
 				if(resistNode == null)
 				{
@@ -381,7 +385,7 @@ namespace Brabetra.ES
 
 			// 1. check for existence of the country ....................
 			string xPathStr;
-			xPathStr = "//Country[@Name = '" + cntryName + "']";
+			xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]";
 			ctryNode = root.SelectSingleNode(xPathStr);
 			if( ctryNode == null)
 			{
@@ -392,7 +396,7 @@ namespace Brabetra.ES
 			}
 
 			// 2. check for existence of the disorder..................
-			xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='" + coData[1] + "' and @Class='" + coData[2] + "']" ;
+			xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name=" + XPathUtil.XPathLiteral(coData[1]) + " and @Class=" + XPathUtil.XPathLiteral(coData[2]) + "]" ;
 			disNode = root.SelectSingleNode(xPathStr);
 			if( disNode == null)
 			{
@@ -405,7 +409,7 @@ namespace Brabetra.ES
 			} // if disNode==null,
 
 			// 3. check for existence of the cultural node.............
-			xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='" + coData[1] + "']/Cultural_practices";
+			xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name=" + XPathUtil.XPathLiteral(coData[1]) + " and @Class=" + XPathUtil.XPathLiteral(coData[2]) + "]/Cultural_practices";
 			cpNode = root.SelectSingleNode(xPathStr);
 			if (cpNode == null)
 			{
@@ -414,8 +418,8 @@ namespace Brabetra.ES
 			}
 
 			// 4. check for existence of the operation................
-			xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='"+ coData[1] +"']/Cultural_practices/Operation[@Name='" + 
-				coData[3] + "' and @Category='" + coData[4] + "']";
+			xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name="+ XPathUtil.XPathLiteral(coData[1]) +" and @Class=" + XPathUtil.XPathLiteral(coData[2]) + "]/Cultural_practices/Operation[@Name=" + 
+				XPathUtil.XPathLiteral(coData[3]) + " and @Category=" + XPathUtil.XPathLiteral(coData[4]) + "]";
 			opNode = root.SelectSingleNode(xPathStr);
 			if (opNode == null) 
 			{
@@ -454,8 +458,8 @@ namespace Brabetra.ES
 			
 			//delete all children of this node
 			// 8. search for node with name and category
-			string xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='"+ coData[1] + "' and @Class='" + coData[2] +
-				"']/Cultural_practices/Operation[@Name='"+ coData[3] + "' and @Category='" + coData[4] + "']" ;
+			string xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name="+ XPathUtil.XPathLiteral(coData[1]) + " and @Class=" + XPathUtil.XPathLiteral(coData[2]) +
+				"]/Cultural_practices/Operation[@Name="+ XPathUtil.XPathLiteral(coData[3]) + " and @Category=" + XPathUtil.XPathLiteral(coData[4]) + "]" ;
 			opNode = root.SelectSingleNode(xPathStr);
 			if(opNode!=null )
 			{
@@ -496,8 +500,8 @@ namespace Brabetra.ES
 
 			//find this node and delete it(with all its children)
 			// 8. search for node with name
-			string xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='"+ coData[1] + "' and @Class='" + coData[2] +
-				"']/Cultural_practices/Operation[@Name='"+ coData[3] + "']" ;
+			string xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name="+ XPathUtil.XPathLiteral(coData[1]) + " and @Class=" + XPathUtil.XPathLiteral(coData[2]) +
+				"]/Cultural_practices/Operation[@Name="+ XPathUtil.XPathLiteral(coData[3]) + "]" ;
 			opNode = root.SelectSingleNode(xPathStr);
 			if(opNode!=null)
 			{
@@ -523,7 +527,7 @@ namespace Brabetra.ES
 
 			// 1. check for existence of the country ....................
 			string xPathStr;
-			xPathStr = "//Country[@Name = '" + cntryName + "']";
+			xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]";
 			ctryNode = root.SelectSingleNode(xPathStr);
 			if( ctryNode == null)
 			{
@@ -534,7 +538,7 @@ namespace Brabetra.ES
 			}
 
 			// 2. check for existence of the disorder..................
-			xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='" + coData[1] + "' and @Class='" + coData[2] +"']";
+			xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name=" + XPathUtil.XPathLiteral(coData[1]) + " and @Class=" + XPathUtil.XPathLiteral(coData[2]) +"]";
 			disNode = root.SelectSingleNode(xPathStr);
 			if( disNode == null)
 			{
@@ -547,7 +551,7 @@ namespace Brabetra.ES
 			} // if disNode==null,
 
 			// 3. check for existence of the BoCO node.............
-			xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='" + coData[1] + "']/Biological_control_agents";
+			xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name=" + XPathUtil.XPathLiteral(coData[1]) + " and @Class=" + XPathUtil.XPathLiteral(coData[2]) + "]/Biological_control_agents";
 			bcNode = root.SelectSingleNode(xPathStr);
 			if (bcNode == null)
 			{
@@ -556,8 +560,8 @@ namespace Brabetra.ES
 			}
 
 			// 4. check for existence of the agent................
-			xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='"+ coData[1] +
-				"']/Biological_control_agents/Agent[@Category='" + coData[3] + "' and @Name='" + coData[4] + "']";
+			xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name="+ XPathUtil.XPathLiteral(coData[1]) + " and @Class=" + XPathUtil.XPathLiteral(coData[2]) +
+				"]/Biological_control_agents/Agent[@Category=" + XPathUtil.XPathLiteral(coData[3]) + " and @Name=" + XPathUtil.XPathLiteral(coData[4]) + "]";
 			agNode = root.SelectSingleNode(xPathStr);
 			if (agNode == null) 
 			{
@@ -584,9 +588,9 @@ namespace Brabetra.ES
 		{
 			XmlNode agNode;
 			// 8. search for node with name and category
-			string xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='" + 
-				coData[1] + "' and @Class='" + coData[2] +
-				"']/Biological_control_agents/Agent[@Category='" + coData[3] + "' and @Name='" + coData[4] + "']" ;
+			string xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name=" + 
+				XPathUtil.XPathLiteral(coData[1]) + " and @Class=" + XPathUtil.XPathLiteral(coData[2]) +
+				"]/Biological_control_agents/Agent[@Category=" + XPathUtil.XPathLiteral(coData[3]) + " and @Name=" + XPathUtil.XPathLiteral(coData[4]) + "]" ;
 			agNode = root.SelectSingleNode(xPathStr);
 			if(agNode!=null )
 			{
@@ -610,8 +614,8 @@ namespace Brabetra.ES
 
 			//find this node and delete it(with all its children)
 			// 8. search for node with name and category
-			string xPathStr = "//Country[@Name = '" + cntryName + "']/Disorder[@Name='"+ coData[1] + "' and @Class='" + coData[2] +
-				"']/Biological_control_agents/Agent[@Category='"+ coData[3] + "' and @Name='" + coData[4]  + "']" ;
+			string xPathStr = "//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name="+ XPathUtil.XPathLiteral(coData[1]) + " and @Class=" + XPathUtil.XPathLiteral(coData[2]) +
+				"]/Biological_control_agents/Agent[@Category="+ XPathUtil.XPathLiteral(coData[3]) + " and @Name=" + XPathUtil.XPathLiteral(coData[4])  + "]" ;
 
 			agNode = root.SelectSingleNode(xPathStr);
 			if(agNode!=null)
@@ -635,8 +639,8 @@ namespace Brabetra.ES
 			dtbl.Columns.Add("Operation Name");
 
 			XmlElement rootElem = treatDoc.DocumentElement;
-			string sPath = "//Country[@Name='" + CountryName + "']/Disorder[@Name='" + 
-				DisName + "' and @Class='" + DisCategory + "']/Cultural_practices/Operation";
+			string sPath = "//Country[@Name=" + XPathUtil.XPathLiteral(CountryName) + "]/Disorder[@Name=" + 
+				XPathUtil.XPathLiteral(DisName) + " and @Class=" + XPathUtil.XPathLiteral(DisCategory) + "]/Cultural_practices/Operation";
 			XmlNodeList ndList = rootElem.SelectNodes(sPath);
 			foreach(XmlNode node in ndList)
 			{
@@ -659,8 +663,8 @@ namespace Brabetra.ES
 			dtbl.Columns.Add("Name");
 
 			XmlElement rootElem = treatDoc.DocumentElement;
-			string sPath = "//Country[@Name='" + CountryName + "']/Disorder[@Name='" + 
-				DisName + "' and @Class='" + DisCategory + "']/Biological_control_agents/Agent";
+			string sPath = "//Country[@Name=" + XPathUtil.XPathLiteral(CountryName) + "]/Disorder[@Name=" + 
+				XPathUtil.XPathLiteral(DisName) + " and @Class=" + XPathUtil.XPathLiteral(DisCategory) + "]/Biological_control_agents/Agent";
 			XmlNodeList ndList = rootElem.SelectNodes(sPath);
 			foreach(XmlNode node in ndList)
 			{
@@ -675,8 +679,8 @@ namespace Brabetra.ES
 
 		public System.Data.DataTable getCOperAttr(string cntry, string disName, string disCat, string oprName)
 		{
-			string xPathStr= "//Country[@Name = '" + cntry + "']/Disorder[@Name='" + disName + "' and @Class='" + disCat +
-				"']/Cultural_practices/Operation[@Name='"+ oprName + "']";
+			string xPathStr= "//Country[@Name = " + XPathUtil.XPathLiteral(cntry) + "]/Disorder[@Name=" + XPathUtil.XPathLiteral(disName) + " and @Class=" + XPathUtil.XPathLiteral(disCat) +
+				"]/Cultural_practices/Operation[@Name="+ XPathUtil.XPathLiteral(oprName) + "]";
 			XmlNode oneOpNode = root.SelectSingleNode(xPathStr);
 
 			DataTable dtbl = new System.Data.DataTable();
@@ -705,8 +709,8 @@ namespace Brabetra.ES
 
 		public System.Data.DataTable getOneCOper(string cntry, string disName, string disCat, string oprName)
 		{
-			string xPathStr= "//Country[@Name = '" + cntry + "']/Disorder[@Name='" + disName + "' and @Class='" + disCat +
-				"']/Cultural_practices/Operation[@Name='"+ oprName + "']";
+			string xPathStr= "//Country[@Name = " + XPathUtil.XPathLiteral(cntry) + "]/Disorder[@Name=" + XPathUtil.XPathLiteral(disName) + " and @Class=" + XPathUtil.XPathLiteral(disCat) +
+				"]/Cultural_practices/Operation[@Name="+ XPathUtil.XPathLiteral(oprName) + "]";
 			XmlNode oneOpNode = root.SelectSingleNode(xPathStr);
 
 			DataTable dtbl = new System.Data.DataTable();
