@@ -22,6 +22,7 @@ public class RdAdminTests
         Assert.True(admin.addUser(new[] { "ali", "pw1", "expert", "a@x.eg", "Egypt", "Delta" }));
         Assert.True(admin.addUser(new[] { "sara", "pw2", "user", "s@x.eg", "Egypt", "Giza" }));
         Assert.False(admin.addUser(new[] { " ali ", "x", "user", "", "", "" }));
+        Assert.DoesNotContain("pw1", File.ReadAllText(file));
 
         admin = new RdAdmin(file);
         Assert.True(admin.verifyUserPass("ali", "pw1"));
@@ -29,7 +30,9 @@ public class RdAdminTests
         Assert.False(admin.changePass("ali", "wrong", "pw3"));
         Assert.True(admin.changePass("ali", "pw1", "pw3"));
         Assert.True(admin.verifyUserPass("ali", "pw3"));
-        Assert.True(admin.updateUser(new[] { "sara", "pw2", "expert", "s@x.eg", "Sudan", "Khartoum" }, "sara"));
+        Assert.True(admin.updateUser(new[] { "sara", "pw4", "expert", "s@x.eg", "Sudan", "Khartoum" }, "sara"));
+        Assert.True(admin.verifyUserPass("sara", "pw4"));
+        Assert.DoesNotContain("pw4", File.ReadAllText(file));
         Assert.Equal("Sudan", admin.getUserCountry("sara"));
         Assert.Equal("expert", admin.getUserLevel("sara"));
         Assert.True(admin.delUser("ali"));
@@ -37,7 +40,10 @@ public class RdAdminTests
 
         DataTable users = new RdAdmin(file).getUsers();
         Assert.Equal(1, users.Rows.Count);
-        Assert.Equal("sara|pw2|s@x.eg|Sudan|Khartoum|expert", string.Join("|", users.Rows[0].ItemArray));
+        // The pass column holds the stored salted hash, not the password.
+        Assert.Equal("sara|s@x.eg|Sudan|Khartoum|expert", string.Join("|", users.Rows[0]["user"], users.Rows[0]["email"],
+            users.Rows[0]["country"], users.Rows[0]["region"], users.Rows[0]["level"]));
+        Assert.NotEqual("pw4", users.Rows[0]["pass"]);
         Directory.Delete(dir, true);
     }
 

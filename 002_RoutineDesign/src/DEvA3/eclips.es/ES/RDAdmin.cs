@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using System.Data;
 using System.IO;
+using System.Security.Cryptography;
 
 namespace Brabetra.ES
 {
@@ -31,6 +32,22 @@ namespace Brabetra.ES
 
 				users.Load(usersFilePath);
 				root = users.DocumentElement;
+			}
+
+			// Passwords are kept in the Pass attribute as a salted PBKDF2 (SHA-256) hash: "salt:hash", both Base64
+			private static string hashPass(string pass)
+			{
+				using (Rfc2898DeriveBytes kdf = new Rfc2898DeriveBytes(pass, 16, 10000, HashAlgorithmName.SHA256))
+					return Convert.ToBase64String(kdf.Salt) + ":" + Convert.ToBase64String(kdf.GetBytes(32));
+			}
+
+			private static bool passMatches(string stored, string pass)
+			{
+				string[] parts = stored.Split(':');
+				if (parts.Length != 2)
+					return false;
+				using (Rfc2898DeriveBytes kdf = new Rfc2898DeriveBytes(pass, Convert.FromBase64String(parts[0]), 10000, HashAlgorithmName.SHA256))
+					return Convert.ToBase64String(kdf.GetBytes(32)) == parts[1];
 			}
 
 			
@@ -83,7 +100,7 @@ namespace Brabetra.ES
 				userName = newUser.SetAttributeNode("Region","");
 
 				newUser.Attributes["Name"].Value = userData[0];
-				newUser.Attributes["Pass"].Value = userData[1];
+				newUser.Attributes["Pass"].Value = hashPass(userData[1]);
 				newUser.Attributes["Level"].Value = userData[2];
 				newUser.Attributes["EMail"].Value = userData[3];
 				newUser.Attributes["Country"].Value = userData[4];
@@ -121,7 +138,7 @@ namespace Brabetra.ES
 						if(currUsers.ChildNodes[i].Attributes["Name"].Value.ToString() == userName)
 						{
 							
-							currUsers.ChildNodes[i].Attributes["Pass"].Value = userData[1];
+							currUsers.ChildNodes[i].Attributes["Pass"].Value = hashPass(userData[1]);
 							currUsers.ChildNodes[i].Attributes["Level"].Value = userData[2];
 							currUsers.ChildNodes[i].Attributes["EMail"].Value = userData[3];
 							currUsers.ChildNodes[i].Attributes["Country"].Value = userData[4];
@@ -141,7 +158,7 @@ namespace Brabetra.ES
 				{
 					for(int i =0; i<currUsers.ChildNodes.Count ;i++)
 						if(currUsers.ChildNodes[i].Attributes["Name"].Value.ToString() == userName)
-							if(currUsers.ChildNodes[i].Attributes["Pass"].Value.ToString() == pass)
+							if(passMatches(currUsers.ChildNodes[i].Attributes["Pass"].Value.ToString(), pass))
 							return true;
 				}
 				return false;
@@ -154,9 +171,9 @@ namespace Brabetra.ES
 				{
 					for(int i =0; i<currUsers.ChildNodes.Count ;i++)
 						if(currUsers.ChildNodes[i].Attributes["Name"].Value.ToString() == userName)
-							if(currUsers.ChildNodes[i].Attributes["Pass"].Value.ToString() == oldPass)
+							if(passMatches(currUsers.ChildNodes[i].Attributes["Pass"].Value.ToString(), oldPass))
 						{
-							currUsers.ChildNodes[i].Attributes["Pass"].Value = newPass;
+							currUsers.ChildNodes[i].Attributes["Pass"].Value = hashPass(newPass);
 							users.Save(usersFile);
 							return true;
 						}
@@ -193,7 +210,8 @@ namespace Brabetra.ES
 				{
 					if (Directory.Exists(SourcePath))
 					{
-						CreateDir(DestPath,overwrite);
+						if (CreateDir(DestPath,overwrite) == 2)
+							return false;
 				 
 						string[] Files = Directory.GetFiles(SourcePath);
 						string[] Dirs = Directory.GetDirectories(SourcePath);				
@@ -284,7 +302,16 @@ namespace Brabetra.ES
 				// create directory. if  exist and  delete old = true; delete old
 				if (deleteOld)
 					if (Directory.Exists(DirPath))
-						Directory.Delete(DirPath, true); 
+					{
+						try
+						{
+							Directory.Delete(DirPath, true); 
+						}
+						catch(Exception)
+						{
+							return 2;
+						}
+					}
 				
 				if (!Directory.Exists(DirPath))
 				{
@@ -324,7 +351,8 @@ namespace Brabetra.ES
 								try
 								{
 									Directory.CreateDirectory( ProjectPath + Path.DirectorySeparatorChar + ProjectName);
-									Copy_Directory(TemplatePath, ProjectPath +  Path.DirectorySeparatorChar + ProjectName);
+									if (!Copy_Directory(TemplatePath, ProjectPath +  Path.DirectorySeparatorChar + ProjectName))
+										return 3;
 									return 0;
 								}
 								catch(Exception)
@@ -362,7 +390,8 @@ namespace Brabetra.ES
 								try
 								{
 									Directory.CreateDirectory( ProjectPath + Path.DirectorySeparatorChar + ProjectName);
-									Copy_Directory(TemplatePath, ProjectPath +  Path.DirectorySeparatorChar + ProjectName);
+									if (!Copy_Directory(TemplatePath, ProjectPath +  Path.DirectorySeparatorChar + ProjectName))
+										return 3;
 									return 0;
 								}
 								catch(Exception)
