@@ -58,4 +58,23 @@ public class RDEditorTests
             saved.SelectSingleNode("//Plan").OuterXml);
         Directory.Delete(dir, true);
     }
+
+    [Fact]
+    public void TwoEditorsForDifferentFilesKeepTheirOwnDocuments()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        string onto = Path.Combine(dir, "onto.xml"), first = Path.Combine(dir, "a.xml"), second = Path.Combine(dir, "b.xml");
+        File.WriteAllText(onto, "<Root/>");
+        string plan = "<RD><PS><Special><PlanList><Plan Name='Drip'><Task Name='{0}'/></Plan></PlanList></Special></PS></RD>";
+        File.WriteAllText(first, string.Format(plan, "T1"));
+        File.WriteAllText(second, string.Format(plan, "U1"));
+
+        RDEditor a = new RDEditor(onto, first);
+        RDEditor b = new RDEditor(onto, second);
+        a.addNewTask("T2");
+        Assert.Equal(new[] { "T1", "T2" }, new RDEditor(onto, first).getAllTasks());
+        Assert.Equal(new[] { "U1" }, b.getAllTasks());
+        Directory.Delete(dir, true);
+    }
 }

@@ -5,8 +5,8 @@ namespace Brabetra.ES
 {
 	public class RDEditor
 	{
-		private static XmlDocument myDoc ;
-		private static XmlDocument cptDoc;
+		private XmlDocument myDoc ;
+		private XmlDocument cptDoc;
 		private XmlNode root   ;
 		private XmlNode cptRoot;
 
