@@ -48,6 +48,7 @@ public class CulturalOperTests
         Assert.Equal(new object[] { "Cultivation", "Weeding" },
             reopened.GetOneCultOperations("Egypt", "Farmer's aphid", "Insect", "Weeding").Rows[0].ItemArray);
         Assert.Equal(6, reopened.getCOpers("Egypt", "Farmer's aphid", "Insect").Rows.Count);
+        Assert.Equal(0, reopened.getCOpers("Egypt", "Farmer's aphid", "Fungus").Rows.Count);
         Assert.True(reopened.delCOper(weeding));
         Assert.False(reopened.delCOper(weeding));
         Assert.False(reopened.updateCOper(weeding, Names));

@@ -48,7 +48,7 @@ namespace Brabetra.ES
                 disNode.Attributes["Category"].Value = coData[2];
                 disNode = countryNode.AppendChild(disNode);
             } 
-            XmlNode OperNode = root.SelectSingleNode("//Country[@Name = " + XPathLiteral(coData[0]) + "]/Disorder[@Name=" + XPathLiteral(coData[1]) + "]/Operation[@Name=" + XPathLiteral(coData[3]) + " and @Category=" + XPathLiteral(coData[4]) + "]");
+            XmlNode OperNode = root.SelectSingleNode("//Country[@Name = " + XPathLiteral(coData[0]) + "]/Disorder[@Name=" + XPathLiteral(coData[1]) + " and @Category=" + XPathLiteral(coData[2]) + "]/Operation[@Name=" + XPathLiteral(coData[3]) + " and @Category=" + XPathLiteral(coData[4]) + "]");
             if (OperNode == null)
             {
                 OperNode = culOperDoc.CreateElement("Operation");
@@ -123,13 +123,15 @@ namespace Brabetra.ES
             DataTable culOperTbl = new DataTable();
             XmlNode disNode = root.SelectSingleNode("//Country[@Name = " + XPathLiteral(cntry) +
                 "]/Disorder[@Name=" + XPathLiteral(disName) + " and @Category=" + XPathLiteral(disCat) + "]");
-            XmlNodeList culOperNodeList = disNode.ChildNodes;
+            XmlNodeList culOperNodeList = disNode?.ChildNodes;
             culOperTbl.Columns.Add("Name");
             culOperTbl.Columns.Add("Category");
             culOperTbl.Columns.Add("Time");
             culOperTbl.Columns.Add("Method");
             culOperTbl.Columns.Add("Tool");
             culOperTbl.Columns.Add("Material");
+            if (disNode == null)    // no operations yet
+                return culOperTbl;
             for (int i = 0; i < culOperNodeList.Count; i++)
             {
                 DataRow culOperRow = culOperTbl.NewRow();
