@@ -85,7 +85,7 @@ namespace Brabetra.ES {
                 foreach(XmlElement sourceNode in Root.ChildNodes){
                     
                     //Create or return an existing target XmlNode
-                    Disorder = (XmlElement)targetXmlDoc.DocumentElement.SelectSingleNode("Country[@Name='Egypt']/Disorder[@Name='"+sourceNode.Attributes["Disorder"].Value+"']");
+                    Disorder = (XmlElement)targetXmlDoc.DocumentElement.SelectSingleNode("Country[@Name='Egypt']/Disorder[@Name="+XPathUtil.XPathLiteral(sourceNode.Attributes["Disorder"].Value)+"]");
                     if(Disorder!=null) {
                         Disorder.RemoveAll();
                         Disorder.SetAttribute("Name", sourceNode.Attributes["Disorder"].Value);
@@ -181,6 +181,7 @@ namespace Brabetra.ES {
                                     
                                 }
                             } catch(Exception er) {
+                                ErroMsg = er.ToString();
                                 return 0;
                             }
                         }
@@ -188,6 +189,7 @@ namespace Brabetra.ES {
                 }//end foreach Srcs
             }
             catch (Exception e) {
+                ErroMsg = e.ToString();
                 return 0;
             }
             return 1;
@@ -210,7 +212,7 @@ namespace Brabetra.ES {
                 foreach (XmlElement vatRtdNode in nlRtd) {
                     value = vatRtdNode.InnerText;
                     ok = false;
-                    vatNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Variety[@Name='"+value+"']");
+                    vatNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Variety[@Name="+XPathUtil.XPathLiteral(value)+"]");
                     if (vatNode != null) {
                         resNode = vatNode.SelectSingleNode("Attribute[@Name='Resistant-To']");
                         if(resNode!=null) ok = true;
@@ -223,7 +225,7 @@ namespace Brabetra.ES {
                                     vatNode.AppendChild(resNode);
                                     ok = true;
                                 }
-                                if(resNode.SelectNodes("Disorder[@Name='"+vatDisRtdNode.ParentNode["Disorder"].InnerText +"' and @Res-Degree='"+ vatDisRtdNode.ParentNode["Reaction"].InnerText +"']").Count==0) {
+                                if(resNode.SelectNodes("Disorder[@Name="+XPathUtil.XPathLiteral(vatDisRtdNode.ParentNode["Disorder"].InnerText) +" and @Res-Degree="+ XPathUtil.XPathLiteral(vatDisRtdNode.ParentNode["Reaction"].InnerText) +"]").Count==0) {
                                     disXmlElement = targetXmlDoc.CreateElement("Disorder");
                                     category = "";
                                     if(vatDisRtdNode.ParentNode["Category"] != null) category = vatDisRtdNode.ParentNode["Category"].InnerText;
@@ -271,14 +273,14 @@ namespace Brabetra.ES {
                             }
                         }
 
-                        Country = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name='" + country + "']");
+                        Country = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name=" + XPathUtil.XPathLiteral(country) + "]");
                         if (Country == null) {
                             Country = targetXmlDoc.CreateElement("Country");
                             Country.Attributes.Append(targetXmlDoc.CreateAttribute("Name"));
                             Country.Attributes["Name"].Value = country;
                             Country = targetXmlDoc.DocumentElement.AppendChild(Country);
                         }
-                        Srooot = (XmlNode)targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name='" + country + "']/Variety[@Name='" + variety + "']");
+                        Srooot = (XmlNode)targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name=" + XPathUtil.XPathLiteral(country) + "]/Variety[@Name=" + XPathUtil.XPathLiteral(variety) + "]");
                         if (Srooot == null) {
                             Srooot = targetXmlDoc.CreateElement("Variety");
                             Srooot.Attributes.Append(targetXmlDoc.CreateAttribute("Name"));
