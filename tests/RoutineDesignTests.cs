@@ -2,6 +2,7 @@ using System.Collections;
 using System.Data;
 using System.IO;
 using Brabetra.ES.RoutineDesign;
+using Brabetra.ES.WorkingMemory;
 using Xunit;
 
 public class RoutineDesignTests
@@ -165,5 +166,43 @@ public class RoutineDesignTests
         DataTable steps = rd.GetProblemSolverSteps("PS", "A", "T");
         Assert.Equal("false", steps.Rows[0]["IsVisible"]);
         Assert.Equal("True", steps.Rows[1]["IsVisible"]);
+
+        // A second specialist asking the same question: the problem solver lists it once.
+        ProblemSolver ps = rd.SelectProblemSolver("PS");
+        rd.AddSpcialist(ps, "S2");
+        rd.AddQuestions(rd.SelectSpcialist(ps, "S2"));
+        rd.AddQuestion(rd.SelectQuestions(rd.SelectSpcialist(ps, "S2")), "Crop", "Kind", "Nominal", "", "");
+        Assert.Equal(2, rd.GetProblemSolverQuestions("PS").Rows.Count);
+    }
+
+    [Fact]
+    public void DeletingAListRemovesOnlyThatListFromItsOwner()
+    {
+        RoutineDesign rd = Load("<Plan Name='A'><Questions><Question Concept='Field' Prop='Area' Type='Integer'><ValidValues/></Question></Questions>" +
+            "<Sponsor Result='R'><Rows><Row Result='Perfect'><Columns/></Row></Rows></Sponsor><Task Name='T'><StepList/></Task></Plan>");
+        Special sp = (Special)rd.SelectSingleNode("//Special");
+        Plan plan = (Plan)rd.SelectSingleNode("//Plan");
+        Question q = (Question)plan.SelectSingleNode("Questions/Question");
+        Row row = (Row)rd.SelectSingleNode("//Row");
+        rd.DeleteValidValues(q);
+        rd.DeleteColumns(row);
+        rd.DeleteRows(rd.SelectSponsor(plan));
+        rd.DeleteStepList(rd.SelectTask(plan, "T"));
+        rd.DeleteQuestions(plan);
+        Assert.Equal("<Question Concept=\"Field\" Prop=\"Area\" Type=\"Integer\"></Question>", q.OuterXml);
+        Assert.Equal("<Row Result=\"Perfect\"></Row>", row.OuterXml);
+        Assert.Equal("<Plan Name=\"A\"><Sponsor Result=\"R\"></Sponsor><Task Name=\"T\"></Task></Plan>", plan.OuterXml);
+        rd.DeleteQuestions(sp);
+        rd.DeletePlanList(sp);
+        Assert.Equal("<Special Name=\"S\"></Special>", sp.OuterXml);
+    }
+
+    [Fact]
+    public void AMissingFileIsReportedWhenLoaded()
+    {
+        string file = Path.GetTempFileName();
+        File.Delete(file);
+        Assert.Throws<FileNotFoundException>(() => new RoutineDesign(file));
+        Assert.Throws<FileNotFoundException>(() => new WMDoc(file));
     }
 }

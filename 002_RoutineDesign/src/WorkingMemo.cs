@@ -60,7 +60,7 @@ namespace Brabetra.ES
         public void delslot(XmlDocument doc, String cptName, String propName)
         {
             XmlNode root = doc.DocumentElement;
-            XmlNode node1 = findSlot(doc, "", "", "Slot[@Cpt='" + cptName + "' and @Prop='" + propName + "']", "");
+            XmlNode node1 = findSlot(doc, "", "", "Slot[@Cpt=" + XPathUtil.XPathLiteral(cptName) + " and @Prop=" + XPathUtil.XPathLiteral(propName) + "]", "");
             root.RemoveChild(node1);
         }
 
@@ -139,7 +139,7 @@ namespace Brabetra.ES
         public bool checkIfOjectExists(XmlDocument doc, String nodeName, String objectName)
         {
 
-            XmlNode node = doc.DocumentElement.SelectSingleNode(nodeName + "[@Name='" + objectName + "']");
+            XmlNode node = doc.DocumentElement.SelectSingleNode(nodeName + "[@Name=" + XPathUtil.XPathLiteral(objectName) + "]");
             if (node == null)
                 return false;
             return true;

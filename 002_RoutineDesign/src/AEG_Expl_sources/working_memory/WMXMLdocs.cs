@@ -47,6 +47,7 @@ namespace Brabetra.ES.WorkingMemory
 			catch(Exception)
 			{
 				XmlFileName = "";
+				throw;
 			}
 
 		}
@@ -122,8 +123,8 @@ namespace Brabetra.ES.WorkingMemory
 			//Search for slot with specified concept name/property name
 
 			return (WMSlot)this.DocumentElement.
-				SelectSingleNode("//Slot[@Concept='" + ConceptName + 
-				"' and @Property='" + PropertyName + "']");
+				SelectSingleNode("//Slot[@Concept=" + XPathUtil.XPathLiteral(ConceptName) + 
+				" and @Property=" + XPathUtil.XPathLiteral(PropertyName) + "]");
 		}
 		
 	}

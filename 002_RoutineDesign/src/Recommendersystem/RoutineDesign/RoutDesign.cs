@@ -23,6 +23,7 @@ namespace Brabetra.ES.RoutineDesign
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -273,7 +274,9 @@ namespace Brabetra.ES.RoutineDesign
 
         public void DeletePlanList(Special Spcialist)
         {
-            Spcialist.RemoveAll();
+            PlanList PlanListObject = (PlanList)Spcialist.SelectSingleNode("PlanList");
+            if (PlanListObject != null)
+                Spcialist.RemoveChild(PlanListObject);
         }
 
         public PlanList SelectPlanList(Special Specialist)
@@ -497,7 +500,7 @@ namespace Brabetra.ES.RoutineDesign
             Rows RowsObject = (Rows)SponsorObject.SelectSingleNode("Rows");
             if (RowsObject != null)
             {
-                SponsorObject.RemoveAll();
+                SponsorObject.RemoveChild(RowsObject);
             }
         }
 
@@ -520,7 +523,7 @@ namespace Brabetra.ES.RoutineDesign
             Rows RowsObject = (Rows)EvalAgentObject.SelectSingleNode("Rows");
             if (RowsObject != null)
             {
-                EvalAgentObject.RemoveAll();
+                EvalAgentObject.RemoveChild(RowsObject);
             }
         }
         #endregion
@@ -641,7 +644,9 @@ namespace Brabetra.ES.RoutineDesign
 
         public void DeleteStepList(Task TaskObject)
         {
-            TaskObject.RemoveAll();
+            StepList StepListObject = (StepList)TaskObject.SelectSingleNode("StepList");
+            if (StepListObject != null)
+                TaskObject.RemoveChild(StepListObject);
         }
 
         public StepList SelectStepList(Task TaskObject)
@@ -911,7 +916,9 @@ namespace Brabetra.ES.RoutineDesign
 
         public void DeleteColumns(Row RowObject)
         {
-            RowObject.RemoveAll();
+            Columns ColumnsObject = (Columns)RowObject.SelectSingleNode("Columns");
+            if (ColumnsObject != null)
+                RowObject.RemoveChild(ColumnsObject);
         }
 
         public Columns SelectColumns(Row RowObject)
@@ -1106,12 +1113,16 @@ namespace Brabetra.ES.RoutineDesign
 
         public void DeleteQuestions(Plan PlanObject)
         {
-            PlanObject.RemoveAll();
+            Questions QuestionsObject = (Questions)PlanObject.SelectSingleNode("Questions");
+            if (QuestionsObject != null)
+                PlanObject.RemoveChild(QuestionsObject);
         }
 
         public void DeleteQuestions(Special SpecialObject)
         {
-            SpecialObject.RemoveAll();
+            Questions QuestionsObject = (Questions)SpecialObject.SelectSingleNode("Questions");
+            if (QuestionsObject != null)
+                SpecialObject.RemoveChild(QuestionsObject);
         }
 
         public Questions SelectQuestions(Special SpecialObject)
@@ -1213,7 +1224,9 @@ namespace Brabetra.ES.RoutineDesign
 
         public void DeleteValidValues(Question QuestionObject)
         {
-            QuestionObject.RemoveAll();
+            ValidValues ValidValuesObject = (ValidValues)QuestionObject.SelectSingleNode("ValidValues");
+            if (ValidValuesObject != null)
+                QuestionObject.RemoveChild(ValidValuesObject);
         }
 
         public ValidValues SelectValidValues(Question QuestionObject)
@@ -1314,6 +1327,8 @@ namespace Brabetra.ES.RoutineDesign
             {
                 DataRow dataRow = dt.NewRow();
                 Question Q = (Question)Sqs[i];
+                if (dt.Rows.Contains(new object[] { Q.Concept, Q.Prop }))
+                    continue;
                 dataRow["Concept"] = Q.Concept;
                 dataRow["Prop"] = Q.Prop;
                 dataRow["Type"] = Q.Type;
