@@ -34,7 +34,7 @@ public class ConsultationTests
         rd.LoadXml("<Root><PS Name='PS'><Special Name='S' PlanExcutionType='" + excution + "'><PlanList>" + plans + "</PlanList></Special></PS></Root>");
         rd.OnEd = new OntologyEd();
         rd.OnEd.LoadXml("<ontology><CONCEPT NameL='Fert'><PROPERTY NameL='NDose' Type='Integer'/>" +
-            "<PROPERTY NameL='Total' Type='Integer'/><PROPERTY NameL='Date' Type='Date'/><PROPERTY NameL='Due' Type='Date'/></CONCEPT></ontology>");
+            "<PROPERTY NameL='Total' Type='Integer'/><PROPERTY NameL='Days' Type='Integer'/><PROPERTY NameL='Date' Type='Date'/><PROPERTY NameL='Due' Type='Date'/></CONCEPT></ontology>");
         rd.WMDocObj = new WMDoc();
         return rd;
     }
@@ -68,11 +68,13 @@ public class ConsultationTests
             Step("Total", "Total", Row("({Fert$NDose}*{Field$Area})")) +
             Step("Date", "Date", Row("({Crop$SowingDate}+{30})")) +
             Step("Due", "Due", Row("({7}+{Crop$SowingDate})")) +
+            Step("Days", "Days", Row("({Crop$HarvestDate}-{Crop$SowingDate})")) +
             "</StepList></Task></Plan>");
         Answer(rd, "Crop", "Kind", PropertyType.NominalValue, "Wheat");
         ArrayList plans = WorkingPlans(rd);
         Answer(rd, "Field", "Area", PropertyType.IntegerValue, "12");
         Answer(rd, "Crop", "SowingDate", PropertyType.DateValue, "15/10/2024");
+        Answer(rd, "Crop", "HarvestDate", PropertyType.DateValue, "29/10/2024");
         RDReasoner reasoner = new RDReasoner { RoutineDesignObj = rd };
         reasoner.RunSinglePs("PS");
         XmlDocument result = reasoner.GetResult("PS", plans, rd.OnEd);
@@ -81,8 +83,9 @@ public class ConsultationTests
         Assert.Equal("720", Value(result, "Total"));
         Assert.Equal("14/11/2024", Value(result, "Date"));
         Assert.Equal("22/10/2024", Value(result, "Due"));
+        Assert.Equal("14", Value(result, "Days"));
         Assert.Equal("0", rd.ExplainingMemoryObject.PlanTable.Rows[0]["PlanSponsorRowIndex"]);
-        Assert.Equal(4, rd.ExplainingMemoryObject.StepTable.Rows.Count);
+        Assert.Equal(5, rd.ExplainingMemoryObject.StepTable.Rows.Count);
     }
 
     [Theory]

@@ -106,6 +106,12 @@ public class VariableListConsultationTests
         r.SetValToAttribute("Field", "Soil", "Clay", "");
         r.SpecialistHandler(Spec);
         Assert.Equal("Irrigation::Method=Flood;", Outputs(r));
+
+        // Sandy with Area unanswered: the row testing Area > 0 does not match, so no Water.
+        r.RestAllAttribute();
+        r.SetValToAttribute("Field", "Soil", "Sandy", "");
+        r.SpecialistHandler(Spec);
+        Assert.Equal("Irrigation::Method=Drip;", Outputs(r));
     }
 
     [Fact]

@@ -318,6 +318,7 @@ namespace Brabetra.ES.RoutineDesign
 								for (int apl = 0; apl < RowNodeList.Count; apl++)
 								{
 									bool result = true;
+									bool rowResult = true;
 									XmlNodeList ColumnList = ((XmlElement)RowNodeList[apl]).GetElementsByTagName("Column");
 
 									for (int clst = 0; clst < ColumnList.Count; clst++)
@@ -333,9 +334,11 @@ namespace Brabetra.ES.RoutineDesign
 										{
 											result = true;
 										}
+
+										rowResult = rowResult && result;
 									}
 
-									if (result)
+									if (rowResult)
 									{
 										if (this.GetAttributeClassType(StepNodeList[j].Attributes[1].Value, StepNodeList[j].Attributes[2].Value) == "RDNumericalVar")
 										{
@@ -946,6 +949,7 @@ namespace Brabetra.ES.RoutineDesign
 				}
 				catch (Exception)
 				{
+					EquationOperands.Rows.Add(EquationOperands.NewRow());
 				}
 
 				if (i + 1 < EquationParts.Count)
@@ -1164,8 +1168,8 @@ namespace Brabetra.ES.RoutineDesign
 						string ss = DateTime.Parse(dts, ci.DateTimeFormat).ToString("dd/MM/yyyy");
 
 						rightDateOperand = Convert.ToDateTime(ss, ci.DateTimeFormat);
-						leftDateOperand.Subtract(rightDateOperand.AddDays((int)leftOperand));
-						leftOperand = 0;
+						leftOperand = leftDateOperand.Subtract(rightDateOperand.AddDays((int)leftOperand)).TotalDays;
+						hasDate = false;
 					}
 				}
 			}
@@ -1643,19 +1647,19 @@ namespace Brabetra.ES.RoutineDesign
 				}
 				if (((XmlElement)columnPtr).Attributes[2].Value.Trim() == ">")
 				{
-					if (Int32.Parse(tmpStr) > Int32.Parse(((XmlElement)columnPtr).Attributes[3].Value)) return result = true;
+					if (tmpStr != "" && Int32.Parse(tmpStr) > Int32.Parse(((XmlElement)columnPtr).Attributes[3].Value)) return result = true;
 				}
 				if (((XmlElement)columnPtr).Attributes[2].Value.Trim() == "<")
 				{
-					if (Int32.Parse(tmpStr) < Int32.Parse(((XmlElement)columnPtr).Attributes[3].Value)) return result = true;
+					if (tmpStr != "" && Int32.Parse(tmpStr) < Int32.Parse(((XmlElement)columnPtr).Attributes[3].Value)) return result = true;
 				}
 				if (((XmlElement)columnPtr).Attributes[2].Value.Trim() == ">=")
 				{
-					if (Int32.Parse(tmpStr) >= Int32.Parse(((XmlElement)columnPtr).Attributes[3].Value)) return result = true;
+					if (tmpStr != "" && Int32.Parse(tmpStr) >= Int32.Parse(((XmlElement)columnPtr).Attributes[3].Value)) return result = true;
 				}
 				if (((XmlElement)columnPtr).Attributes[2].Value.Trim() == "<=")
 				{
-					if (Int32.Parse(tmpStr) <= Int32.Parse(((XmlElement)columnPtr).Attributes[3].Value)) return result = true;
+					if (tmpStr != "" && Int32.Parse(tmpStr) <= Int32.Parse(((XmlElement)columnPtr).Attributes[3].Value)) return result = true;
 				}
 				return result;
 			}

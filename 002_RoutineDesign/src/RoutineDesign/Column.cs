@@ -213,7 +213,7 @@ namespace Brabetra.ES.RoutineDesign
                                 }
                                 else if (Operator.Trim() == ">")
                                 {
-                                    if (int.Parse(PropValue.Trim()) > int.Parse(Value.Trim()))
+                                    if (double.Parse(PropValue.Trim()) > double.Parse(Value.Trim()))
                                     {
                                         return retVal = true;
                                     }
@@ -223,7 +223,7 @@ namespace Brabetra.ES.RoutineDesign
 
                                 else if (Operator.Trim() == "<")
                                 {
-                                    if (int.Parse(PropValue.Trim()) < int.Parse(Value.Trim()))
+                                    if (double.Parse(PropValue.Trim()) < double.Parse(Value.Trim()))
                                     {
                                         return retVal = true;
                                     }
@@ -233,7 +233,7 @@ namespace Brabetra.ES.RoutineDesign
 
                                 else if (Operator.Trim() == ">=")
                                 {
-                                    if (int.Parse(PropValue.Trim()) >= int.Parse(Value.Trim()))
+                                    if (double.Parse(PropValue.Trim()) >= double.Parse(Value.Trim()))
                                     {
                                         return retVal = true;
                                     }
@@ -244,7 +244,7 @@ namespace Brabetra.ES.RoutineDesign
                                 else if (Operator.Trim() == "<=")
                                 {
 
-                                    if (int.Parse(PropValue.Trim()) <= int.Parse(Value.Trim()))
+                                    if (double.Parse(PropValue.Trim()) <= double.Parse(Value.Trim()))
                                     {
                                         return retVal = true;
                                     }
