@@ -21,6 +21,7 @@ public class ObservationCausesTests
         kb.Save(file);
         ObservationsCauses loaded = new ObservationsCauses(file);
         File.Delete(file);
+        Assert.ThrowsAny<IOException>(() => new ObservationsCauses(file));
 
         Assert.Equal("Smut", loaded.ReturnDisorders().Rows[1]["Name"]);
         rust = loaded.SelectDisorder("Rust");
@@ -45,5 +46,16 @@ public class ObservationCausesTests
         Assert.False(loaded.DeleteDisorder("Smut"));
         Assert.Equal("فطريات", loaded.ReturnDisorders().Rows[0]["ClassArabicName"]);
         Assert.Single(loaded.ReturnDisorders().Rows);
+    }
+
+    [Fact]
+    public void DeletingATupleDeletesTheOneWithTheGivenOperator()
+    {
+        ObservationsCauses kb = new ObservationsCauses();
+        Disorder rust = kb.AddDisorder("Rust", "", "Fungus", "");
+        kb.AddTuple(rust, "Leaf", "Count", ">", "10", "", "", "");
+        kb.AddTuple(rust, "Leaf", "Count", "<", "10", "", "", "");
+        Assert.True(kb.DeleteTuple(rust, "Leaf", "Count", "<", "10"));
+        Assert.Equal(">", ((Tuple)rust.FirstChild).Tuple_Operator);
     }
 }

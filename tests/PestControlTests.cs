@@ -39,6 +39,7 @@ public class PestControlTests
         kb.Save(file);
         PestControl loaded = new PestControl(file);
         File.Delete(file);
+        Assert.ThrowsAny<IOException>(() => new PestControl(file));
 
         Assert.Equal("مصر", loaded.ReturnCountries().Rows[0]["ArabicName"]);
         egypt = loaded.SelectCountry("Egypt");

@@ -38,6 +38,7 @@ public class PestIdentificationTests
         kb.Save(file);
         PestIdentifcation loaded = new PestIdentifcation(file);
         File.Delete(file);
+        Assert.ThrowsAny<IOException>(() => new PestIdentifcation(file));
 
         Assert.Equal(2, loaded.ReturnDisorders().Rows.Count);
         rust = loaded.SelectDisorder("Rust");

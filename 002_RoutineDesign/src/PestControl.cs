@@ -12,7 +12,7 @@ namespace Brabetra.ES.PestControl
 			try{
 				this.Load(FileName);
 			}
-			catch(Exception){}
+			catch(Exception){throw;}
 	}
 		public PestControl()
 		{

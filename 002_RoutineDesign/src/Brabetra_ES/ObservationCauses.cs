@@ -23,6 +23,7 @@ namespace Brabetra.ES.ObservationCause
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
@@ -146,7 +147,7 @@ namespace Brabetra.ES.ObservationCause
         {
             try
             {
-                XmlNode Tuples = DisorderObject.SelectSingleNode("Tuple[@Cpt=" + XPathLiteral(Tuple_Concept) + "][@Prop=" + XPathLiteral(Tuple_Proprty) + "][@Val=" + XPathLiteral(Tuple_Value) + "]");
+                XmlNode Tuples = DisorderObject.SelectSingleNode("Tuple[@Cpt=" + XPathLiteral(Tuple_Concept) + "][@Prop=" + XPathLiteral(Tuple_Proprty) + "][@Operator=" + XPathLiteral(Tuple_Operator) + "][@Val=" + XPathLiteral(Tuple_Value) + "]");
                 Tuple Tup = (Tuple)Tuples;
                 if (Tup != null)
                 {

@@ -15,6 +15,7 @@ namespace Brabetra.ES.PestIdentifcationCom
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -872,7 +873,8 @@ namespace Brabetra.ES.PestIdentifcationCom
 
         public void DeleteObservations(Rule RuleObject)
         {
-            RuleObject.RemoveChild(this.SelectObservations(RuleObject));
+            if (this.SelectObservations(RuleObject) != null)
+                RuleObject.RemoveChild(this.SelectObservations(RuleObject));
         }
 
         public bool DeletePlantPart(PlantParts PlantPartsObject, string ConceptName, string GS)
@@ -967,7 +969,7 @@ namespace Brabetra.ES.PestIdentifcationCom
         {
             try
             {
-                Tuple xmlNode = (Tuple) ObservationsObject.SelectSingleNode("Tuple[@Cpt=\"" + Tuple_Concept + "\"][@Prop=\"" + Tuple_Proprty + "\"][@Val=\"" + Tuple_Value + "\"]");
+                Tuple xmlNode = (Tuple) ObservationsObject.SelectSingleNode("Tuple[@Cpt=\"" + Tuple_Concept + "\"][@Prop=\"" + Tuple_Proprty + "\"][@Operator=\"" + Tuple_Operator + "\"][@Val=\"" + Tuple_Value + "\"]");
                 if (xmlNode != null)
                 {
                     xmlNode.RemoveAll();
@@ -993,7 +995,8 @@ namespace Brabetra.ES.PestIdentifcationCom
 
         public void DeleteValidValues(Question QuestionObject)
         {
-            QuestionObject.RemoveChild(this.SelectValidValues(QuestionObject));
+            if (this.SelectValidValues(QuestionObject) != null)
+                QuestionObject.RemoveChild(this.SelectValidValues(QuestionObject));
         }
 
         public void DeleteQuestion(Group GroupObject, string Cpt, string Prop, string Type)
