@@ -98,6 +98,16 @@ public class DiagnosisTests
     }
 
     [Fact]
+    public void SuspectedDisordersAreRankedByTheirCertaintyValue()
+    {
+        PestIdentifcation kb = Kb(new[] { "Smut", "Rule1", "1", ",Tillering,", "Leaf/Colour/=/yellow", "Head/Colour/=/black" },
+                                  new[] { "Rust", "Rule1", "0.75", ",Tillering,", "Leaf/Colour/=/yellow", "Leaf/Spots/=/orange" });
+        string filter = DiagInference.GetFillterString("Tillering", Obs("Leaf/Colour/yellow"));
+        Assert.Equal("Rust;Smut", Col(DiagInference.GetSuscpectedDisorders(kb, filter, "AR"), "DisorderName"));
+        Assert.Equal("Rust;Smut", Col(DiagInference.GetSuscpectedDisorders(kb, filter), "DisorderName"));
+    }
+
+    [Fact]
     public void ARuleOfAnotherGrowthStageIsNotSuspected()
     {
         PestIdentifcation kb = ThreeDisorders();

@@ -345,6 +345,7 @@ namespace Brabetra.ES
             dt0.Columns.Add("MatchedRules");
             dt0.Columns.Add("DisorderArabicName");
             dt0.Columns.Add("ValueStage");
+            dt0.Columns[1].DataType = System.Type.GetType("System.Double");
             dt0.PrimaryKey = new DataColumn[] { dt0.Columns[0] };
 
             foreach (XmlNode foundNode in XmlRules.SelectNodes(srchstr))
@@ -391,6 +392,7 @@ namespace Brabetra.ES
             dt0.Columns.Add("DisorderName");
             dt0.Columns.Add("CertiantyValue");
             dt0.Columns.Add("MatchedRules");
+            dt0.Columns[1].DataType = System.Type.GetType("System.Double");
             dt0.PrimaryKey = new DataColumn[] { dt0.Columns[0] };
 
             foreach (XmlNode foundNode in XmlRules.SelectNodes(srchstr))
