@@ -116,5 +116,21 @@ public class PestInferenceTests
         Assert.Equal(new[] { "Actara", "Tilt", "Score" }, inference.GetMaterials());
         inference.SetMaterialsAppNum(Given("Actara", 1, "Score", 2, "Tilt", 0));
         Assert.Equal(new[] { "Tilt" }, inference.GetMaterials());
+
+        inference = Treat(Diagnosed("Aphid", "Insect", 40, 5));
+        inference.SetMaterialsAppNum(Given("Pirimor", 1, "Confidor", 1, "Sulphur", 1));
+        Assert.Equal(new[] { "Malathion", "Actara" }, inference.GetMaterials());
+        Assert.Equal(4, inference.GetTreatment().SelectNodes("Disorder/Operations/Operation/Pesticide").Count);
+    }
+
+    [Fact]
+    public void EachTreatmentStartsFromTheWholeKnowledgeBase()
+    {
+        PestInference inference = Treat(Diagnosed("Aphid", "Insect", 7, 5));
+        XmlDocument diagnosed = new XmlDocument();
+        diagnosed.LoadXml("<Disorders>" + Diagnosed("Aphid", "Insect", 40, 5) + "</Disorders>");
+        inference.Treat(diagnosed.DocumentElement);
+        Assert.Equal(3, inference.GetTreatment().SelectNodes("Disorder[1]/Operations/Operation/Pesticide").Count);
+        Assert.Equal(5, inference.GetTreatment().SelectNodes("Disorder[2]/Operations/Operation/Pesticide").Count);
     }
 }

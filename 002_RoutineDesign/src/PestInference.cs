@@ -23,8 +23,8 @@ namespace Brabetra.ES
         #region Model building 
         public XmlNode GetMatchedOp(string disClass, string disName, int phi,int ni)
         {
-            XmlElement root = pestDoc.DocumentElement;
-            var disorderNode = root.SelectSingleNode("//Disorder[@Name='" + disName + "' and @Class='" + disClass + "']/Operations");
+            XmlElement root = ((XmlDocument)pestDoc.CloneNode(true)).DocumentElement;
+            var disorderNode = root.SelectSingleNode("//Disorder[@Name=" + XPathUtil.XPathLiteral(disName) + " and @Class=" + XPathUtil.XPathLiteral(disClass) + "]/Operations");
             Int16 insectNum, PHI;
             if (disorderNode != null)
             {
@@ -78,7 +78,7 @@ namespace Brabetra.ES
             else
             {
                 XmlElement rootNode = pestDoc.DocumentElement;
-                return rootNode.SelectSingleNode("//Disorder[@Name='" + disName + "' and @Class='"+disClass+"']");
+                return rootNode.SelectSingleNode("//Disorder[@Name=" + XPathUtil.XPathLiteral(disName) + " and @Class="+XPathUtil.XPathLiteral(disClass)+"]");
             }
         }
         
@@ -135,10 +135,13 @@ namespace Brabetra.ES
         /// <param name="choiceMaterial"></param>
         public void SetChoice(string operationName,string choiceMaterial)
         {
-            XmlNode unselectedChoicesNode = WM.DocumentElement.SelectSingleNode("Disorder/Operations/Operation[@Title='" + operationName + "'][count(Pesticide)>1]");
+            XmlNode unselectedChoicesNode = WM.DocumentElement.SelectSingleNode("Disorder/Operations/Operation[@Title=" + XPathUtil.XPathLiteral(operationName) + "][count(Pesticide)>1]");
             if (unselectedChoicesNode != null)
             {
-                foreach (XmlNode pesticideNode in unselectedChoicesNode.SelectNodes("Pesticide"))
+                List<XmlNode> pesticideNodes = new List<XmlNode>();
+                foreach (XmlNode node in unselectedChoicesNode.SelectNodes("Pesticide"))
+                    pesticideNodes.Add(node);
+                foreach (XmlNode pesticideNode in pesticideNodes)
                 {
                     if (pesticideNode.Attributes["Name"].Value != choiceMaterial)
                         unselectedChoicesNode.RemoveChild(pesticideNode);                
@@ -180,7 +183,7 @@ namespace Brabetra.ES
             for (int i = 0; i < GivenMateialInfo.Rows.Count; i++)
             {
                 List<XmlNode> materialNodes = new List<XmlNode>();
-                foreach (XmlNode node in WM.DocumentElement.SelectNodes("Disorder/Operations/Operation/Pesticide[@Name='" + GivenMateialInfo.Rows[i][0] + "']"))
+                foreach (XmlNode node in WM.DocumentElement.SelectNodes("Disorder/Operations/Operation/Pesticide[@Name=" + XPathUtil.XPathLiteral(GivenMateialInfo.Rows[i][0].ToString()) + "]"))
                     materialNodes.Add(node);
                 Int32 applicationNum;
                 Int32 insectNum;
@@ -276,7 +279,9 @@ namespace Brabetra.ES
 
         public void SetMaterialsAppNum(System.Data.DataTable dt)
         {
-            XmlNodeList pesticideNodes = WM.DocumentElement.SelectNodes("Disorder/Operations/Operation/Pesticide");
+            List<XmlNode> pesticideNodes = new List<XmlNode>();
+            foreach (XmlNode node in WM.DocumentElement.SelectNodes("Disorder/Operations/Operation/Pesticide[@No.App!='']"))
+                pesticideNodes.Add(node);
             int i;
             foreach (XmlNode pesticideNode in pesticideNodes)
             {
@@ -305,7 +310,7 @@ namespace Brabetra.ES
             dt.PrimaryKey = key;
             try
             {
-                XmlNodeList bioNodes = WM.DocumentElement.SelectNodes("Disorder[@Name='" + DisorderName + "']/Biological_control_agents/Agent");
+                XmlNodeList bioNodes = WM.DocumentElement.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(DisorderName) + "]/Biological_control_agents/Agent");
                 for (int i = 0; i < bioNodes.Count; i++)
                 {
                     if (bioNodes[i].Attributes["Name"].Value != "")
@@ -347,7 +352,7 @@ namespace Brabetra.ES
             dt.Columns.Add("Value");
             try
             {
-                XmlNodeList ccNodes = WM.DocumentElement.SelectNodes("Disorder[@Name='" + DisorderName + "']/Cultural_practices/Operation");
+                XmlNodeList ccNodes = WM.DocumentElement.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(DisorderName) + "]/Cultural_practices/Operation");
                 for (int i = 0; i < ccNodes.Count; i++)
                 {
 
@@ -371,8 +376,8 @@ namespace Brabetra.ES
                               if (ccNodes[i].ChildNodes[j].Attributes["Value"].Value != "")
                               {
                                 val += "<br>" + ccNodes[i].ChildNodes[j].Name + ":<br>" + ccNodes[i].ChildNodes[j].Attributes["Value"].Value;
-                                val = val.Replace("&#xD;&#xA;&#xD;&#xA;", "<br>");
-                                val = val.Replace("&#xD;&#xA;", "<br>");
+                                val = val.Replace("\r\n\r\n", "<br>");
+                                val = val.Replace("\r\n", "<br>");
                               }
                         }
 
@@ -400,7 +405,7 @@ namespace Brabetra.ES
             dt.Columns.Add("Value");
             try
             {
-                XmlNodeList chemicalControlNodes = WM.DocumentElement.SelectNodes("Disorder[@Name='" + DisorderName + "']/Operations/Operation/Pesticide");
+                XmlNodeList chemicalControlNodes = WM.DocumentElement.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(DisorderName) + "]/Operations/Operation/Pesticide");
                 for (int i = 0; i < chemicalControlNodes.Count; i++)
                 {
                     for (int j = 0; j < chemicalControlNodes[i].Attributes.Count; j++)
@@ -429,7 +434,7 @@ namespace Brabetra.ES
             dt.Columns.Add("Value");
             try
             {
-                XmlNodeList chemicalControlNodes = WM.DocumentElement.SelectNodes("Disorder[@Name='" + DisorderName + "']/Operations/Operation/Pesticide[@Name='" + ChemicalControlName + "']");
+                XmlNodeList chemicalControlNodes = WM.DocumentElement.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(DisorderName) + "]/Operations/Operation/Pesticide[@Name=" + XPathUtil.XPathLiteral(ChemicalControlName) + "]");
                 for (int i = 0; i < chemicalControlNodes.Count; i++)
                 {
                     for (int j = 0; j < chemicalControlNodes[i].Attributes.Count; j++)
@@ -455,7 +460,7 @@ namespace Brabetra.ES
         {
             try
             {
-                XmlNodeList bioNodes = WM.DocumentElement.SelectNodes("Disorder[@Name='" + DisorderName + "']/Biological_control_agents/Agent");
+                XmlNodeList bioNodes = WM.DocumentElement.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(DisorderName) + "]/Biological_control_agents/Agent");
                 if (bioNodes.Count > 0)
                     return true;
             }
@@ -469,7 +474,7 @@ namespace Brabetra.ES
         {
             try
             {
-                XmlNodeList ccpNodes = WM.DocumentElement.SelectNodes("Disorder[@Name='" + DisorderName + "']/Cultural_practices/Operation");
+                XmlNodeList ccpNodes = WM.DocumentElement.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(DisorderName) + "]/Cultural_practices/Operation");
                 if (ccpNodes.Count > 0)
                     return true;
             }
@@ -483,7 +488,7 @@ namespace Brabetra.ES
         {
             try
             {
-                XmlNodeList ccNodes = WM.DocumentElement.SelectNodes("Disorder[@Name='" + DisorderName + "']/Operations/Operation");
+                XmlNodeList ccNodes = WM.DocumentElement.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(DisorderName) + "]/Operations/Operation");
                 if (ccNodes.Count > 0)
                     return true;
             }
