@@ -67,6 +67,22 @@ public class OntologyEdTests
     }
 
     [Fact]
+    public void RenamingAConceptOrPropertyKeepsItsInstances()
+    {
+        OntologyEd ed = new OntologyEd();
+        ed.AddConcept("Wheat", "");
+        ed.AddPropertyToConcept("Area", PropertyType.IntegerValue, "Wheat");
+        ed.CreateInstance("Wheat", "Field1");
+        Assert.True(ed.ModifyConcept("Wheat", "Cereal"));
+        Assert.True(ed.SetInstancePropertyValue("Cereal", "Field1", "Area", "5"));
+        Assert.True(ed.ModifyProperty("Cereal", "Area", "Size"));
+        Assert.True(ed.SetInstancePropertyValue("Cereal", "Field1", "Size", "7"));
+        var doc = ed.GetConcept("Cereal").OwnerDocument;
+        Assert.True(ed.DelConcept("Cereal"));
+        Assert.False(doc.DocumentElement.HasChildNodes);
+    }
+
+    [Fact]
     public void UnknownConceptsAndPropertiesAnswerNullOrFalse()
     {
         OntologyEd ed = new OntologyEd();
@@ -76,6 +92,7 @@ public class OntologyEdTests
         Assert.Null(ed.GetProperty("Crop", "Colour"));
         Assert.Null(ed.GetPropertyVlaues("Crop", "Colour"));
         Assert.Null(ed.GetProperty("Crop", "Variety").GetValueInAr("Unknown"));
+        Assert.Null(ed.GetConcept("Crop").CreateInstance("Field1").GetPropertyVlaue("Colour"));
         Assert.False(ed.AddValueToProperty("Soil", "Type", "Clay"));
         Assert.False(ed.SetPropertyPrompt("Crop", "Colour", "?"));
         Assert.False(ed.DelConcept("Soil"));

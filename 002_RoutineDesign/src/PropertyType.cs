@@ -10,7 +10,7 @@ namespace Brabetra.ES
 		public static string NominalMultiValue { get{return "Nominal-Multi";}}
 		public static string IntegerValue { get{return "Integer";}}
 		public static string DateValue { get{return "Date";}}
-		public static string MultimediaValue { get{return "Multimedai";}}
+		public static string MultimediaValue { get{return "Multimedia";}}
 
 		public static string[] GetProperties()
 		{

@@ -29,12 +29,38 @@ namespace Brabetra.ES
         {
             string oldName = GetAttribute("NameL");
             if (LocalName == "CONCEPT")
+            {
+                // instances are elements named after their concept
+                RenameChildren(OwnerDocument.DocumentElement, oldName, newName);
                 foreach (XmlNode super in OwnerDocument.DocumentElement.SelectNodes("CONCEPT/SubConceptOf"))
                     if (super.InnerText == oldName)
                         super.InnerText = newName;
+            }
+            else if (LocalName == "PROPERTY" && ParentNode != null)
+                // the instances of its concept hold its value in an element named after it
+                foreach (XmlNode inst in OwnerDocument.DocumentElement.ChildNodes)
+                    if (inst.LocalName == ((XmlElement)ParentNode).GetAttribute("NameL"))
+                        RenameChildren(inst, oldName, newName);
             SetAttribute("NameL", newName);
             SetAttribute("ModifcationStatus", "Modified");
             return true;
+        }
+
+        private void RenameChildren(XmlNode parent, string oldName, string newName)
+        {
+            ArrayList children = new ArrayList();
+            foreach (XmlNode child in parent.ChildNodes)
+                if (child.NodeType == XmlNodeType.Element && child.LocalName == oldName)
+                    children.Add(child);
+            foreach (XmlElement child in children)
+            {
+                XmlElement renamed = OwnerDocument.CreateElement(newName);
+                foreach (XmlAttribute attribute in child.Attributes)
+                    renamed.SetAttributeNode((XmlAttribute)attribute.CloneNode(true));
+                while (child.HasChildNodes)
+                    renamed.AppendChild(child.FirstChild);
+                parent.ReplaceChild(renamed, child);
+            }
         }
 
         public bool DelChild(string elementName, string name)

@@ -28,7 +28,7 @@ namespace Brabetra.ES
 		public string GetPropertyVlaue(string propName)
 		{
 			XmlNode glossProp = inst.SelectSingleNode(propName);
-			return  glossProp.InnerText;
+			return  glossProp == null ? null : glossProp.InnerText;
 		}	
 	}
 }

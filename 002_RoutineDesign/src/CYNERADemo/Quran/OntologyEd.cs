@@ -66,7 +66,7 @@ namespace Brabetra.ES
 
         public bool AddPropertyToConcept(string propName,string propType,string concept)
         {
-            if (!IsPropertyExist(concept, propName))
+            if (IsConceptExist(concept) && !IsPropertyExist(concept, propName))
             {
                 Concept cpt = myOnto.GetConcept(concept);
                 Property prop = cpt.CreateProperty(propName);
@@ -79,7 +79,7 @@ namespace Brabetra.ES
         }
         public bool AddPropertyToConcept(string propName, string propArName, string propType, string concept)
         {
-            if (!IsPropertyExist(concept, propName))
+            if (IsConceptExist(concept) && !IsPropertyExist(concept, propName))
             {
                 Concept cpt = myOnto.GetConcept(concept);
                 Property prop = cpt.CreateProperty(propName, propArName);
@@ -581,7 +581,7 @@ namespace Brabetra.ES
 		public bool SetConceptSuper(string cptName,string superCptName)
 		{
 			Concept cpt= myOnto.GetConcept(cptName);
-			return cpt.SetSuperConcept(superCptName);
+			return cpt != null && cpt.SetSuperConcept(superCptName);
 		}
 		public string GetConceptSuper(string cptName)
 		{
@@ -612,8 +612,8 @@ namespace Brabetra.ES
         public  void CreateInstance(string cptName, string instanceName)
         {
             Concept cpt = myOnto.GetConcept(cptName);
-         
-            cpt.CreateInstance(instanceName);
+            if (cpt != null)
+                cpt.CreateInstance(instanceName);
 
         }
 
@@ -621,7 +621,7 @@ namespace Brabetra.ES
         public  bool SetInstancePropertyValue(string cptName, string InstanceName, string propName, string valName)
         {
             Instance inst = myOnto.GetInstance(cptName, InstanceName);
-            return inst.SetPropertyValue(propName, valName);
+            return inst != null && inst.SetPropertyValue(propName, valName);
         }
 	}
 }
