@@ -75,7 +75,7 @@ public class DiagnosisExplanationTests
             + Group("ConfirmedObservationDisorder", DiagInference.GetDisordersWCertianty(kb, "AR"), null) + extra + "</Data>";
     }
 
-    static XmlDocument Ask(string question, string phase, string data, PestIdentifcation kb)
+    static XmlDocument Ask(string question, string phase, string data, PestIdentifcation kb, bool throughProperties = false)
     {
         XmlDocument query = new XmlDocument();
         query.LoadXml("<Query><Sender>Pest Identfcation</Sender><Language>EN</Language><Representation>XML</Representation>"
@@ -83,7 +83,12 @@ public class DiagnosisExplanationTests
         query.DocumentElement["Question"].InnerText = question;
         query.DocumentElement["ConsultationPhase"].InnerText = phase;
         query.DocumentElement["OperationalData"].InnerText = data;
-        return new AESGTExplainer.AESGTExplainer(query.OuterXml, kb).InferenceReasonning();
+        if (!throughProperties)
+            return new AESGTExplainer.AESGTExplainer(query.OuterXml, kb).InferenceReasonning();
+        AESGTExplainer.AESGTExplainer explainer = new AESGTExplainer.AESGTExplainer();
+        explainer.XmlQuery = query.OuterXml;
+        explainer.InferencePointer = kb;
+        return explainer.InferenceReasonning();
     }
 
     static string Vals(XmlDocument doc, string xpath)
@@ -113,6 +118,9 @@ public class DiagnosisExplanationTests
         Assert.Equal("Leaf/Spots/orange", Tuples(r, "ConfirmationQuestionAnswer"));
         Assert.Equal("Rust", Vals(r, "//ConfermedDisorders/Item/@DisorderName"));
         Assert.Equal("1", Vals(r, "//ConfermedDisorders/Item/@Certainty"));
+        // the same question given through the properties of an explainer made without arguments
+        r = Ask("How", "", Diagnosis("", "Leaf/Spots/orange"), Kb(), true);
+        Assert.Equal("Rust", Vals(r, "//ConfermedDisorders/Item/@DisorderName"));
     }
 
     [Fact]

@@ -1455,7 +1455,7 @@ namespace AESGTExplainer {
 			}
 			catch (Exception Exp)
 			{
-				return null;
+				throw;
 			}
 		}
 		
@@ -1542,7 +1542,7 @@ namespace AESGTExplainer {
 			}
 			catch (Exception Exp)
 			{
-				return null;
+				throw;
 			}
 		}
 		
@@ -1585,7 +1585,7 @@ namespace AESGTExplainer {
 			}
 			catch (Exception Exp)
 			{
-				return null;
+				throw;
 			}
 		}
 	}

@@ -547,7 +547,7 @@ namespace AESGTExplainer
                     for (int i = NewObservations.Rows.Count - 1; i >= 0; i--)
                     {
 
-                        bool Exist = false;
+                        bool Exist = true;
                         for (int j = Observations.Rows.Count - 1; j >= 0; j--)
                         {
                             if (NewObservations.Rows[i]["Concept"].ToString() != Observations.Rows[j]["Concept"].ToString() || NewObservations.Rows[i]["Prop"].ToString() != Observations.Rows[j]["Property"].ToString() || NewObservations.Rows[i]["Value"].ToString() != Observations.Rows[j]["Value"].ToString())

@@ -27,6 +27,7 @@ namespace AESGTExplainer
 			set 
 			{ 
 				_XmlQuery = value;
+				ExplainationParseQuery(_XmlQuery);
 			}
 		}
 		public object InferencePointer 
