@@ -19,13 +19,15 @@ public class DateTimePickerTests
         }
     }
 
-    // d1 is the control's ToolboxData markup (no style), d2 has a date in M/d/yyyy and a grid-layout style, d3 a date in LONG form.
+    // d1 is the control's ToolboxData markup (no style), d2 has a date in M/d/yyyy and a grid-layout style, d3 a date in LONG form,
+    // d4 a date in the wrong format.
     const string Page = @"<%@ Page Language=""C#"" Culture=""en-GB"" %>
 <%@ Register TagPrefix=""dt"" Namespace=""DTPicker"" Assembly=""DTPicker"" %>
 <html><body><form id=""f"" runat=""server"">
 <dt:DateTimePicker id=""d1"" runat=""server"" FormatType=""long""></dt:DateTimePicker>
 <dt:DateTimePicker id=""d2"" runat=""server"" SelectedDate=""12/25/2024"" style=""POSITION:absolute;TOP:100px;LEFT:10px""/>
 <dt:DateTimePicker id=""d3"" runat=""server"" FormatType=""LONG"" SelectedDate=""3/15/2025""/>
+<dt:DateTimePicker id=""d4"" runat=""server"" SelectedDate=""3/x/2025""/>
 [<%= d2.SelectedDate %>] {<%= d1.SelectedDate %>}
 </form></body></html>";
 
@@ -66,8 +68,11 @@ public class DateTimePickerTests
             Assert.Contains("{" + DateTime.Today.ToString("M/d/yyyy", CultureInfo.InvariantCulture) + "}", html);
             Assert.Equal("25/12/2024", TextBox(html, "d2"));
             Assert.Equal(new DateTime(2025, 3, 15).ToString("D", new CultureInfo("en-GB")), TextBox(html, "d3"));
+            Assert.Equal(DateTime.Today.ToString("d", new CultureInfo("en-GB")), TextBox(html, "d4"));
             Assert.Contains("<button  id='d1btn'", html);
             Assert.Contains("<button  id='d2btn'", html);
+            // a click that closed the calendar gives the button back its handler that opens it
+            Assert.Contains("document.all('d1btn').onclick=d1setfocusonclick;", html);
             // calendars are there, hidden until the button is clicked; d2's is moved below its text box
             Assert.Contains("id=\"d1_ctl01\"", html);
             Assert.Contains("<table ID=\"d2\" style=DISPLAY:none >", html);

@@ -105,9 +105,8 @@ namespace DTPicker
 			if(splitter.Length == 3)
 			{
 
-			yearSelected = Convert.ToInt32(splitter[2]);
-			monthSelected = Convert.ToInt32(splitter[1]);
-			daySelected = Convert.ToInt32(splitter[0]);
+			if(!Int32.TryParse(splitter[2], out yearSelected) || !Int32.TryParse(splitter[1], out monthSelected) || !Int32.TryParse(splitter[0], out daySelected))
+				yearSelected = monthSelected = daySelected = 1;
 
 			}
 			if(yearSelected > 1 || monthSelected >1 || daySelected >1)
@@ -208,7 +207,7 @@ namespace DTPicker
 
 			output.WriteLine("function "+doNothing);
 			output.WriteLine("{");
-			output.WriteLine("document.all('"+buttonID+"').onclick="+ID+"toggleCal;");			
+			output.WriteLine("document.all('"+buttonID+"').onclick="+ID+"setfocusonclick;");			
 			output.WriteLine("}");
 			
 			output.WriteLine("function "+getOver);

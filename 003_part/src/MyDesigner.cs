@@ -29,9 +29,8 @@ namespace DTPicker
 			if(splitter.Length == 3)
 			{
 
-				faltBoyaYear = Convert.ToInt32(splitter[2]);
-				faltBoyaMonth = Convert.ToInt32(splitter[1]);
-				faltBoyaDay = Convert.ToInt32(splitter[0]);
+				if(!Int32.TryParse(splitter[2], out faltBoyaYear) || !Int32.TryParse(splitter[1], out faltBoyaMonth) || !Int32.TryParse(splitter[0], out faltBoyaDay))
+					faltBoyaYear = faltBoyaMonth = faltBoyaDay = 1;
 
 			}
 			if(faltBoyaYear > 1 || faltBoyaMonth >1 || faltBoyaDay >1)
@@ -48,7 +47,7 @@ namespace DTPicker
 			{				
 				selectedDate = "The date given is in wrong format";
 			}
-			width = this.Behavior.GetAttribute("Width",true).ToString();
+			width = Convert.ToString(this.Behavior.GetAttribute("Width",true));
 			htmlstring = "<input  type=\"text\"  style=\"width:"+width+"\" value=\""+selectedDate+"\"><button style='font-family:webdings;font-size:XX-Small;'>6</button>";
 			return htmlstring;
 		}
