@@ -39,7 +39,7 @@ namespace Brabetra.ES.WorkingMemory
 		}
 		public void delslot(XmlDocument doc, string cptName, string propName){
 			XmlNode doc1 = (XmlNode) doc.DocumentElement;
-			XmlNode node = findSlot(doc, "", "", "Slot[@Cpt='" + cptName + "' and @Prop='" + propName + "']", "");
+			XmlNode node = findSlot(doc, "", "", "Slot[@Cpt=" + XPathUtil.XPathLiteral(cptName) + " and @Prop=" + XPathUtil.XPathLiteral(propName) + "]", "");
 			doc1.RemoveChild(node);
 		}
  
@@ -119,7 +119,7 @@ namespace Brabetra.ES.WorkingMemory
 		}
 
 		public bool checkIfOjectExists(XmlDocument doc, string nodeName, string objectName){
-			XmlNode node = doc.DocumentElement.SelectSingleNode(nodeName + "[@Name='" + objectName + "']");
+			XmlNode node = doc.DocumentElement.SelectSingleNode(nodeName + "[@Name=" + XPathUtil.XPathLiteral(objectName) + "]");
 			if(node==null){
 				return false;
 			}else{
