@@ -7,9 +7,9 @@ if ! command -v nginx >/dev/null 2>&1 || ! command -v fastcgi-mono-server4 >/dev
     apt-get update
     DEBIAN_FRONTEND=noninteractive apt-get install -y nginx-light mono-fastcgi-server4
 fi
-dotnet build "$dir/../DTPicker.csproj"
+dotnet build "$dir/../../DTPicker/DTPicker.csproj"
 mkdir -p "$dir/bin" "$dir/temp"
-cp "$dir/../bin/Debug/net48/DTPicker.dll" "$dir/bin/"
+cp "$dir/../../DTPicker/bin/Debug/net48/DTPicker.dll" "$dir/bin/"
 pids=""
 trap 'kill $pids 2>/dev/null || true; wait' EXIT
 trap 'exit 130' INT TERM
