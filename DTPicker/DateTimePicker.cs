@@ -31,10 +31,7 @@ namespace DTPicker
 		public string FormatType
 		{
 			get{   return (string)this.ViewState["format"];  }
-			set{   
-				   string str = value;
-				   this.ViewState["format"] = str.ToUpper();
-				}
+			set{   this.ViewState["format"] = value.ToUpper();  }
 		}	
 		
 		protected void month_changed(Object sender, MonthChangedEventArgs e)
@@ -141,15 +138,15 @@ namespace DTPicker
 			String tdID = ID + "td";
 			String textID = ID + "_a1";
 			
-			String getFocusonLoad = ID + "setfocusonload()";
-			String getFocus = ID + "setfocusonclick()";
-			String toggleCal = ID + "hideCal()";
+			String setFocusOnLoad = ID + "setfocusonload()";
+			String setFocusOnClick = ID + "setfocusonclick()";
+			String hideCal = ID + "hideCal()";
 			String showCal = ID + "showCal()";
 			String doNothing = ID + "donothing()";
 			String getOver = ID + "getover()";
 			String getout = ID + "getout()";						
 
-			output.WriteLine("<IFRAME  height='0px' width='0px' onload='"+getFocusonLoad+"'STYLE='visibility:hidden'>");
+			output.WriteLine("<IFRAME  height='0px' width='0px' onload='"+setFocusOnLoad+"'STYLE='visibility:hidden'>");
 			output.WriteLine("</IFRAME>");
 			
 			string display;
@@ -172,7 +169,7 @@ namespace DTPicker
 			output.WriteLine("over=0;");
 
 			//for load
-			output.WriteLine("function "+getFocusonLoad);
+			output.WriteLine("function "+setFocusOnLoad);
 			output.WriteLine("{");
 			output.WriteLine("if(document.all('"+textID+"').value==1)");
 			output.WriteLine("{");
@@ -182,7 +179,7 @@ namespace DTPicker
 			output.WriteLine("}");
 
 			//for click
-			output.WriteLine("function "+getFocus);
+			output.WriteLine("function "+setFocusOnClick);
 			output.WriteLine("{");
 			output.WriteLine("if("+ID+".style.display=='none')");
 			output.WriteLine("{");
@@ -193,7 +190,7 @@ namespace DTPicker
 			output.WriteLine("}");
 			output.WriteLine("}");
 
-			output.WriteLine("function "+toggleCal);
+			output.WriteLine("function "+hideCal);
 			output.WriteLine("{");
 			output.WriteLine("document.all('"+tdID+"').childNodes(0).style.display='none';");
 			output.WriteLine("if (over==1)");
@@ -228,7 +225,7 @@ namespace DTPicker
 			//textbox
 			dArea.RenderControl(output);
 			//button on it
-			output.Write("<button  id='"+buttonID+"' style='POSITION:absolute;height:22px;font-family:webdings;font-size:XX-Small;' onclick=\""+getFocus+"\" onmouseover="+getOver+" onmouseout="+getout+">");			
+			output.Write("<button  id='"+buttonID+"' style='POSITION:absolute;height:22px;font-family:webdings;font-size:XX-Small;' onclick=\""+setFocusOnClick+"\" onmouseover="+getOver+" onmouseout="+getout+">");			
 			output.Write("6");
 			output.WriteLine("</button>");
 			output.Write("</td>");
@@ -258,7 +255,7 @@ namespace DTPicker
 			output.Write("<SPAN ID=\""+headID+"\"style=\""+style+"\">");
 			output.Write("<table>");
 			output.Write("<tr>");
-			output.Write("<td  id=\""+tdID+"\" onblur=\""+toggleCal+"\"onfocus=\""+showCal+"\">");
+			output.Write("<td  id=\""+tdID+"\" onblur=\""+hideCal+"\"onfocus=\""+showCal+"\">");
 			output.Write("<table ID=\""+ID+"\" style=DISPLAY:"+display+" >");
 			output.Write("<tr>");
 			output.Write("<td>");

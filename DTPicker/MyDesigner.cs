@@ -25,17 +25,17 @@ namespace DTPicker
 			string formatType = current.FormatType;
 			System.Web.UI.WebControls.Calendar calfirst = new Calendar();
 			string[] splitter = selectedDate.Split("/".ToCharArray());
-			int faltBoyaYear=1,faltBoyaMonth=1,faltBoyaDay=1;
+			int yearSelected=1,monthSelected=1,daySelected=1;
 			if(splitter.Length == 3)
 			{
 
-				if(!Int32.TryParse(splitter[2], out faltBoyaYear) || !Int32.TryParse(splitter[1], out faltBoyaMonth) || !Int32.TryParse(splitter[0], out faltBoyaDay))
-					faltBoyaYear = faltBoyaMonth = faltBoyaDay = 1;
+				if(!Int32.TryParse(splitter[2], out yearSelected) || !Int32.TryParse(splitter[1], out monthSelected) || !Int32.TryParse(splitter[0], out daySelected))
+					yearSelected = monthSelected = daySelected = 1;
 
 			}
-			if(faltBoyaYear > 1 || faltBoyaMonth >1 || faltBoyaDay >1)
+			if(yearSelected > 1 || monthSelected >1 || daySelected >1)
 			{ 
-				calfirst.SelectedDate = new DateTime(faltBoyaYear,faltBoyaDay,faltBoyaMonth);				
+				calfirst.SelectedDate = new DateTime(yearSelected,daySelected,monthSelected);				
 				if(formatType == "SHORT") 
 					selectedDate = calfirst.SelectedDate.ToShortDateString();
 				else
