@@ -3,7 +3,7 @@ using System.Xml;
 using Brabetra.ES;
 using Xunit;
 
-// J5: the older routine-design file editor, on the file's own layout.
+// The older routine-design file editor, on the file's own layout.
 public class RDEditorTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using Brabetra.ES;
 using Xunit;
 
-// J6: users and project folders.
+// Users and project folders.
 public class RdAdminTests
 {
     static string NewDir()

@@ -6,7 +6,7 @@ using Brabetra.ES.RoutineDesign;
 using Brabetra.ES.WorkingMemory;
 using Xunit;
 
-// J7: a routine-design consultation is run, then explained through AESGTExplainer with Sender "Routine Design".
+// A routine-design consultation is run, then explained through AESGTExplainer with Sender "Routine Design".
 public class RoutineDesignExplanationTests
 {
     const string Ps = "Fert";

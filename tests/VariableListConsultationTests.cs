@@ -5,7 +5,7 @@ using Brabetra.ES;
 using Brabetra.ES.RoutineDesign;
 using Xunit;
 
-// J4: the older engine on a variable-list document (attributes read by position:
+// The older engine on a variable-list document (attributes read by position:
 // Concept, Property, class type, HasNoInput, input flag; then @output and a Value child).
 public class VariableListConsultationTests
 {
