@@ -248,7 +248,7 @@ namespace Brabetra.ES
                 XmlNode foundDisorderNode = PIDisorderRules.SelectSingleNode("//Disorder/Rule[@ID=\"" + dt0.Rows[i]["ID"].ToString() + "\"][@Name=\"" + dt0.Rows[i]["DisorderName"].ToString() + "\"]");
                 if (foundDisorderNode != null)
                 {
-                    Rule rule = (Rule)PIDisorderRules.SelectRule(PIDisorderRules.SelectDisorder(foundDisorderNode.ParentNode.Attributes["Name"].Value), foundDisorderNode.Attributes["ID"].Value);
+                    Rule rule = PIDisorderRules.SelectRule(PIDisorderRules.SelectDisorder(foundDisorderNode.ParentNode.Attributes["Name"].Value), foundDisorderNode.Attributes["ID"].Value);
                     Observations Observations = PIDisorderRules.SelectObservations(rule);
                     if (rule != null)
                     {
@@ -276,7 +276,7 @@ namespace Brabetra.ES
                     {
                         try
                         {
-                            Rule rule = (Rule)PIDisorderRules.SelectRule(PIDisorderRules.SelectDisorder(foundDisorderNode.Attributes["Name"].Value), subDisorderNode.Attributes["ID"].Value);
+                            Rule rule = PIDisorderRules.SelectRule(PIDisorderRules.SelectDisorder(foundDisorderNode.Attributes["Name"].Value), subDisorderNode.Attributes["ID"].Value);
                             Observations Observations = PIDisorderRules.SelectObservations(rule);
                             if (rule != null)
                             {
@@ -534,7 +534,7 @@ namespace Brabetra.ES
             DataTable dt0 = XMLHelper.xml2Table(FlyQuestions, "//Questionnaire/Questions/Group", "GsEnName,GsArName", "GsEnName,GsArName");
             for (int i = 0; i < dt0.Rows.Count; i++)
             {
-                Group group = (Group)FlyQuestions.SelectGroup(FlyQuestions.SelectQuestions(FlyQuestions.SelectQuestionnaire()), dt0.Rows[i]["GsEnName"].ToString());
+                Group group = FlyQuestions.SelectGroup(FlyQuestions.SelectQuestions(FlyQuestions.SelectQuestionnaire()), dt0.Rows[i]["GsEnName"].ToString());
                 if (!group.HasChildNodes)
                 {
                     FlyQuestions.DeleteGroup(FlyQuestions.SelectQuestions(FlyQuestions.SelectQuestionnaire()), dt0.Rows[i]["GsEnName"].ToString());
