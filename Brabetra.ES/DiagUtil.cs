@@ -69,19 +69,19 @@ namespace Brabetra.ES
 
         private int getNewRuleId(XmlDataDocument xmlCases, string path)
         {
-            int newFolderId = 0;
+            int newRuleId = 0;
 
-            XmlNodeList folderList = xmlCases.DocumentElement.SelectNodes(path);
-            int currentFolderId;
-            foreach (XmlNode folderNd in folderList)
+            XmlNodeList ruleList = xmlCases.DocumentElement.SelectNodes(path);
+            int currentRuleId;
+            foreach (XmlNode ruleNd in ruleList)
             {
-                currentFolderId = int.Parse(folderNd.Attributes["Name"].Value.Replace("Rule", "").Replace("rule", ""));
-                if (currentFolderId > newFolderId)
-                    newFolderId = currentFolderId;
+                currentRuleId = int.Parse(ruleNd.Attributes["Name"].Value.Replace("Rule", "").Replace("rule", ""));
+                if (currentRuleId > newRuleId)
+                    newRuleId = currentRuleId;
             }
 
-            newFolderId++;
-            return newFolderId;
+            newRuleId++;
+            return newRuleId;
         }
         private int TransformToTargetFormate(XmlDataDocument sourceXmlDoc, XmlDataDocument targetXmlDoc)
         {
