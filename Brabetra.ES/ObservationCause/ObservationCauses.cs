@@ -147,8 +147,7 @@ namespace Brabetra.ES.ObservationCause
         {
             try
             {
-                XmlNode Tuples = DisorderObject.SelectSingleNode("Tuple[@Cpt=" + XPathLiteral(Tuple_Concept) + "][@Prop=" + XPathLiteral(Tuple_Proprty) + "][@Operator=" + XPathLiteral(Tuple_Operator) + "][@Val=" + XPathLiteral(Tuple_Value) + "]");
-                Tuple Tup = (Tuple)Tuples;
+                Tuple Tup = (Tuple)DisorderObject.SelectSingleNode("Tuple[@Cpt=" + XPathLiteral(Tuple_Concept) + "][@Prop=" + XPathLiteral(Tuple_Proprty) + "][@Operator=" + XPathLiteral(Tuple_Operator) + "][@Val=" + XPathLiteral(Tuple_Value) + "]");
                 if (Tup != null)
                 {
                     Tup.RemoveAll();
@@ -340,8 +339,7 @@ namespace Brabetra.ES.ObservationCause
         }
         public Tuple SelectTuple(Disorder DisorderObject, string OldCpt, string OldProp, string OldValue)
         {
-            XmlNode Tuples = DisorderObject.SelectSingleNode("Tuple[@Cpt=" + XPathLiteral(OldCpt) + "][@Prop=" + XPathLiteral(OldProp) + "][@Val=" + XPathLiteral(OldValue) + "]");
-            Tuple Tup = (Tuple)Tuples;
+            Tuple Tup = (Tuple)DisorderObject.SelectSingleNode("Tuple[@Cpt=" + XPathLiteral(OldCpt) + "][@Prop=" + XPathLiteral(OldProp) + "][@Val=" + XPathLiteral(OldValue) + "]");
             if (Tup != null)
                 return Tup;
             else return null;
