@@ -389,13 +389,13 @@ namespace Brabetra.ES.ObservationCause
             Tab.Columns.Add("ArabicReason");
 
             DataRow row;
-            XmlNodeList Rules = TupleObject.SelectNodes("Cause");
-            foreach (XmlNode rle in Rules)
+            XmlNodeList Causes = TupleObject.SelectNodes("Cause");
+            foreach (XmlNode cause in Causes)
             {
                 row = Tab.NewRow();
 
-                row[0] = rle.Attributes["Reason"].Value;
-                row[1] = rle.Attributes["Arabic_Reason"].Value;
+                row[0] = cause.Attributes["Reason"].Value;
+                row[1] = cause.Attributes["Arabic_Reason"].Value;
                 Tab.Rows.Add(row);
             }
             return Tab;
