@@ -72,41 +72,35 @@ namespace AESGTExplainer
 		
 		public string GetTaskName()
 		{
-			string _str = "";
-			return _str;
+			return "";
 		}
 
 
 		public string GetModuleName()
 		{
-			string _str = "";
-			return _str;
+			return "";
 
 		}
 
 		public string GetQuestionConcept()
 		{
-			string _str = "";
-			return _str;
+			return "";
 		}
 
 		public string GetQuestionProperty()
 		{
-			string _str = "";
-			return _str;
+			return "";
 		}
 
 
 		public object GetInferenceWorkingMemory()
 		{
-			object _Pointer = new object();
-			return _Pointer;
+			return new object();
 		}
 		
 		private XmlDocument GetTaskXmlDocument()
 		{
-			XmlDocument doc =new XmlDocument();
-			return doc;
+			return new XmlDocument();
 
 		}
 
