@@ -1079,7 +1079,7 @@ namespace AESGTExplainer {
                     Row tempRow                                             =   (Row)TheStep.SelectNodes("EvalAgent/Rows/Row")[RowIndex];
                     if (tempRow != null)
                     {
-                        Columns WantedColumns                               =   RoutineDesignObject.SelectColumns((Row)tempRow);
+                        Columns WantedColumns                               =   RoutineDesignObject.SelectColumns(tempRow);
                         DataTable ColInfo                                   =   RoutineDesignObject.ReturnColumns(WantedColumns);
                         for (int ColIndex = 0; ColIndex < ColInfo.Rows.Count; ColIndex++)
                         {
@@ -1224,7 +1224,7 @@ namespace AESGTExplainer {
                     Row tempRow                                             =   (Row)TheStep.SelectNodes("EvalAgent/Rows/Row")[RowIndex];
                     if (tempRow != null)
                     {
-                        Columns WantedColumns                               =   RoutineDesignObject.SelectColumns((Row)tempRow);
+                        Columns WantedColumns                               =   RoutineDesignObject.SelectColumns(tempRow);
                         DataTable ColInfo                                   =   RoutineDesignObject.ReturnColumns(WantedColumns);
                         for (int ColIndex = 0; ColIndex < ColInfo.Rows.Count; ColIndex++)
                         {
