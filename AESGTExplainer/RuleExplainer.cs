@@ -57,7 +57,7 @@ namespace AESGTExplainer
 
             for (int d = 0; d < ConfermedDisorders.Rows.Count; d++)
             {
-                XmlNode DisorderNode = ((XmlDocument)PestIdentifcationObject).DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(ConfermedDisorders.Rows[d]["DisorderName"].ToString()) + "]");
+                XmlNode DisorderNode = PestIdentifcationObject.DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(ConfermedDisorders.Rows[d]["DisorderName"].ToString()) + "]");
                 if (DisorderNode == null)
                     continue;
                 foreach (XmlNode RuleNode in DisorderNode.SelectNodes("Rule[contains(@GrowsStage," + XPathLiteral(GrowthStage) + ")]"))
@@ -350,7 +350,7 @@ namespace AESGTExplainer
             DataTable Observations = Brabetra.ES.XMLHelper.xml2Table(_OperationData, "//PrimaryObservation/Item[@ValueStage=\"PrimaryObservation\"]", "Concept,Prop,Value,ValueStage", "Concept,Prop,Value,ValueStage", null);
             XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, Observations, "PrimaryQuestionAnswer");
 
-            XmlNode DisorderNode = ((XmlDocument)PestIdentifcationObject).DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
+            XmlNode DisorderNode = PestIdentifcationObject.DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
             if (DisorderNode != null)
             {
                 DataTable PrimaryDisorders = new DataTable();
@@ -405,7 +405,7 @@ namespace AESGTExplainer
 
 
 
-                XmlNode DisorderNode = ((XmlDocument)PestIdentifcationObject).DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
+                XmlNode DisorderNode = PestIdentifcationObject.DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
 
                 DataTable Observations = new DataTable();
                 Observations.Columns.Add("Concept");
@@ -463,7 +463,7 @@ namespace AESGTExplainer
 
 
 
-                XmlNode DisorderNode = ((XmlDocument)PestIdentifcationObject).DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
+                XmlNode DisorderNode = PestIdentifcationObject.DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
 
                 DataTable Observations = new DataTable();
                 Observations.Columns.Add("GrowthStageName");
@@ -511,7 +511,7 @@ namespace AESGTExplainer
 
                 DataTable SelectedObservations = Brabetra.ES.XMLHelper.xml2Table(_OperationData, "//SelectedObservations/Item[@ValueStage=\"Confirmation\"]", "Concept,Prop,Value,ValueStage", "Concept,Prop,Value,ValueStage", null);
 
-                XmlNode DisorderNode = ((XmlDocument)PestIdentifcationObject).DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
+                XmlNode DisorderNode = PestIdentifcationObject.DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
 
                 DataTable Observations = new DataTable();
                 Observations.Columns.Add("Concept");
@@ -614,7 +614,7 @@ namespace AESGTExplainer
 
 
 
-                XmlNode DisorderNode = ((XmlDocument)PestIdentifcationObject).DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
+                XmlNode DisorderNode = PestIdentifcationObject.DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
 
                 DataTable Observations = new DataTable();
                 Observations.Columns.Add("GrowthStageName");
