@@ -353,12 +353,12 @@ namespace AESGTExplainer
             XmlNode DisorderNode = PestIdentifcationObject.DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
             if (DisorderNode != null)
             {
-                DataTable PrimaryDisorders = new DataTable();
-                PrimaryDisorders.Columns.Add("ObservationConcept");
-                PrimaryDisorders.Columns.Add("ObservationProperty");
-                PrimaryDisorders.Columns.Add("ObservationValue");
-                PrimaryDisorders.Columns.Add("RuleID");
-                PrimaryDisorders.Columns.Add("RuleName");
+                DataTable MatchedRules = new DataTable();
+                MatchedRules.Columns.Add("ObservationConcept");
+                MatchedRules.Columns.Add("ObservationProperty");
+                MatchedRules.Columns.Add("ObservationValue");
+                MatchedRules.Columns.Add("RuleID");
+                MatchedRules.Columns.Add("RuleName");
 
                 for (int i = 0; i < Observations.Rows.Count; i++)
                 {
@@ -366,16 +366,16 @@ namespace AESGTExplainer
                     XmlNodeList XmlNodeList = DisorderNode.SelectNodes(Query);
                     foreach (XmlNode XmlNode in XmlNodeList)
                     {
-                        DataRow DataRow = PrimaryDisorders.NewRow();
+                        DataRow DataRow = MatchedRules.NewRow();
                         DataRow["RuleID"] = XmlNode.Attributes["ID"].Value;
                         DataRow["RuleName"] = XmlNode.Attributes["Name"].Value;
                         DataRow["ObservationConcept"] = Observations.Rows[i]["Concept"];
                         DataRow["ObservationProperty"] = Observations.Rows[i]["Prop"];
                         DataRow["ObservationValue"] = Observations.Rows[i]["Value"];
-                        PrimaryDisorders.Rows.Add(DataRow);
+                        MatchedRules.Rows.Add(DataRow);
                     }
                 }
-                XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, PrimaryDisorders, "ObservationsMatchedRules");
+                XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, MatchedRules, "ObservationsMatchedRules");
             }
             return XmlDocumentObject;
         }
@@ -465,23 +465,23 @@ namespace AESGTExplainer
 
                 XmlNode DisorderNode = PestIdentifcationObject.DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
 
-                DataTable Observations = new DataTable();
-                Observations.Columns.Add("GrowthStageName");
-                Observations.Columns.Add("GrowthStageArabicName");
+                DataTable GrowthStages = new DataTable();
+                GrowthStages.Columns.Add("GrowthStageName");
+                GrowthStages.Columns.Add("GrowthStageArabicName");
 
                 if (DisorderNode != null)
                 {
                     foreach (XmlNode RuleNode in DisorderNode.SelectNodes("Rule"))
                     {
-                        DataRow DataRow = Observations.NewRow();
+                        DataRow DataRow = GrowthStages.NewRow();
                         string GrowthStageName = RuleNode.Attributes["GrowsStage"].Value;
                         GrowthStageName = GrowthStageName.Remove(0, 1);
                         GrowthStageName = GrowthStageName.Remove(GrowthStageName.Length - 2, 2);
                         DataRow["GrowthStageName"] = GrowthStageName;
                         DataRow["GrowthStageArabicName"] = "";
-                        Observations.Rows.Add(DataRow);
+                        GrowthStages.Rows.Add(DataRow);
                     }
-                    XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, Observations, "DisorderGrowthStages");
+                    XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, GrowthStages, "DisorderGrowthStages");
                 }
 
 
@@ -616,23 +616,23 @@ namespace AESGTExplainer
 
                 XmlNode DisorderNode = PestIdentifcationObject.DocumentElement.SelectSingleNode("//Disorder[@Name=" + XPathLiteral(Disorder) + "]");
 
-                DataTable Observations = new DataTable();
-                Observations.Columns.Add("GrowthStageName");
-                Observations.Columns.Add("GrowthStageArabicName");
+                DataTable GrowthStages = new DataTable();
+                GrowthStages.Columns.Add("GrowthStageName");
+                GrowthStages.Columns.Add("GrowthStageArabicName");
 
                 if (DisorderNode != null)
                 {
                     foreach (XmlNode RuleNode in DisorderNode.SelectNodes("Rule"))
                     {
-                        DataRow DataRow = Observations.NewRow();
+                        DataRow DataRow = GrowthStages.NewRow();
                         string Growths = RuleNode.Attributes["GrowsStage"].Value;
                         Growths = Growths.Remove(0, 1);
                         Growths = Growths.Remove(Growths.Length - 2, 2);
                         DataRow["GrowthStageName"] = Growths;
                         DataRow["GrowthStageArabicName"] = "";
-                        Observations.Rows.Add(DataRow);
+                        GrowthStages.Rows.Add(DataRow);
                     }
-                    XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, Observations, "DisorderGrowthStages");
+                    XmlDocumentObject = AddDataTableToXmlDocument(XmlDocumentObject, GrowthStages, "DisorderGrowthStages");
                 }
 
 
