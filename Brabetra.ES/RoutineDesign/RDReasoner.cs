@@ -1361,16 +1361,16 @@ namespace Brabetra.ES.RoutineDesign
 			{
 				this.AddDebugLine("Step_Handler" + Step_Handler + "<br>");
 			}
-			XmlNodeList splitSyep_Handler = XMLRoutineDesinDoc.DocumentElement.SelectNodes(Step_Handler);
+			XmlNodeList StepNodeList = XMLRoutineDesinDoc.DocumentElement.SelectNodes(Step_Handler);
 
-			if (splitSyep_Handler.Count > 0)
+			if (StepNodeList.Count > 0)
 			{
-				for (int qqq = 0; qqq < splitSyep_Handler.Count; qqq++)
+				for (int k = 0; k < StepNodeList.Count; k++)
 				{
-					string IsParentList = splitSyep_Handler.Item(qqq).Attributes.Item(3).Value;
+					string ParentStr = StepNodeList.Item(k).Attributes.Item(3).Value;
 
 					XmlNodeList EvalAgentList;
-					EvalAgentList = splitSyep_Handler.Item(qqq).SelectNodes("EvalAgent");
+					EvalAgentList = StepNodeList.Item(k).SelectNodes("EvalAgent");
 
 					for (int j = 0; j < EvalAgentList.Count; j++)
 					{
@@ -1399,7 +1399,7 @@ namespace Brabetra.ES.RoutineDesign
 											XmlNodeList ColumnArray = ColumnList.Item(j2).ChildNodes;
 											for (int l = 0; l < ColumnArray.Count; l++)
 											{
-												ColumnResult = this.EvaluateColumn(ColumnArray.Item(l), splitSyep_Handler.Item(qqq).Attributes.Item(0).Value, splitSyep_Handler.Item(qqq).Attributes.Item(1).Value);
+												ColumnResult = this.EvaluateColumn(ColumnArray.Item(l), StepNodeList.Item(k).Attributes.Item(0).Value, StepNodeList.Item(k).Attributes.Item(1).Value);
 
 												if (this.DebugMode)
 												{
@@ -1414,35 +1414,35 @@ namespace Brabetra.ES.RoutineDesign
 
 											if (ColumnResult)
 											{
-												string StepName = splitSyep_Handler.Item(qqq).Attributes.Item(1).Value;
+												string StepConcept = StepNodeList.Item(k).Attributes.Item(1).Value;
 
 												if (this.DebugMode)
 												{
-													this.AddDebugLine("Step Name=" + StepName + "Parent=" + IsParentList + "<br>");
+													this.AddDebugLine("Step Name=" + StepConcept + "Parent=" + ParentStr + "<br>");
 												}
 
 												string value = tRowList.Item(p).Attributes.Item(0).Value;
 												string[] valueList = new string[] { value };
 
-												if (IsParentList == "")
+												if (ParentStr == "")
 												{
-													string StepClassType = this.GetAttributeClassType(StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value);
+													string StepClassType = this.GetAttributeClassType(StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value);
 
 													if (StepClassType == "RDNumericalVar")
-														value = this.SolveExp((XmlElement)tRowList.Item(p), (XmlElement)splitSyep_Handler[qqq]);
+														value = this.SolveExp((XmlElement)tRowList.Item(p), (XmlElement)StepNodeList[k]);
 
-													this.SetValToAttribute(StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, value, "");
-													this.SetHasNoInputAttribute(StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, "false");
+													this.SetValToAttribute(StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value, value, "");
+													this.SetHasNoInputAttribute(StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value, "false");
 												}
 												else
 												{
-													string[] ObjectNameType = IsParentList.Split("::".ToCharArray());
+													string[] ObjectNameType = ParentStr.Split("::".ToCharArray());
 													if (ObjectNameType.GetUpperBound(0) == 2)
 													{
 														if (!ws.checkIfOjectExists(this.ws.doc, ObjectNameType[2], ObjectNameType[0]))
 														{
 															XmlNode Object = ws.createObject(ws.doc, ObjectNameType[2], ObjectNameType[0]);
-															ws.createSlot(Object, StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, valueList);
+															ws.createSlot(Object, StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value, valueList);
 
 														}
 														else
@@ -1450,14 +1450,14 @@ namespace Brabetra.ES.RoutineDesign
 															ws.doc.Save("Result.xml");
 
 															XmlNode Object = ws.findSlot(ws.doc, ObjectNameType[2],
-																		 "[@Name='" + ObjectNameType[0] + "']/" , "Slot[@Cpt='" + StepName + "' and @Prop='" + splitSyep_Handler.Item(qqq).Attributes.Item(2).Value + "']", "");
+																		 "[@Name='" + ObjectNameType[0] + "']/" , "Slot[@Cpt='" + StepConcept + "' and @Prop='" + StepNodeList.Item(k).Attributes.Item(2).Value + "']", "");
 
 															if (Object == null)
 															{
 																Object = ws.findSlot(ws.doc, ObjectNameType[2],
 																"[@Name='" + ObjectNameType[0] + "']", "", "");
 
-																ws.createSlot(Object, StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, valueList);
+																ws.createSlot(Object, StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value, valueList);
 															}
 														}
 													}
