@@ -1532,24 +1532,24 @@ namespace Brabetra.ES.RoutineDesign
 
 			for (int i = 0; i < PlanNodes.Count; i++)
 			{
-				XmlNodeList PlanSponsorColumnList = XMLRoutineDesinDoc.DocumentElement.SelectNodes(Spec_Handler + "/PlanList/Plan[@Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "']/Sponsor/Rows/Row");
+				XmlNodeList PlanSponsorRows = XMLRoutineDesinDoc.DocumentElement.SelectNodes(Spec_Handler + "/PlanList/Plan[@Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "']/Sponsor/Rows/Row");
 				if (this.DebugMode)
 				{
 					this.AddDebugLine(PlanNodes.Item(i).Attributes.Item(0).Value + "<br>");
-					this.AddDebugLine("PlanSponsorRows.length:" + PlanSponsorColumnList.Count + "<br>");
+					this.AddDebugLine("PlanSponsorRows.length:" + PlanSponsorRows.Count + "<br>");
 				}
 
-				if (PlanSponsorColumnList.Count > 0)
+				if (PlanSponsorRows.Count > 0)
 				{
-					for (int j = 0; j < PlanSponsorColumnList.Count; j++)
+					for (int j = 0; j < PlanSponsorRows.Count; j++)
 					{
 						bool result = true;
 
 						if (this.DebugMode)
 						{
-							this.AddDebugLine("Row(" + j + "):" + PlanSponsorColumnList.Item(j).Attributes.Item(0).Value + "<br>");
+							this.AddDebugLine("Row(" + j + "):" + PlanSponsorRows.Item(j).Attributes.Item(0).Value + "<br>");
 						}
-						XmlNodeList ColumnList = PlanSponsorColumnList.Item(j).ChildNodes.Item(0).ChildNodes;
+						XmlNodeList ColumnList = PlanSponsorRows.Item(j).ChildNodes.Item(0).ChildNodes;
 
 						for (int k = 0; k < ColumnList.Count; k++)
 						{
@@ -1568,13 +1568,13 @@ namespace Brabetra.ES.RoutineDesign
 
 						if (result)
 						{
-							if (PlanSponsorColumnList.Item(j).Attributes.Item(0).Value == "Perfect")
+							if (PlanSponsorRows.Item(j).Attributes.Item(0).Value == "Perfect")
 								PlanResultStr1 = PlanResultStr1 + "<Plan Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "' Type='Prefect'/>";
-							else if (PlanSponsorColumnList.Item(j).Attributes.Item(0).Value == " ")
+							else if (PlanSponsorRows.Item(j).Attributes.Item(0).Value == " ")
 								PlanResultStr2 = PlanResultStr2 + "<Plan Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "' Type='Empty'/>";
-							else if (PlanSponsorColumnList.Item(j).Attributes.Item(0).Value == "Roleout")
+							else if (PlanSponsorRows.Item(j).Attributes.Item(0).Value == "Roleout")
 								PlanResultStr3 = PlanResultStr3 + "<Plan Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "' Type='Roleout'/>";
-							else if (PlanSponsorColumnList.Item(j).Attributes.Item(0).Value == "Suitable")
+							else if (PlanSponsorRows.Item(j).Attributes.Item(0).Value == "Suitable")
 								PlanResultStr4 = PlanResultStr4 + "<Plan Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "' Type='Suitable'/>";
 						}
 					}
