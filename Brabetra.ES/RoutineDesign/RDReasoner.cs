@@ -975,7 +975,7 @@ namespace Brabetra.ES.RoutineDesign
 			long result = 0;
 			string resDateStr = "";
 			long leftOperand = 0;
-			long rightDate = 0;
+			long rightOperand = 0;
 			string oprator = "";
 
 			if (EquationParts.Rows[0]["Type"].ToString() != "Date" && EquationParts.Rows[2]["Type"].ToString() != "Date")
@@ -995,28 +995,28 @@ namespace Brabetra.ES.RoutineDesign
 
 				if (EquationParts.Rows[2]["Type"].ToString() != "Operator" && EquationParts.Rows[2]["Type"].ToString() != "Date")
 				{
-					rightDate = Int32.Parse(EquationParts.Rows[2]["Operand"].ToString());
+					rightOperand = Int32.Parse(EquationParts.Rows[2]["Operand"].ToString());
 				}
 
 				if (oprator == "+")
 				{
-					result += leftOperand + rightDate;
+					result += leftOperand + rightOperand;
 				}
 				else if (oprator == "-")
 				{
-					result += leftOperand - rightDate;
+					result += leftOperand - rightOperand;
 				}
 				else if (oprator == "*")
 				{
-					result += leftOperand * rightDate;
+					result += leftOperand * rightOperand;
 				}
 				else if (oprator == "/")
 				{
-					result += leftOperand / rightDate;
+					result += leftOperand / rightOperand;
 				}
 				else if (oprator == "%")
 				{
-					result += leftOperand % rightDate;
+					result += leftOperand % rightOperand;
 				}
 			}
 
@@ -1038,16 +1038,16 @@ namespace Brabetra.ES.RoutineDesign
 
 				if (EquationParts.Rows[2]["Type"].ToString() != "Operator")
 				{
-					rightDate = Int32.Parse(EquationParts.Rows[2]["Operand"].ToString());
+					rightOperand = Int32.Parse(EquationParts.Rows[2]["Operand"].ToString());
 				}
 
 				if (oprator == "+")
 				{
-					resDateStr += leftDate.AddDays(rightDate).ToShortDateString();
+					resDateStr += leftDate.AddDays(rightOperand).ToShortDateString();
 				}
 				else if (oprator == "-")
 				{
-					resDateStr += leftDate.AddDays(rightDate * -1).ToShortDateString();
+					resDateStr += leftDate.AddDays(rightOperand * -1).ToShortDateString();
 				}
 
 				return resDateStr;
@@ -1057,7 +1057,7 @@ namespace Brabetra.ES.RoutineDesign
 				DateTime dateOperand = new DateTime();
 				if (EquationParts.Rows[0]["Type"].ToString() != "Operator")
 				{
-					rightDate = Int32.Parse(EquationParts.Rows[0]["Operand"].ToString());
+					rightOperand = Int32.Parse(EquationParts.Rows[0]["Operand"].ToString());
 				}
 
 				if (1 < EquationParts.Rows.Count)
@@ -1075,11 +1075,11 @@ namespace Brabetra.ES.RoutineDesign
 
 				if (oprator == "+")
 				{
-					resDateStr += dateOperand.AddDays(rightDate).ToShortDateString();
+					resDateStr += dateOperand.AddDays(rightOperand).ToShortDateString();
 				}
 				else if (oprator == "-")
 				{
-					resDateStr += dateOperand.AddDays(rightDate * -1).ToShortDateString();
+					resDateStr += dateOperand.AddDays(rightOperand * -1).ToShortDateString();
 				}
 
 				return resDateStr;
@@ -1307,13 +1307,13 @@ namespace Brabetra.ES.RoutineDesign
 			pnf = pnf.Replace("*", " * ");
 			string[] s;
 			s = pnf.Split(" ".ToCharArray());
-			Stack outputQueue = new Stack(20);
+			Stack operandStack = new Stack(20);
 
 			for (int i = 0; i < s.Length; i++)
 			{
 
-				double temp = 0.0d;
-				double temp2 = 0.0d;
+				double rightOperand = 0.0d;
+				double leftOperand = 0.0d;
 				if (s[i].Trim().Equals(""))
 				{
 					continue;
@@ -1322,32 +1322,32 @@ namespace Brabetra.ES.RoutineDesign
 				{
 
 					case "+":
-						temp = System.Convert.ToDouble(outputQueue.Pop());
-						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp + temp2);
+						rightOperand = System.Convert.ToDouble(operandStack.Pop());
+						leftOperand = System.Convert.ToDouble(operandStack.Pop());
+						operandStack.Push(rightOperand + leftOperand);
 						break;
 					case "-":
-						temp = System.Convert.ToDouble(outputQueue.Pop());
-						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp2 - temp);
+						rightOperand = System.Convert.ToDouble(operandStack.Pop());
+						leftOperand = System.Convert.ToDouble(operandStack.Pop());
+						operandStack.Push(leftOperand - rightOperand);
 						break;
 					case "/":
-						temp = System.Convert.ToDouble(outputQueue.Pop());
-						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp2 / temp);
+						rightOperand = System.Convert.ToDouble(operandStack.Pop());
+						leftOperand = System.Convert.ToDouble(operandStack.Pop());
+						operandStack.Push(leftOperand / rightOperand);
 						break;
 					case "*":
-						temp = System.Convert.ToDouble(outputQueue.Pop());
-						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp * temp2);
+						rightOperand = System.Convert.ToDouble(operandStack.Pop());
+						leftOperand = System.Convert.ToDouble(operandStack.Pop());
+						operandStack.Push(rightOperand * leftOperand);
 						break;
 					default:
-						outputQueue.Push(s[i]);
+						operandStack.Push(s[i]);
 						break;
 				}
 			}
 
-			return outputQueue.Pop().ToString();
+			return operandStack.Pop().ToString();
 		}
 
 		/// <summary>
