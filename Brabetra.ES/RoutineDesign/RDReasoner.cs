@@ -975,7 +975,7 @@ namespace Brabetra.ES.RoutineDesign
 			long result = 0;
 			string resDateStr = "";
 			long leftOperand = 0;
-			long rightDate = 0;
+			long rightOperand = 0;
 			string oprator = "";
 
 			if (EquationParts.Rows[0]["Type"].ToString() != "Date" && EquationParts.Rows[2]["Type"].ToString() != "Date")
@@ -995,28 +995,28 @@ namespace Brabetra.ES.RoutineDesign
 
 				if (EquationParts.Rows[2]["Type"].ToString() != "Operator" && EquationParts.Rows[2]["Type"].ToString() != "Date")
 				{
-					rightDate = Int32.Parse(EquationParts.Rows[2]["Operand"].ToString());
+					rightOperand = Int32.Parse(EquationParts.Rows[2]["Operand"].ToString());
 				}
 
 				if (oprator == "+")
 				{
-					result += leftOperand + rightDate;
+					result += leftOperand + rightOperand;
 				}
 				else if (oprator == "-")
 				{
-					result += leftOperand - rightDate;
+					result += leftOperand - rightOperand;
 				}
 				else if (oprator == "*")
 				{
-					result += leftOperand * rightDate;
+					result += leftOperand * rightOperand;
 				}
 				else if (oprator == "/")
 				{
-					result += leftOperand / rightDate;
+					result += leftOperand / rightOperand;
 				}
 				else if (oprator == "%")
 				{
-					result += leftOperand % rightDate;
+					result += leftOperand % rightOperand;
 				}
 			}
 
@@ -1038,16 +1038,16 @@ namespace Brabetra.ES.RoutineDesign
 
 				if (EquationParts.Rows[2]["Type"].ToString() != "Operator")
 				{
-					rightDate = Int32.Parse(EquationParts.Rows[2]["Operand"].ToString());
+					rightOperand = Int32.Parse(EquationParts.Rows[2]["Operand"].ToString());
 				}
 
 				if (oprator == "+")
 				{
-					resDateStr += leftDate.AddDays(rightDate).ToShortDateString();
+					resDateStr += leftDate.AddDays(rightOperand).ToShortDateString();
 				}
 				else if (oprator == "-")
 				{
-					resDateStr += leftDate.AddDays(rightDate * -1).ToShortDateString();
+					resDateStr += leftDate.AddDays(rightOperand * -1).ToShortDateString();
 				}
 
 				return resDateStr;
@@ -1057,7 +1057,7 @@ namespace Brabetra.ES.RoutineDesign
 				DateTime dateOperand = new DateTime();
 				if (EquationParts.Rows[0]["Type"].ToString() != "Operator")
 				{
-					rightDate = Int32.Parse(EquationParts.Rows[0]["Operand"].ToString());
+					rightOperand = Int32.Parse(EquationParts.Rows[0]["Operand"].ToString());
 				}
 
 				if (1 < EquationParts.Rows.Count)
@@ -1075,11 +1075,11 @@ namespace Brabetra.ES.RoutineDesign
 
 				if (oprator == "+")
 				{
-					resDateStr += dateOperand.AddDays(rightDate).ToShortDateString();
+					resDateStr += dateOperand.AddDays(rightOperand).ToShortDateString();
 				}
 				else if (oprator == "-")
 				{
-					resDateStr += dateOperand.AddDays(rightDate * -1).ToShortDateString();
+					resDateStr += dateOperand.AddDays(rightOperand * -1).ToShortDateString();
 				}
 
 				return resDateStr;
@@ -1307,13 +1307,13 @@ namespace Brabetra.ES.RoutineDesign
 			pnf = pnf.Replace("*", " * ");
 			string[] s;
 			s = pnf.Split(" ".ToCharArray());
-			Stack outputQueue = new Stack(20);
+			Stack operandStack = new Stack(20);
 
 			for (int i = 0; i < s.Length; i++)
 			{
 
-				double temp = 0.0d;
-				double temp2 = 0.0d;
+				double rightOperand = 0.0d;
+				double leftOperand = 0.0d;
 				if (s[i].Trim().Equals(""))
 				{
 					continue;
@@ -1322,32 +1322,32 @@ namespace Brabetra.ES.RoutineDesign
 				{
 
 					case "+":
-						temp = System.Convert.ToDouble(outputQueue.Pop());
-						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp + temp2);
+						rightOperand = System.Convert.ToDouble(operandStack.Pop());
+						leftOperand = System.Convert.ToDouble(operandStack.Pop());
+						operandStack.Push(rightOperand + leftOperand);
 						break;
 					case "-":
-						temp = System.Convert.ToDouble(outputQueue.Pop());
-						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp2 - temp);
+						rightOperand = System.Convert.ToDouble(operandStack.Pop());
+						leftOperand = System.Convert.ToDouble(operandStack.Pop());
+						operandStack.Push(leftOperand - rightOperand);
 						break;
 					case "/":
-						temp = System.Convert.ToDouble(outputQueue.Pop());
-						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp2 / temp);
+						rightOperand = System.Convert.ToDouble(operandStack.Pop());
+						leftOperand = System.Convert.ToDouble(operandStack.Pop());
+						operandStack.Push(leftOperand / rightOperand);
 						break;
 					case "*":
-						temp = System.Convert.ToDouble(outputQueue.Pop());
-						temp2 = System.Convert.ToDouble(outputQueue.Pop());
-						outputQueue.Push(temp * temp2);
+						rightOperand = System.Convert.ToDouble(operandStack.Pop());
+						leftOperand = System.Convert.ToDouble(operandStack.Pop());
+						operandStack.Push(rightOperand * leftOperand);
 						break;
 					default:
-						outputQueue.Push(s[i]);
+						operandStack.Push(s[i]);
 						break;
 				}
 			}
 
-			return outputQueue.Pop().ToString();
+			return operandStack.Pop().ToString();
 		}
 
 		/// <summary>
@@ -1361,16 +1361,16 @@ namespace Brabetra.ES.RoutineDesign
 			{
 				this.AddDebugLine("Step_Handler" + Step_Handler + "<br>");
 			}
-			XmlNodeList splitSyep_Handler = XMLRoutineDesinDoc.DocumentElement.SelectNodes(Step_Handler);
+			XmlNodeList StepNodeList = XMLRoutineDesinDoc.DocumentElement.SelectNodes(Step_Handler);
 
-			if (splitSyep_Handler.Count > 0)
+			if (StepNodeList.Count > 0)
 			{
-				for (int qqq = 0; qqq < splitSyep_Handler.Count; qqq++)
+				for (int k = 0; k < StepNodeList.Count; k++)
 				{
-					string IsParentList = splitSyep_Handler.Item(qqq).Attributes.Item(3).Value;
+					string ParentStr = StepNodeList.Item(k).Attributes.Item(3).Value;
 
 					XmlNodeList EvalAgentList;
-					EvalAgentList = splitSyep_Handler.Item(qqq).SelectNodes("EvalAgent");
+					EvalAgentList = StepNodeList.Item(k).SelectNodes("EvalAgent");
 
 					for (int j = 0; j < EvalAgentList.Count; j++)
 					{
@@ -1399,7 +1399,7 @@ namespace Brabetra.ES.RoutineDesign
 											XmlNodeList ColumnArray = ColumnList.Item(j2).ChildNodes;
 											for (int l = 0; l < ColumnArray.Count; l++)
 											{
-												ColumnResult = this.EvaluateColumn(ColumnArray.Item(l), splitSyep_Handler.Item(qqq).Attributes.Item(0).Value, splitSyep_Handler.Item(qqq).Attributes.Item(1).Value);
+												ColumnResult = this.EvaluateColumn(ColumnArray.Item(l), StepNodeList.Item(k).Attributes.Item(0).Value, StepNodeList.Item(k).Attributes.Item(1).Value);
 
 												if (this.DebugMode)
 												{
@@ -1414,35 +1414,35 @@ namespace Brabetra.ES.RoutineDesign
 
 											if (ColumnResult)
 											{
-												string StepName = splitSyep_Handler.Item(qqq).Attributes.Item(1).Value;
+												string StepConcept = StepNodeList.Item(k).Attributes.Item(1).Value;
 
 												if (this.DebugMode)
 												{
-													this.AddDebugLine("Step Name=" + StepName + "Parent=" + IsParentList + "<br>");
+													this.AddDebugLine("Step Name=" + StepConcept + "Parent=" + ParentStr + "<br>");
 												}
 
 												string value = tRowList.Item(p).Attributes.Item(0).Value;
 												string[] valueList = new string[] { value };
 
-												if (IsParentList == "")
+												if (ParentStr == "")
 												{
-													string StepClassType = this.GetAttributeClassType(StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value);
+													string StepClassType = this.GetAttributeClassType(StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value);
 
 													if (StepClassType == "RDNumericalVar")
-														value = this.SolveExp((XmlElement)tRowList.Item(p), (XmlElement)splitSyep_Handler[qqq]);
+														value = this.SolveExp((XmlElement)tRowList.Item(p), (XmlElement)StepNodeList[k]);
 
-													this.SetValToAttribute(StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, value, "");
-													this.SetHasNoInputAttribute(StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, "false");
+													this.SetValToAttribute(StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value, value, "");
+													this.SetHasNoInputAttribute(StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value, "false");
 												}
 												else
 												{
-													string[] ObjectNameType = IsParentList.Split("::".ToCharArray());
+													string[] ObjectNameType = ParentStr.Split("::".ToCharArray());
 													if (ObjectNameType.GetUpperBound(0) == 2)
 													{
 														if (!ws.checkIfOjectExists(this.ws.doc, ObjectNameType[2], ObjectNameType[0]))
 														{
 															XmlNode Object = ws.createObject(ws.doc, ObjectNameType[2], ObjectNameType[0]);
-															ws.createSlot(Object, StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, valueList);
+															ws.createSlot(Object, StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value, valueList);
 
 														}
 														else
@@ -1450,14 +1450,14 @@ namespace Brabetra.ES.RoutineDesign
 															ws.doc.Save("Result.xml");
 
 															XmlNode Object = ws.findSlot(ws.doc, ObjectNameType[2],
-																		 "[@Name='" + ObjectNameType[0] + "']/" , "Slot[@Cpt='" + StepName + "' and @Prop='" + splitSyep_Handler.Item(qqq).Attributes.Item(2).Value + "']", "");
+																		 "[@Name='" + ObjectNameType[0] + "']/" , "Slot[@Cpt='" + StepConcept + "' and @Prop='" + StepNodeList.Item(k).Attributes.Item(2).Value + "']", "");
 
 															if (Object == null)
 															{
 																Object = ws.findSlot(ws.doc, ObjectNameType[2],
 																"[@Name='" + ObjectNameType[0] + "']", "", "");
 
-																ws.createSlot(Object, StepName, splitSyep_Handler.Item(qqq).Attributes.Item(2).Value, valueList);
+																ws.createSlot(Object, StepConcept, StepNodeList.Item(k).Attributes.Item(2).Value, valueList);
 															}
 														}
 													}
@@ -1532,24 +1532,24 @@ namespace Brabetra.ES.RoutineDesign
 
 			for (int i = 0; i < PlanNodes.Count; i++)
 			{
-				XmlNodeList PlanSponsorColumnList = XMLRoutineDesinDoc.DocumentElement.SelectNodes(Spec_Handler + "/PlanList/Plan[@Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "']/Sponsor/Rows/Row");
+				XmlNodeList PlanSponsorRows = XMLRoutineDesinDoc.DocumentElement.SelectNodes(Spec_Handler + "/PlanList/Plan[@Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "']/Sponsor/Rows/Row");
 				if (this.DebugMode)
 				{
 					this.AddDebugLine(PlanNodes.Item(i).Attributes.Item(0).Value + "<br>");
-					this.AddDebugLine("PlanSponsorRows.length:" + PlanSponsorColumnList.Count + "<br>");
+					this.AddDebugLine("PlanSponsorRows.length:" + PlanSponsorRows.Count + "<br>");
 				}
 
-				if (PlanSponsorColumnList.Count > 0)
+				if (PlanSponsorRows.Count > 0)
 				{
-					for (int j = 0; j < PlanSponsorColumnList.Count; j++)
+					for (int j = 0; j < PlanSponsorRows.Count; j++)
 					{
 						bool result = true;
 
 						if (this.DebugMode)
 						{
-							this.AddDebugLine("Row(" + j + "):" + PlanSponsorColumnList.Item(j).Attributes.Item(0).Value + "<br>");
+							this.AddDebugLine("Row(" + j + "):" + PlanSponsorRows.Item(j).Attributes.Item(0).Value + "<br>");
 						}
-						XmlNodeList ColumnList = PlanSponsorColumnList.Item(j).ChildNodes.Item(0).ChildNodes;
+						XmlNodeList ColumnList = PlanSponsorRows.Item(j).ChildNodes.Item(0).ChildNodes;
 
 						for (int k = 0; k < ColumnList.Count; k++)
 						{
@@ -1568,13 +1568,13 @@ namespace Brabetra.ES.RoutineDesign
 
 						if (result)
 						{
-							if (PlanSponsorColumnList.Item(j).Attributes.Item(0).Value == "Perfect")
+							if (PlanSponsorRows.Item(j).Attributes.Item(0).Value == "Perfect")
 								PlanResultStr1 = PlanResultStr1 + "<Plan Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "' Type='Prefect'/>";
-							else if (PlanSponsorColumnList.Item(j).Attributes.Item(0).Value == " ")
+							else if (PlanSponsorRows.Item(j).Attributes.Item(0).Value == " ")
 								PlanResultStr2 = PlanResultStr2 + "<Plan Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "' Type='Empty'/>";
-							else if (PlanSponsorColumnList.Item(j).Attributes.Item(0).Value == "Roleout")
+							else if (PlanSponsorRows.Item(j).Attributes.Item(0).Value == "Roleout")
 								PlanResultStr3 = PlanResultStr3 + "<Plan Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "' Type='Roleout'/>";
-							else if (PlanSponsorColumnList.Item(j).Attributes.Item(0).Value == "Suitable")
+							else if (PlanSponsorRows.Item(j).Attributes.Item(0).Value == "Suitable")
 								PlanResultStr4 = PlanResultStr4 + "<Plan Name='" + PlanNodes.Item(i).Attributes.Item(0).Value + "' Type='Suitable'/>";
 						}
 					}
