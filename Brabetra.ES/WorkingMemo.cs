@@ -26,42 +26,42 @@ namespace Brabetra.ES
 
         public void createSlot(XmlDocument doc, String slotCpt, String slotProp, String slotValue)
         {
-            XmlNode node1 = doc.CreateElement("Slot");
-            XmlNode node2 = doc.CreateElement("Val");
-            XmlAttribute att1 = doc.CreateAttribute("Cpt");
-            XmlAttribute att2 = doc.CreateAttribute("Prop");
-            att1.Value = slotCpt;
-            att2.Value = slotProp;
-            node1.Attributes.Append(att1);
-            node1.Attributes.Append(att2);
-            node2.InnerText = slotValue;
-            node1.AppendChild(node2);
-            doc.DocumentElement.AppendChild(node1);
+            XmlNode slotNode = doc.CreateElement("Slot");
+            XmlNode valNode = doc.CreateElement("Val");
+            XmlAttribute cptAttribute = doc.CreateAttribute("Cpt");
+            XmlAttribute propAttribute = doc.CreateAttribute("Prop");
+            cptAttribute.Value = slotCpt;
+            propAttribute.Value = slotProp;
+            slotNode.Attributes.Append(cptAttribute);
+            slotNode.Attributes.Append(propAttribute);
+            valNode.InnerText = slotValue;
+            slotNode.AppendChild(valNode);
+            doc.DocumentElement.AppendChild(slotNode);
         }
         public void createSlot(XmlNode node, String slotCpt, String slotProp, String[] slotValue)
         {
-            XmlNode node1 = doc.CreateElement("Slot");
-            XmlNode node2 = doc.CreateElement("Val");
-            XmlAttribute att1 = doc.CreateAttribute("Cpt");
-            XmlAttribute att2 = doc.CreateAttribute("Prop");
-            att1.Value = slotCpt;
-            att2.Value = slotProp;
-            node1.Attributes.Append(att1);
-            node1.Attributes.Append(att2);
+            XmlNode slotNode = doc.CreateElement("Slot");
+            XmlNode valNode = doc.CreateElement("Val");
+            XmlAttribute cptAttribute = doc.CreateAttribute("Cpt");
+            XmlAttribute propAttribute = doc.CreateAttribute("Prop");
+            cptAttribute.Value = slotCpt;
+            propAttribute.Value = slotProp;
+            slotNode.Attributes.Append(cptAttribute);
+            slotNode.Attributes.Append(propAttribute);
             for (int i = 0; i < slotValue.Length; i++)
             {
-                node2 = doc.CreateElement("Val");
-                node2.InnerText = slotValue[i];
-                node1.AppendChild(node2);
+                valNode = doc.CreateElement("Val");
+                valNode.InnerText = slotValue[i];
+                slotNode.AppendChild(valNode);
             }
-            node.AppendChild(node1);
+            node.AppendChild(slotNode);
         }
 
         public void delslot(XmlDocument doc, String cptName, String propName)
         {
             XmlNode root = doc.DocumentElement;
-            XmlNode node1 = findSlot(doc, "", "", "Slot[@Cpt=" + XPathUtil.XPathLiteral(cptName) + " and @Prop=" + XPathUtil.XPathLiteral(propName) + "]", "");
-            root.RemoveChild(node1);
+            XmlNode slotNode = findSlot(doc, "", "", "Slot[@Cpt=" + XPathUtil.XPathLiteral(cptName) + " and @Prop=" + XPathUtil.XPathLiteral(propName) + "]", "");
+            root.RemoveChild(slotNode);
         }
 
         public Object[] getVal(XmlNode slotNode)
@@ -78,7 +78,7 @@ namespace Brabetra.ES
         }
         public void setVal(XmlNode slotNode, String[] val)
         {
-            XmlNode node2 = doc.CreateElement("Val");
+            XmlNode valNode = doc.CreateElement("Val");
             Object[] values = this.getVal(slotNode);
 
             if (values.Length > 0)
@@ -116,8 +116,7 @@ namespace Brabetra.ES
         }
         public void deleteVal(XmlNode node, String val)
         {
-            XmlNode removedChild = this.findVal(node, val);
-            node.RemoveChild(removedChild);
+            node.RemoveChild(this.findVal(node, val));
         }
         public XmlNode findVal(XmlNode node, String val)
         {
@@ -147,12 +146,12 @@ namespace Brabetra.ES
 
         public XmlNode createObject(XmlDocument doc, String nodeName, String objectName)
         {
-            XmlElement root = doc.CreateElement(nodeName);
+            XmlElement element = doc.CreateElement(nodeName);
             XmlAttribute attr = doc.CreateAttribute("Name");
             attr.Value = objectName;
-            root.Attributes.Append(attr);
-            doc.DocumentElement.AppendChild(root);
-            return root;
+            element.Attributes.Append(attr);
+            doc.DocumentElement.AppendChild(element);
+            return element;
         }
     }
 }
