@@ -38,9 +38,9 @@ namespace Brabetra.ES.WorkingMemory
 
 		}
 		public void delslot(XmlDocument doc, string cptName, string propName){
-			XmlNode doc1 = (XmlNode) doc.DocumentElement;
+			XmlNode root = doc.DocumentElement;
 			XmlNode node = findSlot(doc, "", "", "Slot[@Cpt=" + XPathUtil.XPathLiteral(cptName) + " and @Prop=" + XPathUtil.XPathLiteral(propName) + "]", "");
-			doc1.RemoveChild(node);
+			root.RemoveChild(node);
 		}
  
 		public object[] getVal(XmlNode slotNode){
@@ -70,24 +70,24 @@ namespace Brabetra.ES.WorkingMemory
 				for(int i=0; i<val.Length; i++){
 					values = getVal(slotNode);
 					//check if val[i] already exist
-					bool valExist = true;
+					bool valNotFound = true;
 					for(int j=0; j<values.Length; j++){
 						if(((String)values[j]).Trim() == val[i].Trim()){
-							valExist = false; //value exist
+							valNotFound = false; //value exist
 							break;
 						}
 					}
-					if(valExist){
-						XmlNode val1 = doc.CreateElement("Val");
-						val1.InnerText = val[i];
-						slotNode.AppendChild(val1);
+					if(valNotFound){
+						XmlNode newVal = doc.CreateElement("Val");
+						newVal.InnerText = val[i];
+						slotNode.AppendChild(newVal);
 					}
 				}
 			}else{
 				for(int i=0; i<val.Length; i++){
-					XmlNode val1 = doc.CreateElement("Val");
-					val1.InnerText = val[i];
-					slotNode.AppendChild(val1);
+					XmlNode newVal = doc.CreateElement("Val");
+					newVal.InnerText = val[i];
+					slotNode.AppendChild(newVal);
 				}
 			}
 
@@ -95,8 +95,7 @@ namespace Brabetra.ES.WorkingMemory
 
 		public void deleteVal(XmlNode node, string val){
 			
-			XmlNode val1 = findVal(node, val);
-			node.RemoveChild(val1);
+			node.RemoveChild(findVal(node, val));
 		}
 
 		public XmlNode findVal(XmlNode node, string val){
