@@ -66,38 +66,38 @@ namespace Brabetra.ES.WorkingMemory
 			//will not be created. A pointer to the existing/new slot
 			//will be returned.
 
-			WMSlot obj;
-			obj = FindSlot(ConceptName,PropertyName);
+			WMSlot slot;
+			slot = FindSlot(ConceptName,PropertyName);
 
-			if (obj == null)
+			if (slot == null)
 			{
-				obj = new WMSlot("","Slot","",this);
-				obj.ConceptName = ConceptName;
-				obj.PropertyName = PropertyName;
-				obj.PropertyType = PropertyType;
-				obj.LowerLimitValue = LowerLimit;
-				obj.UpperLimitValue = UpperLimit;
+				slot = new WMSlot("","Slot","",this);
+				slot.ConceptName = ConceptName;
+				slot.PropertyName = PropertyName;
+				slot.PropertyType = PropertyType;
+				slot.LowerLimitValue = LowerLimit;
+				slot.UpperLimitValue = UpperLimit;
 
 				if (PropertyType != "Nominal-Multi")
-					NewWMSlotValue(obj);
+					NewWMSlotValue(slot);
 
-				obj  = (WMSlot)DocumentElement.AppendChild(obj);
+				slot  = (WMSlot)DocumentElement.AppendChild(slot);
 			}
 
 			else
 			{
-				obj.ConceptName = ConceptName;
-				obj.PropertyName = PropertyName;
-				obj.PropertyType = PropertyType;
-				obj.LowerLimitValue = LowerLimit;
-				obj.UpperLimitValue = UpperLimit;
+				slot.ConceptName = ConceptName;
+				slot.PropertyName = PropertyName;
+				slot.PropertyType = PropertyType;
+				slot.LowerLimitValue = LowerLimit;
+				slot.UpperLimitValue = UpperLimit;
 
 				if (PropertyType != "Nominal-Multi")
-					NewWMSlotValue(obj);
+					NewWMSlotValue(slot);
 
 			}
 			
-     		return(obj);
+     		return(slot);
 
 		}
 
@@ -108,13 +108,13 @@ namespace Brabetra.ES.WorkingMemory
 			//so the calling functions have  a pointer to a new
 			//slot value regardless of the propertytype.
 			
-			WMSlotValue obj;
-			obj = new WMSlotValue("","CurrentValue","",this);
-			obj.SlotArabicValue = "";
-			obj.SlotValue = "";
-			obj.Source = "";
+			WMSlotValue slotValue;
+			slotValue = new WMSlotValue("","CurrentValue","",this);
+			slotValue.SlotArabicValue = "";
+			slotValue.SlotValue = "";
+			slotValue.Source = "";
 			
-			return((WMSlotValue)WMSlotObj.AppendChild(obj));
+			return((WMSlotValue)WMSlotObj.AppendChild(slotValue));
 
 		}
 
