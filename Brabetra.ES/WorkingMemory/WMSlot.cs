@@ -156,11 +156,11 @@ namespace Brabetra.ES.WorkingMemory
 
 			for(int i = 0; i< ValuesDT.Rows.Count; i++)
 			{
-				WMSlotValue NN = new WMSlotValue("","CurrentValue","",this.OwnerDocument);
-				NN.SlotValue = ValuesDT.Rows[i]["Name"].ToString();
-				NN.SlotArabicValue = ValuesDT.Rows[i]["ArabicName"].ToString(); 
+				WMSlotValue newValue = new WMSlotValue("","CurrentValue","",this.OwnerDocument);
+				newValue.SlotValue = ValuesDT.Rows[i]["Name"].ToString();
+				newValue.SlotArabicValue = ValuesDT.Rows[i]["ArabicName"].ToString(); 
 
-				this.AppendChild(NN);
+				this.AppendChild(newValue);
 			}
 		}
 
