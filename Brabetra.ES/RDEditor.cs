@@ -64,8 +64,8 @@ namespace Brabetra.ES
 			taskNameAtt.Value = taskName;
 
 			// Add new Element to the current plan
-			XmlNode planList = root.SelectSingleNode("//PS/Special/PlanList/Plan");
-			planList.AppendChild(newTask);
+			XmlNode plan = root.SelectSingleNode("//PS/Special/PlanList/Plan");
+			plan.AppendChild(newTask);
 			myDoc.Save(dataFile);
 		}
 
@@ -92,8 +92,7 @@ namespace Brabetra.ES
 			else
 			{
 				// Before adding 1st step
-				string [] data = new string[0];
-				return data;
+				return new string[0];
 			}
 		}
 		
@@ -137,9 +136,9 @@ namespace Brabetra.ES
 			}
 			
 			XmlElement newStep =myDoc.CreateElement("","Step","");
-			XmlAttribute stepNameAtt = newStep.SetAttributeNode("Name","");
-			stepNameAtt = newStep.SetAttributeNode("Concept","");
-			stepNameAtt = newStep.SetAttributeNode("Property","");
+			XmlAttribute stepAtt = newStep.SetAttributeNode("Name","");
+			stepAtt = newStep.SetAttributeNode("Concept","");
+			stepAtt = newStep.SetAttributeNode("Property","");
 			// Note Checking for name should be handled before
 			newStep.Attributes["Name"].Value = stepName;
 			newStep.Attributes["Concept"].Value = stepCpt;
@@ -173,8 +172,7 @@ namespace Brabetra.ES
 			}
 			else
 			{
-				string[] data =new string[0];
-				return data;
+				return new string[0];
 			}
 
 		}
@@ -185,16 +183,16 @@ namespace Brabetra.ES
 			if(!currStep.HasChildNodes)
 			{
 				// create EVA and Rows Nodes
-				XmlNode issueEVA = myDoc.CreateElement("","EvalAgent","");
-				currStep.AppendChild(issueEVA); //index = 0 >> evA
-				XmlNode issueRows = myDoc.CreateElement("","Rows","");
-				currStep.ChildNodes[0].AppendChild(issueRows); //index = 0 >> Rows in EVA
+				XmlNode newEvalAgent = myDoc.CreateElement("","EvalAgent","");
+				currStep.AppendChild(newEvalAgent); //index = 0 >> evA
+				XmlNode newRows = myDoc.CreateElement("","Rows","");
+				currStep.ChildNodes[0].AppendChild(newRows); //index = 0 >> Rows in EVA
 			}
-			XmlElement issueRow = myDoc.CreateElement("","Row","");
-			XmlAttribute rAtt = issueRow.SetAttributeNode("Result","");
-			issueRow.Attributes["Result"].Value = rowRes;
+			XmlElement newRow = myDoc.CreateElement("","Row","");
+			XmlAttribute rAtt = newRow.SetAttributeNode("Result","");
+			newRow.Attributes["Result"].Value = rowRes;
 
-			currStep.ChildNodes[0].ChildNodes[0].AppendChild(issueRow); //index = 0 >> Rows in EVA
+			currStep.ChildNodes[0].ChildNodes[0].AppendChild(newRow); //index = 0 >> Rows in EVA
 
 			myDoc.Save(dataFile);
 		}
@@ -227,8 +225,8 @@ namespace Brabetra.ES
 		{
 			// set current Step
 			
-			XmlNode cols = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = " + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
-				currRow = cols.ChildNodes[rowIndex];
+			XmlNode rows = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = " + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
+				currRow = rows.ChildNodes[rowIndex];
 			if(currRow.HasChildNodes)
 				return currRow.ChildNodes[0].ChildNodes.Count;
 			else
@@ -238,8 +236,8 @@ namespace Brabetra.ES
 		public string [] getColByIndex(string stepName, string taskName, int rowIndex, int ColIndex)
 		{
 			// set current Step
-			XmlNode cols = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = " + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
-			currRow = cols.ChildNodes[rowIndex];
+			XmlNode rows = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = " + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
+			currRow = rows.ChildNodes[rowIndex];
 			XmlNode col = currRow.ChildNodes[0].ChildNodes[ColIndex];
 			string [] data = new string[col.Attributes.Count];
 			for(int i = 0; i<data.Length; i++)
@@ -252,8 +250,8 @@ namespace Brabetra.ES
 		public void addCol(string stepName, string taskName, int rowIndex, string[] colData)
 		{
 			// set current Step
-			XmlNode cols = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = " + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
-			currRow = cols.ChildNodes[rowIndex];
+			XmlNode rows = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = " + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
+			currRow = rows.ChildNodes[rowIndex];
 			// Columns Not Exist >> create Columns
 			if(!currRow.HasChildNodes)
 			{
@@ -262,15 +260,15 @@ namespace Brabetra.ES
 			}
 			
 			XmlNode  newCol =myDoc.CreateElement("","Column","");
-			XmlAttribute colCptAtt = ((XmlElement)newCol).SetAttributeNode("Cpt","");
-			colCptAtt = ((XmlElement)newCol).SetAttributeNode("Prop","");
-			colCptAtt = ((XmlElement)newCol).SetAttributeNode("Operator","");
-			colCptAtt = ((XmlElement)newCol).SetAttributeNode("Value","");
+			XmlAttribute colAtt = ((XmlElement)newCol).SetAttributeNode("Cpt","");
+			colAtt = ((XmlElement)newCol).SetAttributeNode("Prop","");
+			colAtt = ((XmlElement)newCol).SetAttributeNode("Operator","");
+			colAtt = ((XmlElement)newCol).SetAttributeNode("Value","");
 			
 			for(int i = 0; i<colData.Length; i++)
 				newCol.Attributes[i].Value = colData[i];
 
-			cols.ChildNodes[rowIndex].ChildNodes[0].AppendChild(newCol);
+			rows.ChildNodes[rowIndex].ChildNodes[0].AppendChild(newCol);
 			myDoc.Save(dataFile);
  
 		}
@@ -278,8 +276,8 @@ namespace Brabetra.ES
 		public void updateCol(string stepName, string taskName, int rowIndex, int colIndex, string[] colData)
 		{
 			// set current Step
-			XmlNode cols = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = " + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
-			currRow = cols.ChildNodes[rowIndex];
+			XmlNode rows = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = " + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
+			currRow = rows.ChildNodes[rowIndex];
 			// Set Corent Col
 			if (colIndex < currRow.ChildNodes[0].ChildNodes.Count) 
 				currCol = currRow.ChildNodes[0].ChildNodes[colIndex];
@@ -295,8 +293,8 @@ namespace Brabetra.ES
 		public void deleteCol(string stepName, string taskName, int rowIndex, int colIndex)
 		{
 			// set current Step
-			XmlNode cols = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = "  + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
-			currRow = cols.ChildNodes[rowIndex];
+			XmlNode rows = root.SelectSingleNode("//PS/Special/PlanList/Plan/Task[@Name = "  + xpathLiteral(taskName) + "]/StepList/Step[@Name = " + xpathLiteral(stepName) +"]/EvalAgent/Rows");
+			currRow = rows.ChildNodes[rowIndex];
 
 			// Set Corent Col
 			if (colIndex < currRow.ChildNodes[0].ChildNodes.Count) 
