@@ -92,12 +92,12 @@ namespace Brabetra.ES
 					}
 				}
 				XmlElement  newUser =users.CreateElement("","User","");
-				XmlAttribute userName = newUser.SetAttributeNode("Name","");
-				userName = newUser.SetAttributeNode("Pass","");
-				userName = newUser.SetAttributeNode("Level","");
-				userName = newUser.SetAttributeNode("EMail","");
-				userName = newUser.SetAttributeNode("Country","");
-				userName = newUser.SetAttributeNode("Region","");
+				XmlAttribute userAtt = newUser.SetAttributeNode("Name","");
+				userAtt = newUser.SetAttributeNode("Pass","");
+				userAtt = newUser.SetAttributeNode("Level","");
+				userAtt = newUser.SetAttributeNode("EMail","");
+				userAtt = newUser.SetAttributeNode("Country","");
+				userAtt = newUser.SetAttributeNode("Region","");
 
 				newUser.Attributes["Name"].Value = userData[0];
 				newUser.Attributes["Pass"].Value = hashPass(userData[1]);
