@@ -592,8 +592,8 @@ namespace Brabetra.ES.PestControl
 			D.Columns.Add("Category");
 			D.Columns.Add("CategoryArabicName");
 			DataRow DR;
-			XmlNodeList Disorders=BiologicalControlAgentsObject.SelectNodes("Agent");
-			foreach(XmlNode N in Disorders)
+			XmlNodeList Agents=BiologicalControlAgentsObject.SelectNodes("Agent");
+			foreach(XmlNode N in Agents)
 			{
 				DR=D.NewRow();
 				DR[0]=N.Attributes["Name"].Value;
@@ -723,8 +723,8 @@ namespace Brabetra.ES.PestControl
 			D.Columns.Add("Category");
 			D.Columns.Add("CategoryArabicName");
 			DataRow DR;
-			XmlNodeList Disorders=CulturalpracticesObject.SelectNodes("CulturalOperation");
-			foreach(XmlNode N in Disorders)
+			XmlNodeList CulturalOperations=CulturalpracticesObject.SelectNodes("CulturalOperation");
+			foreach(XmlNode N in CulturalOperations)
 			{
 				DR=D.NewRow();
 				DR[0]=N.Attributes["Name"].Value;
@@ -1193,8 +1193,7 @@ namespace Brabetra.ES.PestControl
 		//Condition Code
 		public Condition SelectCondition(PreConditions PreConditionObject, string Concept, string Property, string Operator, string Value)
 		{
-			PreConditions PreC=PreConditionObject;
-			Condition C=(Condition)PreC.SelectSingleNode("Condition[@Concept=" + XPathLiteral(Concept) + "][@Property=" + XPathLiteral(Property) + "][@Operator=" + XPathLiteral(Operator) + "][@Value=" + XPathLiteral(Value) + "]");
+			Condition C=(Condition)PreConditionObject.SelectSingleNode("Condition[@Concept=" + XPathLiteral(Concept) + "][@Property=" + XPathLiteral(Property) + "][@Operator=" + XPathLiteral(Operator) + "][@Value=" + XPathLiteral(Value) + "]");
 			if(C!=null)
 				return C;
 			else return null;	
@@ -1222,11 +1221,10 @@ namespace Brabetra.ES.PestControl
 		{
 			try
 			{
-				PreConditions PreCond=PreConditionObject;
-				Condition NewCondition=(Condition)PreCond.SelectSingleNode("Condition[@Concept=" + XPathLiteral(Concept) + "][@Property=" + XPathLiteral(Property) + "][@Operator=" + XPathLiteral(Operator) + "][@Value=" + XPathLiteral(Value) + "]");
-				if(NewCondition!=null)
+				Condition Cond=(Condition)PreConditionObject.SelectSingleNode("Condition[@Concept=" + XPathLiteral(Concept) + "][@Property=" + XPathLiteral(Property) + "][@Operator=" + XPathLiteral(Operator) + "][@Value=" + XPathLiteral(Value) + "]");
+				if(Cond!=null)
 				{
-					PreConditionObject.RemoveChild(NewCondition);
+					PreConditionObject.RemoveChild(Cond);
 					return true;
 				}
 				else
