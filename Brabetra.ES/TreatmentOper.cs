@@ -120,8 +120,7 @@ namespace Brabetra.ES
 						hasOper = true;
 			}
 			if (!hasOper) {
-				XmlElement tempOper = treatDoc.CreateElement("","Operations","");
-				disNode.AppendChild(tempOper);
+				disNode.AppendChild(treatDoc.CreateElement("","Operations",""));
 				treatDoc.Save(treatFile);
 			}
 
@@ -191,32 +190,32 @@ namespace Brabetra.ES
 			else
 			{
 				//Create a pesticide Node and set all the attributes
-				XmlElement pestNode2 = treatDoc.CreateElement("","Pesticide","");
-				XmlAttribute nameAttr = pestNode2.SetAttributeNode("Name","");
-				XmlAttribute conAttr = pestNode2.SetAttributeNode("Concentration","");
-				XmlAttribute methAttr = pestNode2.SetAttributeNode("Method","");
-				XmlAttribute typeAttr = pestNode2.SetAttributeNode("Type","");
-				XmlAttribute catgAttr = pestNode2.SetAttributeNode("Category","");
-				XmlAttribute PHIAttr = pestNode2.SetAttributeNode("PHI","");
-				XmlAttribute precAttr = pestNode2.SetAttributeNode("Precautions","");
-				XmlAttribute numAppAttr = pestNode2.SetAttributeNode("No.App","");
-				XmlAttribute remarkAttr = pestNode2.SetAttributeNode("Remark","");
+				XmlElement newPestNode = treatDoc.CreateElement("","Pesticide","");
+				XmlAttribute nameAttr = newPestNode.SetAttributeNode("Name","");
+				XmlAttribute conAttr = newPestNode.SetAttributeNode("Concentration","");
+				XmlAttribute methAttr = newPestNode.SetAttributeNode("Method","");
+				XmlAttribute typeAttr = newPestNode.SetAttributeNode("Type","");
+				XmlAttribute catgAttr = newPestNode.SetAttributeNode("Category","");
+				XmlAttribute PHIAttr = newPestNode.SetAttributeNode("PHI","");
+				XmlAttribute precAttr = newPestNode.SetAttributeNode("Precautions","");
+				XmlAttribute numAppAttr = newPestNode.SetAttributeNode("No.App","");
+				XmlAttribute remarkAttr = newPestNode.SetAttributeNode("Remark","");
 
-				pestNode2.Attributes["Category"].Value = pestData[4];
-				pestNode2.Attributes["Name"].Value = pestData[0];
-				pestNode2.Attributes["Concentration"].Value = pestData[1];
-				pestNode2.Attributes["Method"].Value = pestData[2];
-				pestNode2.Attributes["Type"].Value = pestData[3];
-				pestNode2.Attributes["PHI"].Value = pestData[5];
-				pestNode2.Attributes["Precautions"].Value = pestData[6];
-				pestNode2.Attributes["No.App"].Value = pestData[7];
-				pestNode2.Attributes["Remark"].Value = pestData[8];
+				newPestNode.Attributes["Category"].Value = pestData[4];
+				newPestNode.Attributes["Name"].Value = pestData[0];
+				newPestNode.Attributes["Concentration"].Value = pestData[1];
+				newPestNode.Attributes["Method"].Value = pestData[2];
+				newPestNode.Attributes["Type"].Value = pestData[3];
+				newPestNode.Attributes["PHI"].Value = pestData[5];
+				newPestNode.Attributes["Precautions"].Value = pestData[6];
+				newPestNode.Attributes["No.App"].Value = pestData[7];
+				newPestNode.Attributes["Remark"].Value = pestData[8];
 
 				//Create a relation between the pesticide node and the operation node
 				currOper = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
 					XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Operations/Operation[@Title = " + XPathUtil.XPathLiteral(operTitle) + "]");
 
-				currOper.AppendChild(pestNode2);
+				currOper.AppendChild(newPestNode);
 
 				treatDoc.Save(treatFile);
 			} //else
@@ -307,18 +306,18 @@ namespace Brabetra.ES
 		/// <param name="operTitle">Operation title</param>
 		public void deleteOper(string cntryName, string disName, string disClass, string operTitle)
 		{
-			XmlNode oper, oper1;
+			XmlNode oper, disNode;
 
 			currOper = root.SelectSingleNode("//Country[@Name = " + XPathUtil.XPathLiteral(cntryName) + "]/Disorder[@Name = " + 
 				XPathUtil.XPathLiteral(disName) + " and @Class = " + XPathUtil.XPathLiteral(disClass) + "]/Operations/Operation[@Title = " + XPathUtil.XPathLiteral(operTitle) + "]");
 			
 			oper = currOper.ParentNode;
-			oper1 = oper.ParentNode;
+			disNode = oper.ParentNode;
 					
 			oper.RemoveChild(currOper);
 			//if there are no operations, remove the operations node too
 			if (!oper.HasChildNodes) {
-				oper1.RemoveChild(oper);
+				disNode.RemoveChild(oper);
 			}
 			
 			treatDoc.Save(treatFile);
@@ -381,7 +380,7 @@ namespace Brabetra.ES
 			XmlNode disNode;
 			XmlNode cpNode;
 			XmlNode opNode;
-			XmlNode temp;
+			XmlNode attrNode;
 
 			// 1. check for existence of the country ....................
 			string xPathStr;
@@ -435,10 +434,10 @@ namespace Brabetra.ES
 				{
 					if (attrName[i]!=null)
 					{
-						temp = treatDoc.CreateElement(attrName[i]);
-						temp.Attributes.Append(treatDoc.CreateAttribute("Value"));
-						temp.Attributes["Value"].Value = coData[i+5];
-						temp = opNode.AppendChild( temp );
+						attrNode = treatDoc.CreateElement(attrName[i]);
+						attrNode.Attributes.Append(treatDoc.CreateAttribute("Value"));
+						attrNode.Attributes["Value"].Value = coData[i+5];
+						attrNode = opNode.AppendChild( attrNode );
 					}
 				}
 			} else 
@@ -464,7 +463,7 @@ namespace Brabetra.ES
 			if(opNode!=null )
 			{
 				int cnt = opNode.ChildNodes.Count;
-				XmlNode temp;
+				XmlNode attrNode;
 				for(int i=0; i < cnt ; i++)
 				{
 					opNode.RemoveChild( opNode.ChildNodes[(opNode.ChildNodes.Count)-1] );
@@ -476,10 +475,10 @@ namespace Brabetra.ES
 				{
 					if (attrName[i]!=null)
 					{
-						temp = treatDoc.CreateElement(attrName[i]);
-						temp.Attributes.Append(treatDoc.CreateAttribute("Value"));
-						temp.Attributes["Value"].Value = coData[i+5];
-						temp = opNode.AppendChild( temp );
+						attrNode = treatDoc.CreateElement(attrName[i]);
+						attrNode.Attributes.Append(treatDoc.CreateAttribute("Value"));
+						attrNode.Attributes["Value"].Value = coData[i+5];
+						attrNode = opNode.AppendChild( attrNode );
 					}
 				}
 
