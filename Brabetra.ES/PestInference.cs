@@ -24,14 +24,14 @@ namespace Brabetra.ES
         public XmlNode GetMatchedOp(string disClass, string disName, int phi,int ni)
         {
             XmlElement root = ((XmlDocument)pestDoc.CloneNode(true)).DocumentElement;
-            var disorderNode = root.SelectSingleNode("//Disorder[@Name=" + XPathUtil.XPathLiteral(disName) + " and @Class=" + XPathUtil.XPathLiteral(disClass) + "]/Operations");
+            var disorderOperations = root.SelectSingleNode("//Disorder[@Name=" + XPathUtil.XPathLiteral(disName) + " and @Class=" + XPathUtil.XPathLiteral(disClass) + "]/Operations");
             Int16 insectNum, PHI;
-            if (disorderNode != null)
+            if (disorderOperations != null)
             {
-                if (disorderNode.HasChildNodes)
+                if (disorderOperations.HasChildNodes)
                 {
                     List<XmlNode> operationNodes = new List<XmlNode>();
-                    foreach (XmlNode operationNode in disorderNode.ChildNodes)
+                    foreach (XmlNode operationNode in disorderOperations.ChildNodes)
                         operationNodes.Add(operationNode);
                     foreach (XmlNode operationNode in operationNodes)
                     {
@@ -43,7 +43,7 @@ namespace Brabetra.ES
                         {
                             try
                             {
-                                insectNum = Convert.ToInt16(disorderNode.Attributes["insectNum"].Value);                                
+                                insectNum = Convert.ToInt16(disorderOperations.Attributes["insectNum"].Value);                                
                             }
                             catch (NullReferenceException e)
                             {
@@ -70,10 +70,10 @@ namespace Brabetra.ES
                                 operationNode.RemoveChild(material);
                         }
                         if(operationNode.HasChildNodes == false)
-                            disorderNode.RemoveChild(operationNode);
+                            disorderOperations.RemoveChild(operationNode);
                     }
                 }
-                return disorderNode.ParentNode;
+                return disorderOperations.ParentNode;
             }
             else
             {
@@ -100,9 +100,9 @@ namespace Brabetra.ES
         public int GetNumberOfChioces()
         {
             int i=0;
-            foreach (XmlNode disorderNode in WM.DocumentElement.SelectNodes("Disorder/Operations/Operation"))
+            foreach (XmlNode operationNode in WM.DocumentElement.SelectNodes("Disorder/Operations/Operation"))
             {
-                if (disorderNode.ChildNodes.Count > 1)
+                if (operationNode.ChildNodes.Count > 1)
                     i++;
             }
             return i;
@@ -115,13 +115,13 @@ namespace Brabetra.ES
         {
             string[] choiceMaterial = null;
             int i = 0;
-            foreach (XmlNode disorderNode in WM.DocumentElement.SelectNodes("Disorder/Operations/Operation"))
+            foreach (XmlNode operationNode in WM.DocumentElement.SelectNodes("Disorder/Operations/Operation"))
             {
-                if (disorderNode.ChildNodes.Count > 1)
+                if (operationNode.ChildNodes.Count > 1)
                 {
-                    choiceMaterial = new string[disorderNode.ChildNodes.Count+1];
-                    choiceMaterial[i++] = disorderNode.Attributes["Title"].Value;
-                    foreach (XmlNode pest in disorderNode)
+                    choiceMaterial = new string[operationNode.ChildNodes.Count+1];
+                    choiceMaterial[i++] = operationNode.Attributes["Title"].Value;
+                    foreach (XmlNode pest in operationNode)
                         choiceMaterial[i++] = pest.Attributes["Name"].Value;
                     break;
                 }
@@ -214,9 +214,9 @@ namespace Brabetra.ES
         public string[] GetMaterials()
         {
             int counter=0;
-            XmlNodeList unsatisfiedConditionNodes = WM.DocumentElement.SelectNodes("Disorder/Operations/Operation/Pesticide[@No.App!='']");
-            string[] materials = new string[unsatisfiedConditionNodes.Count];
-            foreach (XmlNode pesticideNode in unsatisfiedConditionNodes)
+            XmlNodeList pesticideNodes = WM.DocumentElement.SelectNodes("Disorder/Operations/Operation/Pesticide[@No.App!='']");
+            string[] materials = new string[pesticideNodes.Count];
+            foreach (XmlNode pesticideNode in pesticideNodes)
             {
                 materials[counter++] = pesticideNode.Attributes["Name"].Value;
             }
