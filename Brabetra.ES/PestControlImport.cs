@@ -161,8 +161,8 @@ namespace Brabetra.ES {
                                         Operations = targetXmlDoc.CreateElement("Operations");
                                         Operations.SetAttribute("insectNum", "0");
                                         XmlElement Operation = targetXmlDoc.CreateElement("Operation");
-                                        int iTemp = 1+Operations.ChildNodes.Count;
-                                        string Title = "Operation " + iTemp.ToString();
+                                        int noOfOps = 1+Operations.ChildNodes.Count;
+                                        string Title = "Operation " + noOfOps.ToString();
                                         Operation.SetAttribute("Title", Title);
                                         XmlElement Pesticide = targetXmlDoc.CreateElement("Pesticide");
                                         Pesticide.SetAttribute("Name", sourceNode.ChildNodes[i].Attributes["val"].Value);
@@ -248,8 +248,8 @@ namespace Brabetra.ES {
         
         private int TransformToTargetFormat(XmlDataDocument sourceXmlDoc, XmlDataDocument targetXmlDoc, XmlDataDocument AdminXmlDoc, XmlDataDocument DisXmlDoc) {
 
-            XmlNode Country, Srooot;
-            XmlElement Attribute, Div;
+            XmlNode Country, VarietyNode;
+            XmlElement Attribute, disXmlElement;
             try {
                 XmlNodeList nl = sourceXmlDoc.DocumentElement.SelectNodes("//NewDataSet/*");
                 XmlNodeList nlRtd = DisXmlDoc.DocumentElement.SelectNodes("//NewDataSet/QVariety_x0020_Reaction_x0020_to_x0020_Disorders/Variety");
@@ -280,12 +280,12 @@ namespace Brabetra.ES {
                             Country.Attributes["Name"].Value = country;
                             Country = targetXmlDoc.DocumentElement.AppendChild(Country);
                         }
-                        Srooot = (XmlNode)targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name=" + XPathUtil.XPathLiteral(country) + "]/Variety[@Name=" + XPathUtil.XPathLiteral(variety) + "]");
-                        if (Srooot == null) {
-                            Srooot = targetXmlDoc.CreateElement("Variety");
-                            Srooot.Attributes.Append(targetXmlDoc.CreateAttribute("Name"));
-                            Srooot.Attributes["Name"].Value = variety;
-                            Country.AppendChild(Srooot);
+                        VarietyNode = targetXmlDoc.DocumentElement.SelectSingleNode("//Countries/Country[@Name=" + XPathUtil.XPathLiteral(country) + "]/Variety[@Name=" + XPathUtil.XPathLiteral(variety) + "]");
+                        if (VarietyNode == null) {
+                            VarietyNode = targetXmlDoc.CreateElement("Variety");
+                            VarietyNode.Attributes.Append(targetXmlDoc.CreateAttribute("Name"));
+                            VarietyNode.Attributes["Name"].Value = variety;
+                            Country.AppendChild(VarietyNode);
                         }
                         for (int j = 0; j < fName.Length; j++) {
                             if (record[j] != "" && record[j] != null) {
@@ -299,11 +299,11 @@ namespace Brabetra.ES {
                                     leafList.Add(fName[j]);
                                     alItemCounter.Add(1);
                                 }
-                                Srooot.AppendChild(Attribute);
+                                VarietyNode.AppendChild(Attribute);
                             }
                         }
                         bool ok = false;
-                        XmlNode resNode = Srooot.SelectSingleNode("Attribute[@Name='Resistant-To']");
+                        XmlNode resNode = VarietyNode.SelectSingleNode("Attribute[@Name='Resistant-To']");
                         if(resNode!=null) ok = true;
                         foreach(XmlElement vatRtdNode in nlRtd) {
                             if(vatRtdNode.InnerText == variety) {
@@ -311,13 +311,13 @@ namespace Brabetra.ES {
                                     resNode = targetXmlDoc.CreateElement("Attribute");
                                     resNode.Attributes.Append(targetXmlDoc.CreateAttribute("Name"));
                                     resNode.Attributes["Name"].Value = "Resistant-To";
-                                    Srooot.AppendChild(resNode);
+                                    VarietyNode.AppendChild(resNode);
                                     ok = true;
                                 }
-                                Div = targetXmlDoc.CreateElement("Disorder");
-                                Div.SetAttribute("Name", vatRtdNode.ParentNode["Disorder"].InnerText);
-                                Div.SetAttribute("Res-Degree", vatRtdNode.ParentNode["Reaction"].InnerText);
-                                resNode.AppendChild(Div);
+                                disXmlElement = targetXmlDoc.CreateElement("Disorder");
+                                disXmlElement.SetAttribute("Name", vatRtdNode.ParentNode["Disorder"].InnerText);
+                                disXmlElement.SetAttribute("Res-Degree", vatRtdNode.ParentNode["Reaction"].InnerText);
+                                resNode.AppendChild(disXmlElement);
                             }
                         }
                     }
