@@ -212,15 +212,15 @@ namespace Brabetra.ES
                 + XPathLiteral(CountryName) + "]/Disorder[@Name=" 
                 + XPathLiteral(DisName) + " and @Category="
                 + XPathLiteral(DisCategory) + "]/Operation");
-            foreach (XmlNode m_NodeRoot in m_XmlNodeLst_Operations)
+            foreach (XmlNode m_NodeOperation in m_XmlNodeLst_Operations)
             {
                 DataRow m_Datarw = m_CultOperationsTable.NewRow();
-                m_Datarw[0] = m_NodeRoot.Attributes[1].Value;
-                m_Datarw[1] = m_NodeRoot.Attributes[0].Value;
-                for (int j = 0; j < m_NodeRoot.ChildNodes.Count; j++)
+                m_Datarw[0] = m_NodeOperation.Attributes[1].Value;
+                m_Datarw[1] = m_NodeOperation.Attributes[0].Value;
+                for (int j = 0; j < m_NodeOperation.ChildNodes.Count; j++)
                 {
-                    if (m_NodeRoot.ChildNodes[j].Name == "Time")
-                        m_Datarw[2] = Convert.ToInt32(m_NodeRoot.ChildNodes[j].Attributes["Value"].Value);
+                    if (m_NodeOperation.ChildNodes[j].Name == "Time")
+                        m_Datarw[2] = Convert.ToInt32(m_NodeOperation.ChildNodes[j].Attributes["Value"].Value);
                 }
                 m_CultOperationsTable.Rows.Add(m_Datarw);
             }
