@@ -56,14 +56,14 @@ namespace Brabetra.ES.VareitalSelection
 
         public VarietyFormItem AddVarietyFormItem(String Item_Name)
         {
-            VarietyFormItem ItemObject = (VarietyFormItem)GetVarietyFormItem(Item_Name);
+            VarietyFormItem ItemObject = GetVarietyFormItem(Item_Name);
             if (ItemObject == null)
             {
                 ItemObject = (VarietyFormItem)CreateElement("", "Item", "");
 
                 ItemObject.ItemName = Item_Name;
 
-                return (VarietyFormItem)DocumentElement.SelectSingleNode("//Module[@Name = 'Varietal Selection']").AppendChild((XmlNode)ItemObject);
+                return (VarietyFormItem)DocumentElement.SelectSingleNode("//Module[@Name = 'Varietal Selection']").AppendChild(ItemObject);
             }
             else return ItemObject;
         }
@@ -146,23 +146,19 @@ namespace Brabetra.ES.VareitalSelection
 
         public void DelVarietyFormItem(String Item_Name)
         {
-            XmlElement CdataObject;
+            XmlElement ItemObject;
 
-            CdataObject = (VarietyFormItem)SelectSingleNode("//Module[@Name='Varietal Selection']/Item[@Name=" + XPathLiteral(Item_Name) + "]");
+            ItemObject = (VarietyFormItem)SelectSingleNode("//Module[@Name='Varietal Selection']/Item[@Name=" + XPathLiteral(Item_Name) + "]");
 
-            if (CdataObject != null)
+            if (ItemObject != null)
             {
-                SelectSingleNode("//Module[@Name='Varietal Selection']").RemoveChild((XmlNode)CdataObject);
+                SelectSingleNode("//Module[@Name='Varietal Selection']").RemoveChild(ItemObject);
             }
         }
 
         public VarietyFormItem GetVarietyFormItem(String Item_Name)
         {
-            XmlElement CdataObject;
-
-            CdataObject = (VarietyFormItem)SelectSingleNode("//Module[@Name='Varietal Selection']/Item[@Name=" + XPathLiteral(Item_Name) + "]");
-
-            return (VarietyFormItem)CdataObject;
+            return (VarietyFormItem)SelectSingleNode("//Module[@Name='Varietal Selection']/Item[@Name=" + XPathLiteral(Item_Name) + "]");
         }
 
         public DataTable GetVarietyFormItems(string srchstr)
@@ -596,8 +592,7 @@ namespace Brabetra.ES.VareitalSelection
             varietyItemsBackUp = xmldoc.DocumentElement.SelectSingleNode("//Root/Modules/Module[@Name = 'Varietal Selection']");
             varietyItems = vs.DocumentElement.SelectSingleNode("//Root/Modules/Module[@Name = 'Varietal Selection']");
 
-            int ItemNdsz = varietyItems.ChildNodes.Count;
-            for (int i = ItemNdsz - 1; i >= 0; i--)
+            for (int i = varietyItems.ChildNodes.Count - 1; i >= 0; i--)
             {
                 varietyItems.RemoveChild(varietyItems.ChildNodes[i]);
             }
@@ -630,11 +625,11 @@ namespace Brabetra.ES.VareitalSelection
 
         public VarietyFormItem SelectItem(String Item_Name)
         {
-            VarietyFormItem CobjectNode;
+            VarietyFormItem ItemObject;
 
-            CobjectNode = (VarietyFormItem)DocumentElement.SelectSingleNode("//Item[@Name=" + XPathLiteral(Item_Name) + "]");
+            ItemObject = (VarietyFormItem)DocumentElement.SelectSingleNode("//Item[@Name=" + XPathLiteral(Item_Name) + "]");
 
-            if (CobjectNode != null) return CobjectNode;
+            if (ItemObject != null) return ItemObject;
             else return null;
         }
 
@@ -642,7 +637,7 @@ namespace Brabetra.ES.VareitalSelection
         {
             Dependancy DependencyObject = new Dependancy("", "Dependancy", "", VarietyItemObject.OwnerDocument);
 
-            VarietyItemObject.AppendChild((XmlNode)DependencyObject);
+            VarietyItemObject.AppendChild(DependencyObject);
 
         }
 
@@ -656,11 +651,11 @@ namespace Brabetra.ES.VareitalSelection
         }
         public Dependancy SelectDependancyNode(VarietyFormItem VarietyItemObject)
         {
-            Dependancy CobjectNode;
+            Dependancy DependencyObject;
 
-            CobjectNode = (Dependancy)VarietyItemObject.SelectSingleNode("Dependancy");
+            DependencyObject = (Dependancy)VarietyItemObject.SelectSingleNode("Dependancy");
 
-            if (CobjectNode != null) return CobjectNode;
+            if (DependencyObject != null) return DependencyObject;
             else return null;
         }
 
@@ -748,7 +743,7 @@ namespace Brabetra.ES.VareitalSelection
             ItemDependency.Prompt = D_Prompt;
             ItemDependency.PromptA = D_PromptA;
 
-            depens.AppendChild((XmlNode)ItemDependency);
+            depens.AppendChild(ItemDependency);
         }
 
         public void DeleteItemDependency(Dependancy depens, string CptName, string PropName)
@@ -759,7 +754,7 @@ namespace Brabetra.ES.VareitalSelection
 
             if (ItemDependency != null)
             {
-                depens.RemoveChild((XmlNode)ItemDependency);
+                depens.RemoveChild(ItemDependency);
             }
         }
 
