@@ -368,12 +368,12 @@ namespace Brabetra.ES.VareitalSelectionEditor
                 DataTable tbVariety = new DataTable();
                 tbVariety.Columns.Add("Name");
                 tbVariety.Columns.Add("ArabicName");
-                XmlNodeList regionList = GetVarietiesNodeList(CountryName, VarietyName);
-                for(int i=0; i< regionList.Count; i++)
+                XmlNodeList varietyList = GetVarietiesNodeList(CountryName, VarietyName);
+                for(int i=0; i< varietyList.Count; i++)
                     {
                         DataRow row = tbVariety.NewRow();
-                        row[0] = ((Variety)regionList[i]).Variety_Name;
-                        row[1] = ((Variety)regionList[i]).Ar_Variety_Name;
+                        row[0] = ((Variety)varietyList[i]).Variety_Name;
+                        row[1] = ((Variety)varietyList[i]).Ar_Variety_Name;
                         tbVariety.Rows.Add(row);
                     }
                     return tbVariety;
@@ -535,10 +535,10 @@ namespace Brabetra.ES.VareitalSelectionEditor
         //ConditionalAttribute
         public Attributes SelectConditionalAttribute(Variety varObject)
         {
-            Attributes gen = (Attributes)varObject.SelectSingleNode("Attributes");
-            if (gen != null)
+            Attributes conAtt = (Attributes)varObject.SelectSingleNode("Attributes");
+            if (conAtt != null)
             {
-                return gen;
+                return conAtt;
             }
             return null;
         }
@@ -788,10 +788,10 @@ namespace Brabetra.ES.VareitalSelectionEditor
             XmlNodeList attributesList = GetConditionalAttributeNodeList(VarietyArName);
                     for(int i=0; i< attributesList.Count; i++)
                     {
-                        DataRow row2 = tbGenAtt.NewRow();
-                        row2[0] = ((Attribute)attributesList[i]).Ar_Attribute_Name;
-                        row2[1] = ((Attribute)attributesList[i]).Value;
-                        tbGenAtt.Rows.Add(row2);
+                        DataRow row = tbGenAtt.NewRow();
+                        row[0] = ((Attribute)attributesList[i]).Ar_Attribute_Name;
+                        row[1] = ((Attribute)attributesList[i]).Value;
+                        tbGenAtt.Rows.Add(row);
                     }
                     return tbGenAtt;
             }
@@ -825,10 +825,10 @@ public Conditions selectConditions(Attribute AttributeObject)
         }
         public Region SelectRegion_Con(Regions RegionsObject,string Region_Name)
         {
-            Region gen = (Region)RegionsObject.SelectSingleNode("Region[@Name=" + XPathUtil.XPathLiteral(Region_Name) + "]");
-            if (gen != null)
+            Region rn = (Region)RegionsObject.SelectSingleNode("Region[@Name=" + XPathUtil.XPathLiteral(Region_Name) + "]");
+            if (rn != null)
             {
-                return gen;
+                return rn;
             }
             return null;
         }
