@@ -97,8 +97,7 @@ namespace Brabetra.ES
 						{
 							if(node.ChildNodes[j].InnerText != null)
 							{
-								string tmpStr = node.ChildNodes[j].Name;
-								xmlNames[j-2] = tmpStr.Replace("_x0020_", " ");
+								xmlNames[j-2] = node.ChildNodes[j].Name.Replace("_x0020_", " ");
 
 								xmlValues[j-2] = node.ChildNodes[j].InnerText ;
 							}
@@ -158,7 +157,7 @@ namespace Brabetra.ES
 				}
 
 				ArrayList indexList = this.MaxIndex(alCount, 3);
-				XmlNode node1 = AdminXmlDoc.SelectSingleNode("//Root/Modules/Module[@Name='Varietal Selection']");
+				XmlNode moduleNode = AdminXmlDoc.SelectSingleNode("//Root/Modules/Module[@Name='Varietal Selection']");
 				for(int i = 0; i<alName.Count; i++ )
 				{
 					XmlElement varietyAttr = AdminXmlDoc.CreateElement("Item");
@@ -194,7 +193,7 @@ namespace Brabetra.ES
 					{
 						varietyAttr.SetAttribute("Search", "Yes");
 					}
-					node1.AppendChild(varietyAttr);
+					moduleNode.AppendChild(varietyAttr);
 				}
 			}
 			catch(Exception ex)
@@ -227,9 +226,9 @@ namespace Brabetra.ES
 						if(resistantNode != null)
 							resistantNodeExist = true;
 
-						foreach(XmlElement node1 in disNodes)
+						foreach(XmlElement disNode in disNodes)
 						{
-							if(node1.InnerText == varietyName)
+							if(disNode.InnerText == varietyName)
 							{
 								if(!resistantNodeExist)
 								{
@@ -242,15 +241,15 @@ namespace Brabetra.ES
 
 								//filter out the the disorder duplicate
 
-								if(resistantNode.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(node1.ParentNode["Disorder"].InnerText) + " and @Res-Degree=" + XPathUtil.XPathLiteral(node1.ParentNode["Reaction"].InnerText) + "]").Count == 0)
+								if(resistantNode.SelectNodes("Disorder[@Name=" + XPathUtil.XPathLiteral(disNode.ParentNode["Disorder"].InnerText) + " and @Res-Degree=" + XPathUtil.XPathLiteral(disNode.ParentNode["Reaction"].InnerText) + "]").Count == 0)
 								{
 									XmlElement disorderNode = targetXmlDoc.CreateElement("Disorder");
 									string category = "";
-									if(node1.ParentNode["Category"] != null)
-										category = node1.ParentNode["Category"].InnerText;
+									if(disNode.ParentNode["Category"] != null)
+										category = disNode.ParentNode["Category"].InnerText;
 									disorderNode.SetAttribute("Category", category);
-									disorderNode.SetAttribute("Name", node1.ParentNode["Disorder"].InnerText);
-                                    disorderNode.SetAttribute("Res-Degree", node1.ParentNode["Reaction"].InnerText);
+									disorderNode.SetAttribute("Name", disNode.ParentNode["Disorder"].InnerText);
+                                    disorderNode.SetAttribute("Res-Degree", disNode.ParentNode["Reaction"].InnerText);
                                     resistantNode.AppendChild(disorderNode);
 								}
 							}
@@ -295,8 +294,7 @@ namespace Brabetra.ES
 						{
 							if(node.ChildNodes[j].InnerText != null)
 							{
-								string tmpStr = node.ChildNodes[j].Name;
-								xmlNames[j-2] = tmpStr.Replace("_x0020_", " ");
+								xmlNames[j-2] = node.ChildNodes[j].Name.Replace("_x0020_", " ");
 								if(xmlNames[j-2] == "Type")
 									xmlNames[j-2] = "Row Type";
 								xmlValues[j-2] = node.ChildNodes[j].InnerText ;
@@ -349,9 +347,9 @@ namespace Brabetra.ES
 						if(resistantNode != null)
 							resistantNodeExist = true;
 
-						foreach(XmlElement node1 in disNodes)
+						foreach(XmlElement disNode in disNodes)
 						{
-							if(node1.InnerText == varietyName)
+							if(disNode.InnerText == varietyName)
 							{
 								if(!resistantNodeExist)
 								{
@@ -362,8 +360,8 @@ namespace Brabetra.ES
 									resistantNodeExist = true;
 								}
 								XmlElement disorderNode = targetXmlDoc.CreateElement("Disorder");
-								disorderNode.SetAttribute("Name", node1.ParentNode["Disorder"].InnerText);
-								disorderNode.SetAttribute("Res-Degree", node1.ParentNode["Reaction"].InnerText);
+								disorderNode.SetAttribute("Name", disNode.ParentNode["Disorder"].InnerText);
+								disorderNode.SetAttribute("Res-Degree", disNode.ParentNode["Reaction"].InnerText);
 								resistantNode.AppendChild(disorderNode);
 							}
 						}
@@ -372,7 +370,7 @@ namespace Brabetra.ES
 
 				ArrayList indexList = this.MaxIndex(alCount, 3);
 				//update admin xml
-				XmlNode node2 = AdminXmlDoc.SelectSingleNode("//Root/Modules/Module[@Name='Varietal Selection']");
+				XmlNode moduleNode = AdminXmlDoc.SelectSingleNode("//Root/Modules/Module[@Name='Varietal Selection']");
 				for(int i = 0; i<alName.Count; i++ )
 				{
 					XmlNode varietyAttr = AdminXmlDoc.CreateElement("Item");
@@ -385,7 +383,7 @@ namespace Brabetra.ES
 						varietyAttr.Attributes["Search"].Value = "No";
 					else
 						varietyAttr.Attributes["Search"].Value = "Yes";
-					node2.AppendChild(varietyAttr);
+					moduleNode.AppendChild(varietyAttr);
 				}
 			}
 			catch(Exception ex)
