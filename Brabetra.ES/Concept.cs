@@ -30,8 +30,7 @@ namespace Brabetra.ES
             // add other nodes
             for (int i = 0; i < e.ChildNodes.Count; i++)
             {
-                XmlNode tmp = this.OwnerDocument.ImportNode(e.ChildNodes[i].CloneNode(true), true);
-                this.AppendChild(tmp);
+                this.AppendChild(this.OwnerDocument.ImportNode(e.ChildNodes[i].CloneNode(true), true));
             }
         }
 
@@ -80,9 +79,9 @@ namespace Brabetra.ES
             if (SubConceptOf == null) 
             {
                 SubConceptOf = this.OwnerDocument.CreateNode(XmlNodeType.Element, "SubConceptOf", "");
-                XmlNode tmp = this.OwnerDocument.CreateNode(XmlNodeType.Text, "", "");
-                tmp.Value = superCptName;
-                SubConceptOf.AppendChild(tmp);
+                XmlNode textNode = this.OwnerDocument.CreateNode(XmlNodeType.Text, "", "");
+                textNode.Value = superCptName;
+                SubConceptOf.AppendChild(textNode);
                 this.AppendChild(SubConceptOf);
             } 
             else
@@ -107,8 +106,7 @@ namespace Brabetra.ES
             string[] properties=GetProperties();
             for (int j = 0; j < properties.Length; j++)
             {
-                XmlElement temp = this.OwnerDocument.CreateElement(properties[j]);
-                I.inst.AppendChild(temp); 
+                I.inst.AppendChild(this.OwnerDocument.CreateElement(properties[j])); 
             }
 
             this.OwnerDocument.DocumentElement.AppendChild(I.inst);
