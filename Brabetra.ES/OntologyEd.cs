@@ -291,8 +291,7 @@ namespace Brabetra.ES
 			Concept cptProp = myOnto.GetConcept(cptName);
 			if (cptProp != null)
 			{
-				Property prop = (Property)cptProp.GetProperty(propName);
-				return prop;
+				return cptProp.GetProperty(propName);
 			}
 			else
 				return null;
@@ -302,7 +301,7 @@ namespace Brabetra.ES
 			Concept cptProp = myOnto.GetConcept(cptName);
 			if (cptProp != null)
 			{
-				Property prop = (Property)cptProp.GetProperty(propName);
+				Property prop = cptProp.GetProperty(propName);
 				if (prop != null)
 				{
 					return prop.GetAttribute("Type");
@@ -372,7 +371,7 @@ namespace Brabetra.ES
 			Concept cpt = myOnto.GetConcept(cptName);
 			if (cpt != null)
 			{
-				Property prop = (Property)cpt.GetProperty(propName);
+				Property prop = cpt.GetProperty(propName);
 				if (prop != null)
 				{
 					return true;
