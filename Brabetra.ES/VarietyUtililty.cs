@@ -77,8 +77,7 @@ public class VarietyUtililty
     {
         if (currVar != null)
         {
-            int count = currVar.ChildNodes.Count;
-            for (int i = count-1; i >=0 ; i--)
+            for (int i = currVar.ChildNodes.Count-1; i >=0 ; i--)
             {
                 currVar.RemoveChild(currVar.ChildNodes[i]);
             }
