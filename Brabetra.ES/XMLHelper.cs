@@ -60,8 +60,8 @@ namespace Brabetra.ES
             }
             
             
-            string[] nameArr2 = names.Split(',');
-            foreach (string name in nameArr2)
+            string[] nameArr = names.Split(',');
+            foreach (string name in nameArr)
             {
             table.Columns.Add(name);
             }
@@ -71,8 +71,8 @@ namespace Brabetra.ES
             if (def != null)
             {
                 DataRow defRow = table.NewRow();
-                defRow[nameArr2[0]] = def.Split(',')[0];
-                defRow[nameArr2[1]] = def.Split(',')[1];
+                defRow[nameArr[0]] = def.Split(',')[0];
+                defRow[nameArr[1]] = def.Split(',')[1];
                 table.Rows.Add(defRow);
             }
             foreach (XmlNode node in doc.DocumentElement.SelectNodes(path))
@@ -83,7 +83,7 @@ namespace Brabetra.ES
                     row[indexArr[0]]= indexColName;
                 for (int i = 0; i < attrArr.Length; i++)
                 {
-                    row[nameArr2[i]] = node.Attributes[attrArr[i]].Value;
+                    row[nameArr[i]] = node.Attributes[attrArr[i]].Value;
                 }
                 table.Rows.Add(row);
             }
